@@ -1,0 +1,206 @@
+using UnityEngine;
+using System.Collections;
+using VacuumShaders.CurvedWorld;
+
+public class CurveWorldManager : MonoBehaviour {
+
+	public static CurveWorldManager Instance
+	{
+		get { return _Instance; }
+	}
+
+	private static CurveWorldManager _Instance;
+
+	private enum BendType
+	{
+		RightLeft = 0,
+		UpDown = 1
+	}
+
+	private Vector3 _BendingVector = Vector3.zero;
+
+	float left_chance;
+	float right_chance;
+	float straight_chance;
+	float up_chance;
+	float down_chance; 
+	float flat_chance; 
+	float higher_flat_chance; 
+	float module_change_chance; 
+	float init_time_min;
+	float init_time_max;
+	float min_m_k;
+	float max_m_k;
+	float min_z_n;
+	float max_z_n;
+	float min_p_j;
+	float max_p_j;
+	float min_l_t;
+	float max_l_t;
+	float min_time_next;
+	float max_time_next;
+
+	private float _CurveSpeedFactor;
+
+	/// <summary>
+	/// Awake is called when the script instance is being loaded.
+	/// </summary>
+	void Awake()
+	{
+		if (_Instance == null)
+		{
+			_Instance = this;
+			DontDestroyOnLoad(gameObject);
+		}
+	}
+
+	void Start () {
+	}
+
+	void SetValues(int ID)
+	{
+
+		left_chance		= InGameTSVManager.instance.WorldLeftChance(ID);
+		right_chance = InGameTSVManager.instance.WorldRightChance(ID);
+		straight_chance	 = InGameTSVManager.instance.WorldStraightChance(ID);
+		up_chance		 = InGameTSVManager.instance.WorldUpChance(ID);
+		down_chance = InGameTSVManager.instance.WorldDownChance(ID);
+		flat_chance = InGameTSVManager.instance.WorldFlatChance(ID);
+		init_time_min	= InGameTSVManager.instance.WorldInitTimeRange(ID,0);
+		init_time_max = InGameTSVManager.instance.WorldInitTimeRange(ID,1);
+		min_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID,0);
+		max_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID,1);
+		min_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID,0);
+		max_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID,1);
+		min_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID,0);
+		max_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID,1);
+		min_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID,0);
+		max_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID,1);
+		min_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 0);
+		max_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 1);
+		_CurveSpeedFactor	= InGameTSVManager.instance.BendMod(ID);
+	}
+
+	public void StartCurving()
+	{
+		SetValues(0);
+		StopAllCoroutines();
+
+		StartCoroutine(Curving());
+	}
+
+	public void SetPivotPoint(Transform trans)
+	{
+	}
+
+
+	public void ResetBend()
+	{
+	}
+	
+	IEnumerator Curving()
+	{
+		yield return new WaitForSeconds(Random.Range(init_time_min, init_time_max));
+
+		while (true)
+		{
+			RandomBendDirection (BendType.RightLeft, right_chance, straight_chance, left_chance);
+
+			RandomBendDirection(BendType.UpDown, up_chance, flat_chance, down_chance);
+
+			yield return StartCoroutine(Bending());
+
+
+			yield return new WaitForSeconds(Random.Range(min_time_next, max_time_next));
+		}
+	}
+
+	void RandomBendDirection(BendType type, params float[] values)
+	{		
+		float comparer = Random.value;
+		float totalSum = 0;
+		float currentSum = 0;
+		
+		//Adding them up
+		foreach(float value in values)
+		{
+			totalSum += value;
+		}
+
+		comparer *=totalSum;
+		
+		for (int i =0 ; i < values.Length; i++)
+		{			
+			currentSum +=values[i];
+			
+			if (comparer < currentSum)
+			{
+				SetBend(type, i);
+				break;
+			}
+		}
+	}
+	
+	void SetBend(BendType type, int bendDirection)
+	{
+		float bend = 0;
+
+		if (type == BendType.RightLeft)
+		{
+			if (bendDirection == 0)
+			{
+				//Right-Chance
+				bend = Random.Range(min_p_j, max_p_j);
+			}
+			else if (bendDirection == 1)
+			{
+				//Straight
+				bend = 0;
+			}
+			else if (bendDirection == 2)
+			{
+				//Left-Chance
+				bend = Random.Range(min_l_t, max_l_t);
+			}
+			
+			_BendingVector.x = bend;
+
+
+		}
+
+
+		else if (type == BendType.UpDown)
+		{
+			
+			if (bendDirection == 0)
+			{
+				//Up-Chance
+				bend = Random.Range(min_m_k, max_m_k);
+			}
+			else if (bendDirection == 1)
+			{
+				//Flat
+				bend = 0;
+			}
+			else if (bendDirection == 2)
+			{
+				//Down-Chance
+				bend = Random.Range(min_z_n, max_z_n);
+			}
+			
+			_BendingVector.y = bend;
+
+
+
+
+		}
+	}
+
+	IEnumerator Bending()
+	{
+		float amount = 20;
+		float _Time=0;
+		yield break;
+		}
+
+	}

@@ -1,0 +1,271 @@
+using System;
+using MIVEFEN.GoogleDriveAccess;
+using UnityEngine;
+
+public class DailyQuestRaceData : MonoBehaviour
+{
+	private static bool Init;
+
+	private static TSVData data;
+
+	private static void Initialize()
+	{
+		if (!Init)
+		{
+			data = MonoSingleton<TSVManager>.Instance.LoadTSV("dailyQuestRace");
+			Init = true;
+		}
+	}
+
+	public static int GetRaceCount()
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return data.Count;
+	}
+
+	public static int GetOvertakeMission(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["overtake_mission"]);
+	}
+
+	public static int GetOneWheelMission(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["one_wheel_mission"]);
+	}
+
+	public static int GetWrongWayMission(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["wrong_way_mission"]);
+	}
+
+	public static int GetIdAi(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["id_ai"]);
+	}
+
+	public static int GetStageMode(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["stage_mode"]);
+	}
+
+	public static int GetStageMapId(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["stage_map_id"]);
+	}
+
+	public static int GetWeatherStage(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["weather_stage"]);
+	}
+
+	public static int GetTimeOfDay(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["time_of_day"]);
+	}
+
+	public static int GetFinishDistance(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["finish_distance"]);
+	}
+
+	public static float GetStageStartingTime(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return float.Parse(data[raceId]["stage_starting_time"]);
+	}
+
+	public static int GetStageAdditionalTime(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["stage_additional_time"]);
+	}
+
+	public static int GetVideoContinueCondition(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["video_continue_condition"]);
+	}
+
+	public static int GetPremiumContinuationCost(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["premium_continuation_cost"]);
+	}
+
+	public static int GetStageTimepoint(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["stage_timepoint"]);
+	}
+
+	public static float[] GetTimepointDistance(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		string[] array = data[raceId]["timepoint_distance"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		float[] array2 = new float[array.Length];
+		for (int i = 0; i < array.Length; i++)
+		{
+			array2[i] = float.Parse(array[i]);
+		}
+		return array2;
+	}
+
+	public static float[] GetTimepointTime(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		string[] array = data[raceId]["timepoint_time"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		float[] array2 = new float[array.Length];
+		for (int i = 0; i < array.Length; i++)
+		{
+			array2[i] = float.Parse(array[i]);
+		}
+		return array2;
+	}
+
+	public static int GetX1(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["x1"]);
+	}
+
+	public static int GetY(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["y"]);
+	}
+
+	public static int GetX2(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["x2"]);
+	}
+
+	public static int GetX3(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return int.Parse(data[raceId]["x3"]);
+	}
+
+	public static float GetZ1(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return float.Parse(data[raceId]["z1"]);
+	}
+
+	public static float GetZ2(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return float.Parse(data[raceId]["z2"]);
+	}
+
+	public static float GetZ3(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return float.Parse(data[raceId]["z3"]);
+	}
+
+	public static float GetZMax(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return float.Parse(data[raceId]["z_max"]);
+	}
+
+	public static int[] GetCarSpawnModif(int raceId)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		string[] array = data[raceId]["car_spawn_modif"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		int[] array2 = new int[array.Length];
+		for (int i = 0; i < array.Length; i++)
+		{
+			array2[i] = int.Parse(array[i]);
+		}
+		return array2;
+	}
+}

@@ -1,0 +1,10 @@
+public class DailyRaceStats
+{
+	public int overallDistance;
+
+	public int nearHits;
+
+	public float oneWheelDriving;
+
+	public int wrongWay;
+}

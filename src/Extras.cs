@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Extras : MonoBehaviour
+{
+    [SerializeField]
+    private TextMesh _LifeAmount;
+
+    [SerializeField]
+    private ToggleColor _Life;
+
+    [SerializeField]
+    private ToggleSprite _NearMiss;
+
+    [SerializeField]
+    private ToggleSprite _Speeding;
+
+    [SerializeField]
+    private ToggleSprite _WrongWay;
+
+    public void UpdateFields()
+    {
+        _LifeAmount.text = string.Format("{0}x", GarageController.CurrentCarInfo.totalLives);
+        _Life.SetActive(GarageController.CurrentCarInfo.totalLives > 0);
+        _NearMiss.SetActive(GarageController.CurrentCarInfo.nearMissBonus > 1.0f);
+        _Speeding.SetActive(GarageController.CurrentCarInfo.speedingBonus > 1.0f);
+        _WrongWay.SetActive(GarageController.CurrentCarInfo.wrongWayBonus > 1.0f);
+    }
+}

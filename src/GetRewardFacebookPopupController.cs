@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GetRewardFacebookPopupController : MonoBehaviour {
+	
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}

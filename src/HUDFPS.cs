@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("Utilities/HUDFPS")]
+public class HUDFPS : MonoBehaviour
+{
+}

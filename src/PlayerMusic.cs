@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PlayerMusic : MonoBehaviour
+{
+
+	public static bool IsMusicActive () {
+		return false;
+	}
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SpriteResize : MonoBehaviour
+{
+    public float size;
+
+    void Start () {
+		
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+using MIVEFEN.GoogleDriveAccess;
+
+public class StarterGiftData
+{
+	static bool Init = false;
+	static TSVData data;
+
+	public static void Initialize()
+	{
+		if (!Init)
+		{
+			data = TSVManager.Instance.LoadTSV("starterGift");
+			Init = true;
+		}
+	}
+
+	public static int GetSoftStart(bool videoAd)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return Int32.Parse(data[videoAd ? 1 : 0]["soft_start"]);
+	}
+
+	public static int GetHardStart(bool videoAd)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return Int32.Parse(data[videoAd ? 1 : 0]["hard_start"]);
+	}
+
+	public static int GetCarId(bool videoAd)
+	{
+		if (!Init)
+		{
+			Initialize();
+		}
+		return Int32.Parse(data[videoAd ? 1 : 0]["car_id"]);
+	}
+}
