@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using MIVEFEN.Ads;
 
 public class AdManager : AdManagerBase<AdManager>
@@ -36,7 +35,7 @@ public class AdManager : AdManagerBase<AdManager>
 
     public bool IsReady()
     {
-        return false;
+        return CytarenSdk.Instance.IsInterstitialCached;
     }
 
     public void GameFinished ()

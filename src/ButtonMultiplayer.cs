@@ -23,14 +23,14 @@ public class ButtonMultiplayer : Button
 	{
 		// The same methods are removed in OnDisable, so a disabled button gets no multiplayer
 		// toggles.
-		MultiplayerStage.EnableObjectMultiplayer = (Action)Delegate.Combine(MultiplayerStage.EnableObjectMultiplayer, new Action(this.EnableObjectMultiplayer));
-		MultiplayerStage.DisableObjectMultiplayer = (Action)Delegate.Combine(MultiplayerStage.DisableObjectMultiplayer, new Action(this.DisableObjectMultiplayer));
+		MultiplayerStage.EnableObjectMultiplayer += this.EnableObjectMultiplayer;
+		MultiplayerStage.DisableObjectMultiplayer += this.DisableObjectMultiplayer;
 	}
 
 	private void OnDisable()
 	{
-		MultiplayerStage.EnableObjectMultiplayer = (Action)Delegate.Remove(MultiplayerStage.EnableObjectMultiplayer, new Action(this.EnableObjectMultiplayer));
-		MultiplayerStage.DisableObjectMultiplayer = (Action)Delegate.Remove(MultiplayerStage.DisableObjectMultiplayer, new Action(this.DisableObjectMultiplayer));
+		MultiplayerStage.EnableObjectMultiplayer -= this.EnableObjectMultiplayer;
+		MultiplayerStage.DisableObjectMultiplayer -= this.DisableObjectMultiplayer;
 	}
 
 	public override void OnTouchDown(Vector2 touchPosition)

@@ -1,6 +1,6 @@
 using System;
 
-public class Connectivity
+public class Connectivity : MIVEFEN.Connectivity.Internal.ConnectivityBase
 {
     /// <summary>
     /// Event for handing network state changes rather than using a generic Event/Action
@@ -11,11 +11,15 @@ public class Connectivity
 
     void Awake()
     {
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+        InitInternal();
+        onNetworkStateChangeEvent += NetworkStateChangeEvent;
     }
 
     public static bool IsInternetConnected()
     {
-        return false;
+        return instance.IsConnected();
     }
 
     /// <summary>

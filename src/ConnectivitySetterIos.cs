@@ -1,4 +1,4 @@
-public class ConnectivitySetterIos
+public class ConnectivitySetterIos : MIVEFEN.Connectivity.Internal.IConnectivity
 {
     public void Init()
     {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using VacuumShaders.CurvedWorld;
 
 public class CurveWorldManager : MonoBehaviour {
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using VacuumShaders.CurvedWorld;
 
 public class GameInterface : MonoBehaviour {
     enum BonusType { over100, opposite, oneWheel, combo }
@@ -725,7 +724,7 @@ public class GameInterface : MonoBehaviour {
         Global.IncreaseRacesPlayed();
         ReviveWindow.CanRevive = true;
 
-        if (Global.sceneType == Global.SceneType.hawaii) {
+        if (Global.sceneType == Global.SceneType.suburbs) {
             Global.sceneToLoad = "Hawaii_Final";
             Global.loadingOperation = SceneManager.LoadSceneAsync("loader_scene");
         } else if (Global.sceneType == Global.SceneType.night_city) {

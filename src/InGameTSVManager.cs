@@ -401,7 +401,7 @@ public class InGameTSVManager : MonoBehaviour
         return CarsDataEntry(carID).GetValuesCount("speed_price") - 1;
     }
 
-    public int GetCarPower(int carID, int level)
+    public int GetCarPower(int carID, int level = 0)
     {
         return CarsDataEntry(carID).GetIntFromSplit("power", level);
     }

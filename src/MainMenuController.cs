@@ -1,6 +1,5 @@
 using UnityEngine;
 using MIVEFEN.Ads;
-using UnityEngine.SocialPlatforms.Impl;
 
 /// <summary>
 /// Main-menu buttons for leaderboards, achievements and a one-time reward for a social share.

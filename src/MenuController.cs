@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using I2.Loc;
 using MIVEFEN.Ads;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
-using VacuumShaders.CurvedWorld;
 
 public class MenuController : MonoBehaviour
 {
@@ -743,7 +740,7 @@ public class MenuController : MonoBehaviour
     private Action buyConfirmAction;
     private Action buyPopupCancel;
 
-    public void ShowBuyPopup(string name, int price, Action completeAction, Action cancelAction, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.soft)
+    public void ShowBuyPopup(string name, int price, Action completeAction, Action cancelAction = null, ShopManager.CurrencyType currencyType = ShopManager.CurrencyType.soft)
     {
         popupBuy.gameObject.SetActive(true);
         popupBuy.SetTexts(name, price, currencyType);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VacuumShaders.CurvedWorld;
 
 public class PlaneMover : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using VacuumShaders.CurvedWorld;
 using UnityEngine.UI;
 
 public class PlayerCarControl : CarController
@@ -459,7 +458,7 @@ public class PlayerCarControl : CarController
                         int temp = Global.dailyReward;
                         if (PlayerPrefs.GetInt("doubleMoney", 0) == 1 || PlayerPrefs.GetInt("doubleMoneyNoAds", 0) == 1)
                             temp *= 2;
-                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), temp);
+                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), temp, false);
                     }
                     overTaking = false;
                     overTakingTime = ResetT;

@@ -391,7 +391,7 @@ public class ResultWindow : MonoBehaviour {
             bool isDWrongWayAvailable = false;
             foreach (var mission in StageController.Current.AvailableMissions)
             {
-                if (mission.Type == MissionType.OVERTAKES)
+                if (mission.Type == MissionType.OVERTAKE)
                 {
                     isDOvertakeAvailable = true;
                 }

@@ -368,7 +368,7 @@ public class MultiplayerStageSummary : MonoBehaviour
         else
         {
             float? raceTime = Multiplayer.online.raceTime;
-            if ((raceTime != null && raceTime.GetValueOrDefault() > GameController.instance.raceTime && GameController.instance.StageWon) || (endRace = Multiplayer.online.endRace, endRace != null && endRace.GetValueOrDefault() > 0))
+            if ((raceTime != null && raceTime.GetValueOrDefault() > GameController.instance.raceTime && GameController.instance.StageWon) || ((endRace = Multiplayer.online.endRace) != null && endRace.GetValueOrDefault() > 0))
             {
                 this.win = Multiplayer.local;
                 this.lose = Multiplayer.online;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ConnectivityAndroid = MIVEFEN.Connectivity.Internal.ConnectivityWSA;
 
 namespace MIVEFEN.Connectivity.Internal
 {

@@ -85,7 +85,7 @@ public abstract class StandardRaterBase<T> : MonoBehaviour where T : StandardRat
 	public bool CanShow(string trigger)
 	{
 		var res = AppRaterController.CanShowRaterForTrigger(trigger);
-		return res == RaterShowResult.Ok;
+		return res == RaterShowResult.Success;
 	}
 
 	public bool Show(string trigger)

@@ -1,0 +1,4 @@
+public enum LeaderboardID
+{
+    empty_id
+}

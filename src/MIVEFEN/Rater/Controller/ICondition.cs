@@ -1,0 +1,9 @@
+namespace MIVEFEN.Rater.Controller
+{
+    public interface ICondition
+    {
+        bool IsSatisfied();
+
+        string GetDebugString();
+    }
+}

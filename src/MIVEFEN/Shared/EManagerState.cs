@@ -1,0 +1,9 @@
+namespace MIVEFEN.Shared
+{
+public enum EManagerState
+{
+	NotStarted,
+	Starting,
+	Started
+}
+}
