@@ -13,7 +13,7 @@ namespace Host
     public static class Commands
     {
         public const string Help =
-            "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | " +
+            "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | net on|off | " +
             "run N (frames) | wait S (seconds) | screen | prefs | quit";
 
         /// <summary>
@@ -45,6 +45,10 @@ namespace Host
                     Input.SetAcceleration(new Vector3(x, 0f, -1f));
                     Input.SetGyroGravity(new Vector3(x, 0f, -1f));
                     return string.Empty;
+                case "net":
+                    Network(arg == "on");
+                    EngineHost.Step();
+                    return string.Empty;
                 case "run":
                     EngineHost.RunFrames(int.Parse(arg));
                     return string.Empty;
@@ -61,6 +65,18 @@ namespace Host
                 default:
                     return "unknown command: " + line + "\n" + Help;
             }
+        }
+
+        /// <summary>
+        /// The device's network goes up or down: the reachability setting changes and the platform's
+        /// network-state receiver is told, as the device's connectivity plugin tells it.
+        /// </summary>
+        public static void Network(bool on)
+        {
+            Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", on ? "ReachableViaLocalAreaNetwork" : "NotReachable");
+            GameObject receiver = GameObject.Find("NetworkStateReceiver");
+            if (receiver != null)
+                receiver.GetComponent<MIVEFEN.Connectivity.Internal.NetworkStateReceiver>().NetworkStateChange(on ? "1" : "0");
         }
 
         /// <summary>

@@ -5,7 +5,8 @@ public class StandardRater : StandardRaterBase<StandardRater>
 {
 	public override void Init()
 	{
-		//	Nothing for now.
+		Init(() => Global.SessionsCount, () => Global.RacesPlayed, CanShowRaterWindow, ShowRaterWindow);
+		SetAnalyticsAction(ReportToAnalytics);
 	}
 
 	private bool CanShowRaterWindow()

@@ -469,7 +469,7 @@ namespace UnityEngine
         static void DoLoadScene(string name)
         {
             foreach (GameObject go in s_Objects.ToArray())
-                if (!go.m_Destroyed && go.IsLive && go.transform.parent == null && !go.m_DontDestroyOnLoad) DestroyNow(go);
+                if (!go.m_Destroyed && go.IsLive && go.transform.parent == null && !go.m_DontDestroyOnLoad && (go.hideFlags & HideFlags.DontSave) == 0) DestroyNow(go);
             for (int i = 0; i < s_PendingDestroy.Count; i++)
                 if (s_PendingDestroy[i].Key.m_Destroyed) { s_PendingDestroy.RemoveAt(i); i--; }
             ActiveSceneName = name;
