@@ -19,7 +19,7 @@ namespace Program.Tests
             Assert.True(Game.RunUntil(() => CarsData.IsInitialized));
             Assert.Equal(5000, InGameTSVManager.instance.GetCarPrice(1));
             Assert.Equal(0, InGameTSVManager.instance.GetCarPrice(0));
-            Assert.Equal(3, CarsData.carsInfo.Length);
+            Assert.Equal(15, CarsData.carsInfo.Length);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "motorcycles.tsv")));
         }
     }
