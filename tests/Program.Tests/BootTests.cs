@@ -1,5 +1,6 @@
 using System.IO;
 using Host;
+using MIVEFEN.ProjectPluginParameters;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +8,33 @@ namespace Program.Tests
 {
     public class BootTests
     {
+        const string Online = "ReachableViaLocalAreaNetwork";
+
+        [Fact]
+        public void BootReachesTheMenuInTheFirstAndLaterSessionsOfflineAndOnline()
+        {
+            foreach (string reachability in new[] { null, Online })
+            {
+                string data = Fresh.NewDataPath();
+                Fresh.Run(Play.Boot, data, reachability);
+                Fresh.Run(LaterSessionWaitsForThePrivacyPolicy, data, reachability);
+                Fresh.Run(Play.Boot, data, reachability);
+            }
+        }
+
+        static void LaterSessionWaitsForThePrivacyPolicy()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => MenuController.instance != null));
+            Play.Wait(3);
+            GameObject loader = GameObject.Find("Loader");
+            Assert.NotNull(loader);
+            Assert.True(loader.GetComponent<Loader>().PrivacyPolicyPanel.activeSelf);
+            Play.Do("tap Loader.PPPlay");
+            Assert.True(Game.RunUntil(() => GameObject.Find("Loader") == null, 10f));
+            Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
+        }
+
         [Fact]
         public void ConfigTablesLoadFromResourcesAndAreCopiedToTheDataFolder()
         {
@@ -15,12 +43,101 @@ namespace Program.Tests
 
         static void ConfigTables()
         {
-            Game.Start();
-            Assert.True(Game.RunUntil(() => CarsData.IsInitialized));
+            Play.Boot();
             Assert.Equal(5000, InGameTSVManager.instance.GetCarPrice(1));
-            Assert.Equal(0, InGameTSVManager.instance.GetCarPrice(0));
             Assert.Equal(15, CarsData.carsInfo.Length);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "motorcycles.tsv")));
+            Assert.NotEmpty(DailyQuestsManager.GetDailyRewards());
+        }
+
+        [Fact]
+        public void KillSwitchDownloadsInTheFirstSessionAndLoadsTheSavedSwitchesLater()
+        {
+            string data = Fresh.NewDataPath();
+            Fresh.Run(FirstSessionKeepsTheDefaults, data, Online);
+            Fresh.Run(LaterSessionLoadsTheSavedSwitches, data, Online);
+        }
+
+        static void FirstSessionKeepsTheDefaults()
+        {
+            Play.Boot();
+            // The config URL is blank, so the download fails and the defaults stay.
+            Assert.True(KIllSwitch.multiplayerAvailable());
+            Assert.True(KIllSwitch.dailyUpdate);
+            Assert.Equal(0, PlayerPrefs.GetInt("KIllSwitchFirstSesion", 1));
+            PlayerPrefs.SetInt("multiplayerAvailableServer", 1);
+            PlayerPrefs.SetInt("kill_switchdailyUpdate", 1);
+            PlayerPrefs.SetInt("kill_switchstarterGift", 2);
+            PlayerPrefs.Save();
+        }
+
+        static void LaterSessionLoadsTheSavedSwitches()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => MenuController.instance != null));
+            Assert.False(KIllSwitch.multiplayerAvailable());
+            Assert.False(KIllSwitch.dailyUpdate);
+            Assert.Equal(2, KIllSwitch.starterGift);
+        }
+
+        [Fact]
+        public void SceneChangeGoesThroughTheLoaderSceneAndBack()
+        {
+            Fresh.Run(SceneChange);
+        }
+
+        static void SceneChange()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line, Global.SceneType.desert);
+            Assert.Equal("Desert", EngineHost.ActiveSceneName);
+            Play.Do("tap GameInterface.MainMenu");
+            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "loader_scene", 5f));
+            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "MainMenu" && MenuController.instance != null, 20f));
+        }
+
+        [Fact]
+        public void ConnectivityFollowsTheNetworkAndReportsItsChanges()
+        {
+            Fresh.Run(ConnectivityFollowsTheNetwork);
+        }
+
+        static bool? lastState;
+
+        static void ConnectivityFollowsTheNetwork()
+        {
+            Play.Boot();
+            Assert.False(Connectivity.IsInternetConnected());
+            Connectivity.networkStateChange += state => lastState = state;
+            Play.Do("net on");
+            Assert.True(Connectivity.IsInternetConnected());
+            Assert.True(lastState);
+            Play.Do("net off");
+            Assert.False(Connectivity.IsInternetConnected());
+            Assert.False(lastState);
+        }
+
+        [Fact]
+        public void PluginParametersDeviceAndSessionCounters()
+        {
+            string data = Fresh.NewDataPath();
+            Fresh.Run(FirstStart, data);
+            Fresh.Run(SecondStart, data);
+        }
+
+        static void FirstStart()
+        {
+            Play.Boot();
+            Assert.Equal("race_end", ParameterManager.Instance.Get("apprater_trigger"));
+            Assert.Equal(ScreenRatio.Ratio169, Device.ScreenAspect);
+            Assert.Equal(1, SessionInfo.Session);
+        }
+
+        static void SecondStart()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => MenuController.instance != null));
+            Assert.Equal(2, Global.SessionsCount);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 
@@ -24,6 +25,8 @@ namespace Program.Tests
                 Assembly tests = context.LoadFromAssemblyPath(typeof(Fresh).Assembly.Location);
                 MethodBase method = tests.ManifestModule.ResolveMethod(body.Method.MetadataToken);
                 method.Invoke(null, null);
+                // The app is closed, which saves its PlayerPrefs.
+                context.Assemblies.First(a => a.GetName().Name == "UnityEngine").GetType("UnityEngine.EngineHost").GetMethod("Quit").Invoke(null, null);
             }
             catch (TargetInvocationException e)
             {
