@@ -47,7 +47,10 @@ namespace Program.Tests
             Assert.Equal(5000, InGameTSVManager.instance.GetCarPrice(1));
             Assert.Equal(15, CarsData.carsInfo.Length);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "motorcycles.tsv")));
+            Assert.Equal(60f, InGameTSVManager.instance.StageInitTime(0));
+            Assert.Equal(200, InGameTSVManager.instance.DailyRewardSoft(2));
             Assert.NotEmpty(DailyQuestsManager.GetDailyRewards());
+            Assert.Equal("BACK", Translations.Get("button_back"));
         }
 
         [Fact]
