@@ -293,6 +293,7 @@ public class GarageController : MonoBehaviour
             int id = Array.IndexOf(colorButtons, colorToBuy);
             CarsData.carsInfo[selectedCarIndex].colors[id] = true;
             CarsData.carsInfo[selectedCarIndex].Save();
+            currentColor = id;
             SelectColor(id);
             MenuController.instance.UpdateMoney();
             colorToBuy.SetAvailable(true);
