@@ -337,7 +337,28 @@ namespace Host
             Set(buyMoney, "_Flag2", Flags(buyMoney.gameObject, "flag2"));
             Set(buyMoney, "currencySpriteRenderers", Many<SpriteRenderer>(buyMoney.gameObject, "currency", 2));
             menu.buyMoneyPopupController = buyMoney;
-            Host.Build.Add<PopupsController>(root, "PopupsController");
+            // Each of its two offers is a scene button running the popup's own purchase.
+            Btn(buyMoney.gameObject, "ButtonBuy1st", buyMoney, "Buy1st");
+            Btn(buyMoney.gameObject, "ButtonBuy2nd", buyMoney, "Buy2nd");
+            PopupsController popups = Host.Build.Add<PopupsController>(root, "PopupsController");
+            BuyPopup buy = Host.Build.Add<BuyPopup>(popups.gameObject, "buyPopup", false);
+            Btn(buy.gameObject, "ButtonBuy", buy, "Buy");
+            Btn(buy.gameObject, "ButtonCancel", buy, "Cancel");
+            Set(popups, "buyPopup", buy);
+            // The currency popup: its amount text carries the icon in its second material, its offers are shop buttons.
+            BuyCurrencyPopup currency = Host.Build.Add<BuyCurrencyPopup>(popups.gameObject, "buyCurrencyPopup", false);
+            TextMesh amount = Host.Build.Add<TextMesh>(currency.gameObject, "currencyAmount");
+            amount.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material(new Shader()), new Material(new Shader()) };
+            Set(currency, "currencyAmountTextMesh", amount);
+            foreach (string currencyName in new[] { "hard", "soft" })
+            {
+                GameObject panel = Host.Build.Child(currency.gameObject, currencyName + "Offers");
+                Set(currency, panel.name, panel);
+                for (int i = 0; i < 3; i++)
+                    Host.Build.Add<ShopButton>(panel, currencyName + "Offer" + i).purchaseType = (ShopManager.PurchaseType)(i + (currencyName == "hard" ? 0 : 3));
+            }
+            Btn(currency.gameObject, "ButtonClose", currency, "Close");
+            Set(popups, "buyCurrencyPopup", currency);
 
             menu.videoClaimPopup = Host.Build.Add<VideoClaimPopup>(root, "videoClaimPopup", false);
             menu.starterGiftPopup = Host.Build.Add<StarterGiftController>(root, "starterGiftPopup", false);
