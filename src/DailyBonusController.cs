@@ -121,7 +121,7 @@ public class DailyBonusController : MonoBehaviour
 		}
 
 		if (reward <= 0) {
-			reward = Mathf.RoundToInt((multiplier * InGameTSVManager.instance.DailyRewardCarID (dayIndex + 1)));
+			reward = InGameTSVManager.instance.DailyRewardCarID (dayIndex + 1);
 			bonusType = RewardType.Car;
 		}
 		return reward;
