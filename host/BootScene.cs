@@ -30,7 +30,15 @@ namespace Host
             Manager<Notifications>();
             RaterManager rater = Manager<RaterManager>();
             rater.raterWindow = Host.Build.Child(rater.gameObject, "raterWindow", false);
-            rater.raterWindow.AddComponent<RaterWindow>();
+            RaterWindow raterButtons = rater.raterWindow.AddComponent<RaterWindow>();
+            // Its three answers, each a scene button with its caption.
+            foreach (string answer in new[] { "RateHigh", "RateLow", "RateLater" })
+            {
+                global::Button button = Host.Build.Add<global::Button>(rater.raterWindow, answer);
+                button.control = raterButtons;
+                button.methodName = answer;
+                button.gameObject.AddComponent<TextMesh>().text = answer;
+            }
             Manager<GPSManager>();
             Manager<Multiplayer>();
             Manager<CurveWorldManager>();

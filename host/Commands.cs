@@ -14,7 +14,7 @@ namespace Host
     {
         public const string Help =
             "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | net on|off | " +
-            "run N (frames) | wait S (seconds) | screen | prefs | quit";
+            "run N (frames) | wait S (seconds) | scene Name | screen | prefs | quit";
 
         /// <summary>
         /// Runs one command; returns what it prints, or null after quit.
@@ -54,6 +54,10 @@ namespace Host
                     return string.Empty;
                 case "wait":
                     EngineHost.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture));
+                    return string.Empty;
+                case "scene":
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(arg);
+                    EngineHost.Step();
                     return string.Empty;
                 case "screen":
                     return Screen();
@@ -140,10 +144,10 @@ namespace Host
         {
             if (!t.gameObject.activeSelf || !Shows(t))
                 return;
-            TextMesh text = t.GetComponent<TextMesh>();
+            string text = Caption(t);
             sb.Append(new string(' ', depth * 2)).Append(t.name);
-            if (text != null && !string.IsNullOrEmpty(text.text))
-                sb.Append(": ").Append(text.text.Replace("\n", " "));
+            if (!string.IsNullOrEmpty(text))
+                sb.Append(": ").Append(text.Replace("\n", " "));
             sb.AppendLine();
             foreach (Transform child in Children(t))
                 Print(child, depth + 1, sb);
@@ -156,8 +160,17 @@ namespace Host
         {
             if (!t.gameObject.activeSelf)
                 return false;
+            return !string.IsNullOrEmpty(Caption(t)) || Children(t).Any(Shows);
+        }
+
+        /// <summary>
+        /// The text an object shows: its TextMesh's, or its uGUI Text's.
+        /// </summary>
+        static string Caption(Transform t)
+        {
             TextMesh text = t.GetComponent<TextMesh>();
-            return (text != null && !string.IsNullOrEmpty(text.text)) || Children(t).Any(Shows);
+            UnityEngine.UI.Text label = t.GetComponent<UnityEngine.UI.Text>();
+            return text != null ? text.text : label != null ? label.text : null;
         }
 
         static IEnumerable<Transform> Children(Transform t)

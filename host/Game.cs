@@ -22,6 +22,7 @@ namespace Host
             EngineHost.RegisterScene(BootScene.Name, BootScene.Build);
             EngineHost.RegisterScene(LoaderSceneBuilder.Name, LoaderSceneBuilder.Build);
             EngineHost.RegisterScene(MenuScene.Name, MenuScene.Build);
+            EngineHost.RegisterScene(DriveScene.Name, DriveScene.Build);
             foreach (string ride in RideScenes)
                 EngineHost.RegisterScene(ride, () => RideScene.Build(ride));
             EngineHost.LoadFirstScene(BootScene.Name);

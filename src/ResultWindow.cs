@@ -508,6 +508,7 @@ public class ResultWindow : MonoBehaviour {
         scorePhase = ScorePhase.overallDistance;
 
         InvokeRepeating("checkInetStuff", 0.1f, 5.0f);
+        LogToFile();
     }
 
     private void ShowMissions()

@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine (renders nothing): WWW and WWWForm. An empty URL fails at once;
-// file:// URLs read the disk; http(s) fails at once with "Cannot resolve destination host" while
+// file:// URLs read the disk (a relative path from Application.dataPath); http(s) fails at once with "Cannot resolve destination host" while
 // Application.internetReachability is NotReachable, else it is a System.Net.Http request on a background
 // task (10 s timeout) and isDone turns true when it ends (error set on failure or a non-2xx status).
 using System;
@@ -54,7 +54,7 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(url)) { Fail("Invalid URL"); return; }
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
             {
-                string path = Uri.UnescapeDataString(url.Substring("file://".Length));
+                string path = Path.Combine(Application.dataPath, Uri.UnescapeDataString(url.Substring("file://".Length)));
                 if (File.Exists(path)) Succeed(File.ReadAllBytes(path));
                 else Fail("Couldn't open file " + path);
                 return;

@@ -11,7 +11,7 @@ namespace MIVEFEN.Notifications.Internal
         private const string NotifDataClassPath = Common.ProjectPackageName+".notifications.MyNotification";
         private const string ChannelNotifDataClassPath = Common.ProjectPackageName+".notifications.NotifChannel";
         
-        private static AndroidJavaClass pluginClass;
+        private static AndroidJavaClass pluginClass = new AndroidJavaClass(NotifPluginClassPath);
         private static DateTime startTime;
         
         static NotificationsAndroid ()
@@ -31,6 +31,7 @@ namespace MIVEFEN.Notifications.Internal
 
         public static void SetNotification(Notification notif)
         {
+            pluginClass.CallStatic("_setNotification", new AndroidJavaObject(NotifDataClassPath, notif.Id, notif.Title, notif.Content, GetMillisFromDate(notif.TimeToFire), notif.MillisToRepeat));
         }
 
         public static void CreateChannel(NotificationChannel channel)
