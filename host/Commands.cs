@@ -13,7 +13,7 @@ namespace Host
     public static class Commands
     {
         public const string Help =
-            "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | net on|off | " +
+            "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | net on|off | app pause|resume | " +
             "run N (frames) | wait S (seconds) | scene Name | screen | prefs | quit";
 
         /// <summary>
@@ -47,6 +47,11 @@ namespace Host
                     return string.Empty;
                 case "net":
                     Network(arg == "on");
+                    EngineHost.Step();
+                    return string.Empty;
+                case "app":
+                    // The player leaves the app (pause) or comes back to it (resume).
+                    EngineHost.Pause(arg == "pause");
                     EngineHost.Step();
                     return string.Empty;
                 case "run":
