@@ -229,7 +229,7 @@ namespace Program.Tests
         static void FreeBike()
         {
             Prefs(("PrivacyPolicy", 1), ("stage2", 1));
-            Menu();
+            Play.Boot();
             Assert.True(MenuController.instance.freeBikePopup.gameObject.activeSelf);
             Assert.True(CarsData.carsInfo[1].available);
             Play.Do("tap FreeBikePopup.Claim");
