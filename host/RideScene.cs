@@ -221,8 +221,16 @@ namespace Host
 
             gi.statisticsMultiplayer = Host.Build.Add<StageDistanceMultiplayer>(g, "statisticsMultiplayer");
             gi.statisticsMultiplayer.local = Host.Build.Add<StageDistance>(g, "StageDistance");
-            GameObject moto2Parent = Host.Build.Child(gi.statisticsMultiplayer.gameObject, "opponent");
+            // each bar's rider sits at the far end of its bar (452.6 long, the length the code divides the gap by),
+            // so the progress scale of the bar moves it: the gap between the riders is the ghost's lead
+            gi.statisticsMultiplayer._Progress = Host.Build.Child(gi.statisticsMultiplayer.gameObject, "progress").transform;
+            gi.statisticsMultiplayer.local._Progress = Host.Build.Child(gi.statisticsMultiplayer.local.gameObject, "progress").transform;
+            GameObject moto2Parent = Host.Build.Child(gi.statisticsMultiplayer._Progress.gameObject, "opponent");
+            moto2Parent.transform.localPosition = new Vector3(452.6f, 0f, 0f);
             Set(gi.statisticsMultiplayer, "moto2", Host.Build.Add<SpriteRenderer>(moto2Parent, "moto2").transform);
+            Transform moto1 = Host.Build.Child(gi.statisticsMultiplayer.local._Progress.gameObject, "moto1").transform;
+            moto1.localPosition = moto2Parent.transform.localPosition;
+            Set(gi.statisticsMultiplayer, "moto1", moto1);
 
             gi.tutorialController = Tutorial(g, gi);
             gi.reviveWindow = Revive(g);
@@ -333,6 +341,8 @@ namespace Host
             Set(results, "shopButton", Tap(window, "shopButton", results, "OpenShop").gameObject);
             foreach (string method in new[] { "Garage", "StageSelect", "WatchDoubleMoney", "BuyDoubleMoney", "ShareScore" })
                 Tap(window, method, results, method);
+            // the video offer the window hides once it is watched
+            results.doubleWatchActive = new[] { window.transform.Find("WatchDoubleMoney").gameObject };
             results.highScore = Host.Build.Child(window, "highScore", false);
             // the per-mission rows hang under a parent the window moves and hides
             foreach (string row in new[] { "overtakes", "oneWheel", "wrongWay" })

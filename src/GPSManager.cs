@@ -366,7 +366,7 @@ public class GPSManager : MonoBehaviour
 
 
         float timeOut = 0;
-        while (!end && (Multiplayer.online == null || !Multiplayer.online.AvatarIsReady()) || timeOut < 6)
+        while (!end && (Multiplayer.online == null || !Multiplayer.online.AvatarIsReady()) && timeOut < 6)
         {
             timeOut += Time.deltaTime;
             yield return null;

@@ -855,6 +855,11 @@ public class ResultWindow : MonoBehaviour {
         InvokeAfterCounting("Share");
     }
 
+    void Share()
+    {
+        GameServices.Share();
+    }
+
 
     void GoToGarage()
     {

@@ -83,9 +83,8 @@ public class TutorialController : MonoBehaviour {
 
         if (Global.RacesPlayed == 1 && !steeringChosen)
         {
-            // On the first race without a chosen scheme, the control picker opens, and Update
-            // stays idle while this is false.
-            steeringChosen = false;
+            // On the first race the control picker opens once; the tutorial goes on with the saved scheme.
+            steeringChosen = true;
             GameInterface.instance.paneControllsSelect.SetActive(true);
         }
         else
