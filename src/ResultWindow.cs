@@ -856,6 +856,11 @@ public class ResultWindow : MonoBehaviour {
         InvokeAfterCounting("Share");
     }
 
+    void Share()
+    {
+        GameServices.Share();
+    }
+
 
     void GoToGarage()
     {
