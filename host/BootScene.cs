@@ -32,6 +32,7 @@ namespace Host
             rater.raterWindow = Host.Build.Child(rater.gameObject, "raterWindow", false);
             rater.raterWindow.AddComponent<RaterWindow>();
             Manager<GPSManager>();
+            Manager<AvatarsCache>();
             Manager<Multiplayer>();
             Manager<CurveWorldManager>();
             Manager<Logger>();

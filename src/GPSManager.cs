@@ -157,6 +157,14 @@ public class GPSManager : MonoBehaviour
 
         Invoke("LeaderboardTimeout", _TimeOut);
         usersScores.Clear();
+        Social.LoadScores(ID, (scores) =>
+        {
+            foreach (IScore score in scores)
+                usersScores.Add(new UserScore(score.userID, score.rank, (int)score.value));
+            if (LeaderboardUI.instance != null)
+                LeaderboardUI.instance.ShowContainer(true);
+            LoadUsers();
+        });
     }
 
     private void LoadUsers()
@@ -185,7 +193,7 @@ public class GPSManager : MonoBehaviour
 
         Social.LoadUsers(userIDs, (users) =>
         {
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < users.Length; i++)
             {
                 var user = users.First(u => u.id == usersScores[i].ID);
                 usersScores[i].Name = user.userName;
@@ -222,7 +230,7 @@ public class GPSManager : MonoBehaviour
     void SaveUserScores()
     {
         string scores = string.Empty;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < usersScores.Count; i++)
         {
             UserScore userScore = usersScores[i];
             scores += string.Format("{0};{1};{2};{3}_",

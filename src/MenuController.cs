@@ -176,7 +176,7 @@ public class MenuController : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape) && Global.loaderDone)
         {
-            if (!Global.menuTutorialRunning || popupLangTut.activeSelf)
+            if (!Global.menuTutorialRunning || (popupLangTut != null && popupLangTut.activeSelf))
             Back();
         }
     }

@@ -2,6 +2,7 @@
 // Authenticate succeeds at once; reported scores (best per board) and achievement progress are kept in
 // memory. Host-facing: UnityEngine.SocialPlatforms.Local.Scores / .Achievements / .AchievementsUIShown,
 // and Local.AddUser(id, name) for other players that LoadUsers may return.
+// LoadScores gives a board's scores back, ranked (only the local user reports here: one row at most).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -22,10 +23,18 @@ namespace UnityEngine.SocialPlatforms
         bool authenticated { get; }
     }
 
+    public interface IScore
+    {
+        string userID { get; }
+        long value { get; }
+        int rank { get; }
+    }
+
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
         void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback);
+        void LoadScores(string leaderboardID, Action<IScore[]> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ShowAchievementsUI();
@@ -76,6 +85,15 @@ namespace UnityEngine.SocialPlatforms
             if (callback != null) callback(found.ToArray());
         }
 
+        /// <summary>The local user is the only one who reports here: the board holds their best score, rank 1.</summary>
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback)
+        {
+            if (!VerifyUser()) return;
+            long best;
+            IScore[] scores = Scores.TryGetValue(leaderboardID, out best) ? new IScore[] { new Score(m_LocalUser.id, best, 1) } : new IScore[0];
+            if (callback != null) callback(scores);
+        }
+
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             if (!VerifyUser()) return;
@@ -102,6 +120,15 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
+    public class Score : IScore
+    {
+        public Score(string userID, long value, int rank) { this.userID = userID; this.value = value; this.rank = rank; }
+
+        public string userID { get; }
+        public long value { get; }
+        public int rank { get; }
+    }
+
     public class UserProfile : IUserProfile
     {
         protected string m_UserName, m_ID;
@@ -143,6 +170,7 @@ namespace UnityEngine
         public static ILocalUser localUser { get { return Active.localUser; } }
 
         public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) { Active.LoadUsers(userIDs, callback); }
+        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) { Active.LoadScores(leaderboardID, callback); }
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
