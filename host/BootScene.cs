@@ -40,6 +40,7 @@ namespace Host
                 button.gameObject.AddComponent<TextMesh>().text = answer;
             }
             Manager<GPSManager>();
+            Manager<AvatarsCache>();
             Manager<Multiplayer>();
             Manager<CurveWorldManager>();
             Manager<Logger>();
