@@ -489,7 +489,7 @@ public class TrafficCar : CarController
                 if ((changingTrack == ChangeTrackType.left && transform.position.z + 0.133f < newPositionZ) ||
                     (changingTrack == ChangeTrackType.right && transform.position.z - 0.133f > newPositionZ))
                 {
-                    trackIndex += (changingTrack == ChangeTrackType.left ? -1 : 1);
+                    trackIndex += (changingTrack == ChangeTrackType.left ? 1 : -1);
                     carActionType = CarActionType.none;
                     transform.position = new Vector3(transform.position.x, transform.position.y, newPositionZ);
                     turnBackTo0 = true;

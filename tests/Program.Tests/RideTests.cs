@@ -1,0 +1,605 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The ride (jobs R1-R6, R10, R11, R13, R14): rides started from the menu, steered frame by frame with the
+    /// tilt, buttons and touches a player gives.
+    /// </summary>
+    public class RideTests
+    {
+        static GameController Ride { get { return GameController.instance; } }
+        static PlayerCarControl Bike { get { return GameController.instance.playerObj; } }
+        static Vector3 BikeAt { get { return Bike.transform.position; } }
+
+        static void Tilt(float x)
+        {
+            Play.Do("tilt " + x.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>
+        /// The player tilts the phone toward the line (z) the bike should ride on, every frame, until done.
+        /// </summary>
+        static bool SteerTo(Func<float> z, Func<bool> done, float seconds)
+        {
+            return Game.RunUntil(() =>
+            {
+                Tilt(Mathf.Clamp((BikeAt.z - z()) * 0.2f, -0.45f, 0.45f));
+                return done();
+            }, seconds);
+        }
+
+        static float? s_Lane;
+
+        /// <summary>
+        /// The centre of a lane with no car close ahead or beside the bike: the one it is heading for while that
+        /// stays free, else the nearest.
+        /// </summary>
+        static float FreeLane()
+        {
+            TrafficCar[] cars = Object.FindObjectsOfType<TrafficCar>();
+            float[] free = Ride.tracks.Select(t => t.GetCenter())
+                .Where(z => !cars.Any(c => Mathf.Abs(c.transform.position.z - z) < 3.5f && c.transform.position.x > BikeAt.x - 15f && c.transform.position.x < BikeAt.x + 150f))
+                .ToArray();
+            if (!s_Lane.HasValue || !free.Contains(s_Lane.Value))
+                s_Lane = free.OrderBy(z => Mathf.Abs(z - BikeAt.z)).DefaultIfEmpty(BikeAt.z).First();
+            return s_Lane.Value;
+        }
+
+        /// <summary>
+        /// Rides on free lanes until a car (an oncoming one, if asked) is on the road ahead.
+        /// </summary>
+        static TrafficCar FirstCarAhead(bool oncoming)
+        {
+            TrafficCar car = null;
+            Assert.True(SteerTo(FreeLane, () => (car = Object.FindObjectsOfType<TrafficCar>().FirstOrDefault(c => (c.backward || !oncoming) && c.transform.position.x > BikeAt.x + 100f)) != null, 10f), "no car came");
+            return car;
+        }
+
+        /// <summary>
+        /// The line beside the car, on its side toward the middle of the road, that passes it within a near miss.
+        /// </summary>
+        static float Beside(TrafficCar car)
+        {
+            float side = car.transform.position.z > 0f ? -1f : 1f;
+            return car.transform.position.z + side * (car.carCollider.bounds.extents.z + Bike.carCollider.bounds.extents.z + 0.5f);
+        }
+
+        static void Leave()
+        {
+            Play.Do("touch pauseButton");
+            Play.Do("touch menuButton");
+            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "MainMenu" && MenuController.instance != null && GameObject.Find("Loader") == null, 30f), "the ride did not leave for the menu");
+        }
+
+        // ---- R1 ----
+
+        [Fact]
+        public void EachModeStartsItsRideFromTheMenuAndLeavesForIt()
+        {
+            Fresh.Run(EachMode);
+        }
+
+        static void EachMode()
+        {
+            Play.Boot();
+            Play.Do("touch DailyBonusButton0");
+            Play.Wait(1f);
+            Play.Do("tap DailyQuest.PlayDailyQuest");
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 60f), "the daily race did not start");
+            DailyQuestRaceInfo daily = DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo;
+            Started(Game.RideScenes[daily.stageMapId], DailyQuestsManager.GetDailyQuestMissionInfo().carId, daily.twoWay, true);
+            Assert.InRange(Ride.gameTime, daily.stageStartingTime - 3f, daily.stageStartingTime);
+            Leave();
+
+            foreach (Global.PlayModeType mode in new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode })
+            {
+                Play.StartRide(mode);
+                bool twoWay = mode == Global.PlayModeType.two_line || mode == Global.PlayModeType.free_mode;
+                Started("Hawaii_Final", CarsData.instance.cars[PlayerPrefs.GetInt("car", 0)].name, twoWay, mode == Global.PlayModeType.time_challenge);
+                // the lives show in the modes a crash can end
+                Assert.Equal(twoWay, GameInterface.instance.heartBits.transform.parent.gameObject.activeSelf);
+                Assert.Equal(60f, Bike.gears[0].minVel);
+                Assert.Equal(220f, Bike.MaxSpeed);
+                Leave();
+            }
+
+            // a story stage from the map's pin and the stage panel's play button
+            Play.Do("tap MenuController.OpenStageSelect");
+            Play.Wait(1f);
+            Play.Do("touch Stage0");
+            Play.Wait(0.6f);
+            Play.Do("touch ButtonPlayStage");
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 60f), "the story stage did not start");
+            Assert.True(Global.isStoryMode);
+            Started("Hawaii_Final", CarsData.instance.cars[PlayerPrefs.GetInt("car", 0)].name, false, true);
+            Assert.InRange(Ride.gameTime, 55f, 60f);
+            Leave();
+        }
+
+        // ---- R2 ----
+
+        [Fact]
+        public void RoadBlocksPassedAreLaidAheadAndTheLanesFollowTheLineWidth()
+        {
+            Fresh.Run(Road);
+        }
+
+        static void Road()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            // the suburbs' line width (4.6) spreads the five lines: lane 0 on the left, lane 3 on the right
+            Assert.Equal(6.9f, Ride.tracks[0].GetCenter(), 3);
+            Assert.Equal(-2.3f, Ride.tracks[2].GetCenter(), 3);
+            // laid at the start: four blocks of 100 from x = 0; past two of their triggers, two more are sent ahead
+            Assert.True(SteerTo(FreeLane, () => BikeAt.x > 160f, 10f));
+            float[] laid = Object.FindObjectsOfType<RoadBlock>().Select(b => b.transform.position.x).ToArray();
+            float under = laid.Where(x => Mathf.Abs(x - BikeAt.x) <= 50f).Single();
+            for (int i = 1; i <= 3; i++)
+                Assert.Contains(laid, x => Mathf.Abs(x - (under + 100f * i)) < 0.01f);
+        }
+
+        // ---- R3 ----
+
+        [Fact]
+        public void TrafficSpawnsInAFreeLaneAheadChangesLanesAndIsRemovedBehindTheBike()
+        {
+            Fresh.Run(Traffic);
+        }
+
+        static void Traffic()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.two_line);
+            TrafficCar car = null;
+            float spawnedAhead = 0f;
+            Assert.True(SteerTo(FreeLane, () =>
+            {
+                car = Object.FindObjectsOfType<TrafficCar>().FirstOrDefault(c => c.backward);
+                if (car != null)
+                    spawnedAhead = car.transform.position.x - BikeAt.x;
+                return car != null;
+            }, 10f), "no oncoming car came");
+            // spawned 150 m on at least, in the middle of one of the oncoming lanes
+            Assert.True(spawnedAhead >= 1.33f * 150f - 1f, "spawned " + spawnedAhead + " ahead");
+            Assert.InRange(car.trackIndex, 0, 1);
+            Assert.Equal(Ride.tracks[car.trackIndex].GetCenter(), car.transform.position.z, 3);
+
+            // told to change lanes (as the police horn tells the car ahead), it moves to the other oncoming lane
+            int from = car.trackIndex;
+            car.TryChangeTrack();
+            Assert.True(SteerTo(FreeLane, () => car.trackIndex != from, 3f), "the car did not change lanes");
+            Assert.Equal(1 - from, car.trackIndex);
+            Assert.InRange(car.transform.position.z - Ride.tracks[car.trackIndex].GetCenter(), -0.5f, 0.5f);
+
+            // once the bike has passed it, it is gone
+            float lastX = 0f;
+            Assert.True(SteerTo(FreeLane, () =>
+            {
+                if (car == null)
+                    return true;
+                lastX = car.transform.position.x;
+                return false;
+            }, 10f), "the car was not removed");
+            Assert.True(lastX < BikeAt.x, "removed ahead of the bike");
+            Assert.Empty(Debug.Exceptions);
+        }
+
+        // ---- R4 ----
+
+        [Fact]
+        public void TiltSteersAndTheBrakeSlowsTheAutoAcceleratingBike()
+        {
+            Fresh.Run(TiltAndBrake);
+        }
+
+        static void TiltAndBrake()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            float z = BikeAt.z;
+            Tilt(-0.3f);
+            Play.Wait(0.5f);
+            Assert.True(BikeAt.z > z + 0.5f, "tilting left did not steer left");
+            z = BikeAt.z;
+            Tilt(0.3f);
+            Play.Wait(0.5f);
+            Assert.True(BikeAt.z < z - 0.5f, "tilting right did not steer right");
+            Tilt(0f);
+
+            // with no throttle to hold, the bike speeds up by itself; the brake slows it and lights the back
+            float speed = Bike.currentSpeed;
+            Play.Wait(0.5f);
+            Assert.True(Bike.currentSpeed > speed);
+            speed = Bike.currentSpeed;
+            Play.Do("hold brakeButton");
+            Play.Wait(0.5f);
+            Assert.True(Bike.currentSpeed < speed - 5f, "the brake did not slow the bike");
+            Assert.True(Bike.lightsBack.activeSelf);
+            Play.Do("release brakeButton");
+            speed = Bike.currentSpeed;
+            Play.Wait(0.5f);
+            Assert.True(Bike.currentSpeed > speed);
+            Assert.False(Bike.lightsBack.activeSelf);
+        }
+
+        [Fact]
+        public void ADragOnTheSwipeAreaSteersAndLettingGoStraightensUp()
+        {
+            Fresh.Run(Swipe);
+        }
+
+        static void Swipe()
+        {
+            Play.Boot();
+            // swipe steering, as the options saved it
+            PlayerPrefs.SetInt("steering", 2);
+            Play.StartRide(Global.PlayModeType.one_line);
+            GameObject swipe = GameInterface.instance.swipe;
+            Assert.True(swipe.activeSelf);
+            Assert.False(GameInterface.instance.leftArrow.activeSelf);
+
+            Camera camera = MultiTouchManager.instance.interfaceCamera;
+            // the upper part of the area, clear of the big brake button below it
+            Vector3 viewport = camera.WorldToViewportPoint(swipe.transform.position + new Vector3(0f, 50f, 0f));
+            Vector2 start = new Vector2(viewport.x * Screen.width, viewport.y * Screen.height);
+            Finger(start, TouchPhase.Began);
+            float z = BikeAt.z;
+            for (int i = 0; i < 10; i++)
+                Finger(new Vector2(start.x + 60f, start.y), TouchPhase.Moved);
+            Assert.True(Bike.turnValue > 0f);
+            Assert.True(BikeAt.z < z - 0.5f, "dragging right did not steer right");
+
+            // the finger lifts: the bike turns back to straight
+            Play.Wait(0.5f);
+            Assert.Equal(0f, Bike.turnValue);
+            z = BikeAt.z;
+            Play.Wait(0.3f);
+            Assert.Equal(z, BikeAt.z, 2);
+        }
+
+        static void Finger(Vector2 position, TouchPhase phase)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = position, phase = phase });
+            EngineHost.Step();
+        }
+
+        // ---- R5 ----
+
+        [Fact]
+        public void ANearMissOfAnOncomingCarScoresItsPointsWithAFloatingText()
+        {
+            Fresh.Run(NearMissPoints);
+        }
+
+        static void NearMissPoints()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.two_line);
+            TrafficCar car = FirstCarAhead(true);
+            float score = 0f, riding = 0f;
+            Assert.True(SteerTo(() => Beside(car), () =>
+            {
+                if (Bike.overTaked > 0 || Ride.gameOver)
+                    return true;
+                riding = Ride.score - score;
+                score = Ride.score;
+                return false;
+            }, 8f), "the car was never passed");
+            Assert.False(Ride.gameOver);
+            Assert.Equal(1, Bike.overTaked);
+            // an oncoming car's near miss: 400 points (the score table's over_take_o) on top of a frame's riding score
+            Assert.InRange(Ride.score - score - 400f, 0f, 1.5f * riding);
+            FloatingText text = Object.FindObjectsOfType<FloatingText>().Single();
+            Assert.Equal("pointsFloatingText(Clone)", text.name);
+            Assert.Equal("+ 400", text.textMesh.text);
+            // riding on the oncoming side over 100 km/h scores too, and the interface shows it
+            Assert.True(Ride.over100Time > 0f && Ride.oppositeDirectionTime > 0f);
+            Assert.Equal(((int)Ride.score).ToString(), GameInterface.instance.statTexts[1].text);
+        }
+
+        [Fact]
+        public void ANearMissInTheDailyRaceShowsItsCash()
+        {
+            Fresh.Run(NearMissCash);
+        }
+
+        static void NearMissCash()
+        {
+            Play.Boot();
+            Play.Do("touch DailyBonusButton0");
+            Play.Wait(1f);
+            Play.Do("tap DailyQuest.PlayDailyQuest");
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 60f), "the daily race did not start");
+            // on a two-way road, a car coming the other way; else one to catch up with
+            TrafficCar car = FirstCarAhead(Ride.tracks[0].backward);
+            Assert.True(SteerTo(() => Beside(car), () => Bike.overTaked > 0 || Ride.gameOver, 12f), "the car was never passed");
+            Assert.False(Ride.gameOver);
+            FloatingText text = Object.FindObjectsOfType<FloatingText>().Single();
+            Assert.Equal("cashFloatingText(Clone)", text.name);
+            Assert.Equal("+ " + Global.dailyReward, text.textMesh.text);
+            Assert.Equal(Global.dailyReward.ToString(), GameInterface.instance.statTexts[5].text);
+        }
+
+        // ---- R6 ----
+
+        [Fact]
+        public void SteeringIntoAnOncomingCarCostsALifeAndTheBikeRestartsBlinking()
+        {
+            Fresh.Run(LoseALife);
+        }
+
+        static void LoseALife()
+        {
+            Play.Boot();
+            // a bike with one extra life bought
+            CarsData.carsInfo[0].totalLives = 2;
+            CarsData.carsInfo[0].Save();
+            Play.StartRide(Global.PlayModeType.two_line);
+            Assert.Equal("2", GameInterface.instance.statTexts[6].text);
+            TrafficCar car = FirstCarAhead(true);
+            Assert.True(SteerTo(() => car == null ? BikeAt.z : car.transform.position.z, () => !Bike.isMoving, 8f), "the bike did not crash");
+            Assert.False(Ride.gameOver);
+            Assert.Equal(1, PlayerCarControl.Life_amount);
+            Assert.True(GameInterface.instance.heartBreaks.activeSelf);
+            Assert.Equal(ShakeCam.NoiseType.None, Bike.cameraHolder.GetComponent<ShakeCam>().type);
+
+            // three seconds on the bike is put back on the road, blinking and passing through traffic
+            Assert.True(Game.RunUntil(() => Bike.isMoving, 3.5f), "the bike was not put back");
+            Assert.Equal(0f, BikeAt.z);
+            Assert.Equal(Bike.gears[0].minVel, Bike.currentSpeed, 0);
+            Assert.True(Bike.carCollider.isTrigger);
+            Assert.Equal(ShakeCam.NoiseType.Dual, Bike.cameraHolder.GetComponent<ShakeCam>().type);
+            Play.Wait(2f);
+            Assert.False(Bike.carCollider.isTrigger);
+            Assert.Equal("1", GameInterface.instance.statTexts[6].text);
+        }
+
+        [Fact]
+        public void ACrashOnTheLastLifeEndsTheRideWithAShakeAndOffersARevive()
+        {
+            Fresh.Run(LastLife);
+        }
+
+        static void LastLife()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.two_line);
+            TrafficCar car = FirstCarAhead(true);
+            Transform camera = Ride.carCamera.transform;
+            Vector3 before = camera.localPosition;
+            Assert.True(SteerTo(() => car == null ? BikeAt.z : car.transform.position.z, () =>
+            {
+                if (Ride.gameOver)
+                    return true;
+                before = camera.localPosition;
+                return false;
+            }, 8f), "the bike did not crash");
+            Assert.NotNull(camera.GetComponent<Shake>());
+            Vector3 shaken = camera.localPosition;
+            EngineHost.Step();
+            Assert.NotEqual(shaken, camera.localPosition);
+            // the shake is over: the camera is back where it was, and the shake gone
+            Play.Wait(1f);
+            Assert.Null(camera.GetComponent<Shake>());
+            Assert.True(Vector3.Distance(before, camera.localPosition) < 0.0001f);
+            Assert.True(GameInterface.instance.reviveWindow.gameObject.activeSelf);
+        }
+
+        // ---- R10 ----
+
+        [Fact]
+        public void OneWheelRidesUntilTheBrakeThenCountsItsDistanceAndCoolsDown()
+        {
+            Fresh.Run(OneWheel);
+        }
+
+        static void OneWheel()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            // too slow: the touch does nothing
+            Assert.True(Bike.currentSpeed < 100f);
+            Play.Do("touch hornButton");
+            Assert.False(OneWheelDrivingButton.IsOnOneWheel);
+
+            Assert.True(SteerTo(FreeLane, () => Bike.currentSpeed > 105f, 5f));
+            Play.Do("touch hornButton");
+            Assert.True(OneWheelDrivingButton.IsOnOneWheel);
+            Assert.True(Bike._Animator.GetBool("Stand"));
+            float from = BikeAt.x;
+            SteerTo(FreeLane, () => false, 0.5f);
+
+            // braking puts the front wheel down; the distance on one wheel counts
+            Play.Do("hold brakeButton");
+            Assert.True(Game.RunUntil(() => !OneWheelDrivingButton.IsOnOneWheel, 1.5f), "braking did not end the one-wheel ride");
+            Play.Do("release brakeButton");
+            Assert.False(Bike._Animator.GetBool("Stand"));
+            Assert.InRange(OneWheelDrivingButton.s_DistanceTravelled, 0.9f * (BikeAt.x - from) / 1.33f - 30f, (BikeAt.x - from) / 1.33f);
+            Assert.True(OneWheelDrivingButton.s_SpeedingTime > 0f);
+            Assert.True(OneWheelDrivingButton.TotalMoney > 0);
+
+            // cooling down: a touch does nothing
+            Play.Wait(0.5f);
+            Play.Do("touch hornButton");
+            Assert.False(OneWheelDrivingButton.IsOnOneWheel);
+        }
+
+        // ---- R11 ----
+
+        [Fact]
+        public void EscapePausesTheRideAndResumeCountsThreeTwoOneThenRestartLoadsTheSameRoad()
+        {
+            Fresh.Run(PauseResumeRestart);
+        }
+
+        static void PauseResumeRestart()
+        {
+            // a player past the menu tutorial (while it runs, Escape in a ride does not pause)
+            PlayerPrefs.SetInt("MenuTutorialProgress", 2);
+            PlayerPrefs.Save();
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            Play.Do("key Escape");
+            GameInterface gi = GameInterface.instance;
+            Assert.True(gi.pauseWindow.activeSelf && Ride.isPaused);
+            Assert.False(gi.pauseButton.activeSelf);
+            float x = BikeAt.x;
+            Play.Wait(1f);
+            Assert.Equal(x, BikeAt.x);
+
+            Play.Do("touch resumeButton");
+            Assert.False(gi.pauseWindow.activeSelf);
+            Assert.True(gi.countingObjects[0].activeSelf && Ride.isPaused);
+            Play.Wait(0.55f);
+            Assert.True(gi.countingObjects[1].activeSelf && !gi.countingObjects[0].activeSelf);
+            Assert.True(Game.RunUntil(() => !Ride.isPaused, 1.1f), "the count did not end the pause");
+            Assert.True(gi.pauseButton.activeSelf);
+            Play.Wait(0.5f);
+            Assert.True(BikeAt.x > x + 10f);
+
+            // restart: back through the loader to the same location's road, a new ride
+            int races = Global.RacesPlayed;
+            Play.Do("touch pauseButton");
+            Play.Do("touch restartButton");
+            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "loader_scene", 5f));
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 30f), "the restarted ride did not start");
+            Assert.Equal("Hawaii_Final", EngineHost.ActiveSceneName);
+            Assert.Equal(races + 1, Global.RacesPlayed);
+        }
+
+        [Fact]
+        public void TheInRideOptionsSwitchToButtonsAndManualThrottle()
+        {
+            Fresh.Run(Options);
+        }
+
+        static void Options()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            GameInterface gi = GameInterface.instance;
+            Assert.False(gi.leftArrow.activeSelf || gi.throttleButton.gameObject.activeSelf);
+            Play.Do("touch pauseButton");
+            Play.Do("touch optionsButton");
+            Assert.True(gi.optionWindow.activeSelf);
+            Play.Do("touch ToggleSteering");
+            Play.Do("touch ToggleAcceleration");
+            Play.Do("touch backButton");
+            Assert.Equal(1, PlayerPrefs.GetInt("steering", 0));
+            Assert.Equal(1, PlayerPrefs.GetInt("acceleration", 0));
+            Assert.True(Game.RunUntil(() => !Ride.isPaused, 2f), "the ride did not resume");
+            Assert.True(gi.leftArrow.activeSelf && gi.rightArrow.activeSelf && gi.throttleButton.gameObject.activeSelf);
+
+            // manual throttle: the bike slows until the throttle is held
+            float speed = Bike.currentSpeed;
+            Play.Wait(0.5f);
+            Assert.True(Bike.currentSpeed < speed);
+            Play.Do("hold throttleButton");
+            speed = Bike.currentSpeed;
+            Play.Wait(0.5f);
+            Assert.True(Bike.currentSpeed > speed + 5f, "the throttle did not speed the bike up");
+
+            // the right arrow turns the bike right while held, and it straightens up when let go
+            float z = BikeAt.z;
+            Play.Do("hold rightArrow");
+            Play.Wait(0.3f);
+            Assert.True(Bike.turnValue > 0f && BikeAt.z < z - 0.5f, "the right arrow did not steer right");
+            Play.Do("release rightArrow");
+            Play.Wait(0.5f);
+            Assert.Equal(0f, Bike.turnValue);
+        }
+
+        // ---- R13 ----
+
+        [Fact]
+        public void TheEngineSoundGetsTheBikesRpmAndStopsWhilePaused()
+        {
+            Fresh.Run(EngineSound);
+        }
+
+        static void EngineSound()
+        {
+            Play.Boot();
+            // the effects volume, as the options slider saved it
+            PlayerPrefs.SetFloat("soundValue", 0.8f);
+            Play.StartRide(Global.PlayModeType.one_line);
+            Fabric.EventManager.EventState engine = Fabric.EventManager.Instance.Events["V8"];
+            Assert.True(engine.IsPlaying);
+            Assert.Equal(0.8f, engine.Volume);
+            // the rpm follows the bike's gear and speed
+            float rpm = engine.Parameters["rpm"];
+            Assert.True(Game.RunUntil(() => Bike.GetCurrentGear() > 1, 5f));
+            Assert.Equal(Bike.CurrentRPM, engine.Parameters["rpm"]);
+            Assert.NotEqual(rpm, engine.Parameters["rpm"]);
+            Assert.InRange(engine.Parameters["rpm"], 1000f, 5000f);
+
+            Play.Do("touch pauseButton");
+            Assert.False(engine.IsPlaying);
+            Play.Do("touch resumeButton");
+            Assert.True(Game.RunUntil(() => !Ride.isPaused, 2f));
+            Assert.True(engine.IsPlaying);
+
+            // the gameplay music plays, the menu's does not
+            AudioSource[] sources = SoundManager.instance.gameObject.GetComponents<AudioSource>();
+            Assert.Contains(sources, a => a.isPlaying && SoundManager.instance.gamePlayMusicAudioClips.Contains(a.clip));
+            Assert.DoesNotContain(sources, a => a.isPlaying && a.clip == SoundManager.instance.menuMusic);
+        }
+
+        // ---- R14 ----
+
+        [Fact]
+        public void AStagesWeatherLoadsItsSkyColourTextureMoonAndRain()
+        {
+            Fresh.Run(Weather);
+        }
+
+        static void Weather()
+        {
+            Play.Boot();
+            PlayerPrefs.SetInt("racesPlayed", 2);
+            PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+            // stage 8 unlocked: a night in the city, in the rain
+            PlayerPrefs.SetInt("stage7", 0);
+            Play.Do("tap MenuController.OpenStageSelect");
+            Play.Wait(1f);
+            Play.Do("touch Stage7");
+            Play.Wait(0.6f);
+            Play.Do("touch ButtonPlayStage");
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 60f), "the stage did not start");
+            Assert.Equal("Hawaii_night", EngineHost.ActiveSceneName);
+            Assert.Equal("night_city_sky_2", Ride.SkyRenderer.sharedMaterial.name);
+            AmplifyColorEffect colour = Ride.carCamera.GetComponent<AmplifyColorEffect>();
+            Assert.True(colour.enabled);
+            Assert.Equal("night_city_texture_2", colour.LutTexture.name);
+            Assert.NotNull(GameObject.Find("moon(Clone)"));
+            Assert.Null(GameObject.Find("sun_night_city(Clone)"));
+            WeatherController weather = Object.FindObjectOfType<WeatherController>();
+            Assert.True(weather.transform.Find("rain(Clone)").gameObject.activeSelf);
+            Assert.False(weather.transform.Find("snow(Clone)").gameObject.activeSelf);
+        }
+
+        static void Started(string scene, string bike, bool twoWay, bool timed)
+        {
+            Assert.Equal(scene, EngineHost.ActiveSceneName);
+            Assert.Equal(bike, Bike.carName);
+            // the rolling start has handed the bike over
+            Assert.False(Ride.startCar.activeSelf);
+            Assert.Null(Bike.transform.parent);
+            Assert.True(Bike.isMoving);
+            Assert.Equal(twoWay, Ride.tracks[0].backward && Ride.tracks[1].backward);
+            Assert.False(Ride.tracks[2].backward || Ride.tracks[3].backward);
+            Assert.Equal(timed, GameInterface.instance.timeText.gameObject.activeSelf);
+            float x = BikeAt.x;
+            Play.Wait(1f);
+            Assert.True(BikeAt.x > x + 20f && Ride.distanceTravelled > 10f, "the bike did not ride on");
+        }
+    }
+}
