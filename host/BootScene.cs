@@ -25,7 +25,10 @@ namespace Host
             carsData.cars = Enumerable.Range(0, bikes).Select(i => Bike(i == bikes - 1 ? "Police" : "Car" + (i + 1))).ToArray();
             Manager<InGameTSVManager>();
             Manager<ShopManager>();
-            Manager<SoundManager>();
+            // the scene's sound mix: every sound at its clip's own level, scaled by the music and sound settings
+            SoundManager sound = Manager<SoundManager>();
+            sound.menuVolume = sound.buttonVolume = sound.hornVolume = sound.collisionVolume = sound.crashVolume = sound.doubleHornVolume = sound.coinVolume =
+                sound.gamePlayVolume = sound.overtakeVolume = sound.sharpTurnVolume = sound.coin2Volume = sound.wheelSpinVolume = sound.crashLandingVolume = 1f;
             Manager<TimeManager>();
             Manager<Notifications>();
             RaterManager rater = Manager<RaterManager>();

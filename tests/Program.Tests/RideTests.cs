@@ -344,19 +344,25 @@ namespace Program.Tests
             CarsData.carsInfo[0].Save();
             Play.StartRide(Global.PlayModeType.two_line);
             Assert.Equal("2", GameInterface.instance.statTexts[6].text);
+            // riding, the camera holder shakes
+            Transform holder = Bike.cameraHolder;
+            Quaternion turned = holder.localRotation;
+            EngineHost.Step();
+            Assert.NotEqual(turned, holder.localRotation);
             TrafficCar car = FirstCarAhead(true);
             Assert.True(SteerTo(() => car == null ? BikeAt.z : car.transform.position.z, () => !Bike.isMoving, 8f), "the bike did not crash");
             Assert.False(Ride.gameOver);
             Assert.Equal(1, PlayerCarControl.Life_amount);
             Assert.True(GameInterface.instance.heartBreaks.activeSelf);
-            Assert.Equal(ShakeCam.NoiseType.None, Bike.cameraHolder.GetComponent<ShakeCam>().type);
+            Assert.Equal(ShakeCam.NoiseType.None, holder.GetComponent<ShakeCam>().type);
+            Assert.Equal(Quaternion.identity, holder.localRotation);
 
             // three seconds on the bike is put back on the road, blinking and passing through traffic
             Assert.True(Game.RunUntil(() => Bike.isMoving, 3.5f), "the bike was not put back");
             Assert.Equal(0f, BikeAt.z);
             Assert.Equal(Bike.gears[0].minVel, Bike.currentSpeed, 0);
             Assert.True(Bike.carCollider.isTrigger);
-            Assert.Equal(ShakeCam.NoiseType.Dual, Bike.cameraHolder.GetComponent<ShakeCam>().type);
+            Assert.Equal(ShakeCam.NoiseType.Dual, holder.GetComponent<ShakeCam>().type);
             Play.Wait(2f);
             Assert.False(Bike.carCollider.isTrigger);
             Assert.Equal("1", GameInterface.instance.statTexts[6].text);
@@ -391,6 +397,29 @@ namespace Program.Tests
             Assert.Null(camera.GetComponent<Shake>());
             Assert.True(Vector3.Distance(before, camera.localPosition) < 0.0001f);
             Assert.True(GameInterface.instance.reviveWindow.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void RidingIntoTheBarrierCrashesAndPutsTheBikeBackWithoutEndingAOneLineRide()
+        {
+            Fresh.Run(Barrier);
+        }
+
+        static void Barrier()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            // off the left side of the road, past the curb
+            Assert.True(SteerTo(() => 12f, () => !Bike.isMoving, 3f), "the bike did not hit the barrier");
+            Assert.InRange(BikeAt.z, 9.2f, 10f);
+            Assert.Equal(1, Ride.crashes);
+            Assert.False(Ride.gameOver);
+            Tilt(0f);
+            Assert.True(Game.RunUntil(() => Bike.isMoving, 3.5f), "the bike was not put back");
+            Assert.Equal(0f, BikeAt.z);
+            Play.Wait(0.5f);
+            Assert.Equal(1, Ride.crashes);
+            Assert.True(Bike.currentSpeed > Bike.gears[0].minVel);
         }
 
         // ---- R10 ----
@@ -520,16 +549,18 @@ namespace Program.Tests
         // ---- R13 ----
 
         [Fact]
-        public void TheEngineSoundGetsTheBikesRpmAndStopsWhilePaused()
+        public void TheEngineSoundGetsTheBikesRpmAndTheMusicAndEffectsTheirVolumes()
         {
             Fresh.Run(EngineSound);
         }
 
         static void EngineSound()
         {
-            Play.Boot();
-            // the effects volume, as the options slider saved it
+            // the music and sound volumes, as the options sliders saved them
+            PlayerPrefs.SetFloat("musicValue", 0.3f);
             PlayerPrefs.SetFloat("soundValue", 0.8f);
+            PlayerPrefs.Save();
+            Play.Boot();
             Play.StartRide(Global.PlayModeType.one_line);
             Fabric.EventManager.EventState engine = Fabric.EventManager.Instance.Events["V8"];
             Assert.True(engine.IsPlaying);
@@ -547,10 +578,14 @@ namespace Program.Tests
             Assert.True(Game.RunUntil(() => !Ride.isPaused, 2f));
             Assert.True(engine.IsPlaying);
 
-            // the gameplay music plays, the menu's does not
-            AudioSource[] sources = SoundManager.instance.gameObject.GetComponents<AudioSource>();
-            Assert.Contains(sources, a => a.isPlaying && SoundManager.instance.gamePlayMusicAudioClips.Contains(a.clip));
-            Assert.DoesNotContain(sources, a => a.isPlaying && a.clip == SoundManager.instance.menuMusic);
+            // the gameplay music plays at the music volume, the menu's does not; the effects at the sound volume
+            SoundManager sound = SoundManager.instance;
+            AudioSource[] sources = sound.gameObject.GetComponents<AudioSource>();
+            AudioSource music = sources.Single(a => sound.gamePlayMusicAudioClips.Contains(a.clip));
+            Assert.True(music.isPlaying);
+            Assert.Equal(0.3f * sound.gamePlayVolume, music.volume);
+            Assert.DoesNotContain(sources, a => a.isPlaying && a.clip == sound.menuMusic);
+            Assert.Equal(0.8f * sound.wheelSpinVolume, sources.Single(a => a.clip == sound.wheelSpinSound).volume);
         }
 
         // ---- R14 ----
