@@ -123,6 +123,22 @@ namespace Program.Tests
             Leave();
         }
 
+        static void Started(string scene, string bike, bool twoWay, bool timed)
+        {
+            Assert.Equal(scene, EngineHost.ActiveSceneName);
+            Assert.Equal(bike, Bike.carName);
+            // the rolling start has handed the bike over
+            Assert.False(Ride.startCar.activeSelf);
+            Assert.Null(Bike.transform.parent);
+            Assert.True(Bike.isMoving);
+            Assert.Equal(twoWay, Ride.tracks[0].backward && Ride.tracks[1].backward);
+            Assert.False(Ride.tracks[2].backward || Ride.tracks[3].backward);
+            Assert.Equal(timed, GameInterface.instance.timeText.gameObject.activeSelf);
+            float x = BikeAt.x;
+            Play.Wait(1f);
+            Assert.True(BikeAt.x > x + 20f && Ride.distanceTravelled > 10f, "the bike did not ride on");
+        }
+
         // ---- R2 ----
 
         [Fact]
@@ -619,22 +635,6 @@ namespace Program.Tests
             WeatherController weather = Object.FindObjectOfType<WeatherController>();
             Assert.True(weather.transform.Find("rain(Clone)").gameObject.activeSelf);
             Assert.False(weather.transform.Find("snow(Clone)").gameObject.activeSelf);
-        }
-
-        static void Started(string scene, string bike, bool twoWay, bool timed)
-        {
-            Assert.Equal(scene, EngineHost.ActiveSceneName);
-            Assert.Equal(bike, Bike.carName);
-            // the rolling start has handed the bike over
-            Assert.False(Ride.startCar.activeSelf);
-            Assert.Null(Bike.transform.parent);
-            Assert.True(Bike.isMoving);
-            Assert.Equal(twoWay, Ride.tracks[0].backward && Ride.tracks[1].backward);
-            Assert.False(Ride.tracks[2].backward || Ride.tracks[3].backward);
-            Assert.Equal(timed, GameInterface.instance.timeText.gameObject.activeSelf);
-            float x = BikeAt.x;
-            Play.Wait(1f);
-            Assert.True(BikeAt.x > x + 20f && Ride.distanceTravelled > 10f, "the bike did not ride on");
         }
     }
 }
