@@ -84,6 +84,7 @@ namespace UnityEngine
             HasQuit = false;
             Time.Reset();
             Input.Reset();
+            Random.Reset();
             Screen.Reset();
             Application.Reset();
             Resources.Reset();

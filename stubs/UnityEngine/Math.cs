@@ -298,6 +298,15 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random _rng = new System.Random();
+
+        /// <summary>
+        /// A new sequence on each start of the engine; the setting UNITY_RANDOM_SEED makes it the same every time.
+        /// </summary>
+        internal static void Reset()
+        {
+            int seed;
+            _rng = int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out seed) ? new System.Random(seed) : new System.Random();
+        }
         public static float value => (float)_rng.NextDouble();
         public static int Range(int min, int max) => min < max ? _rng.Next(min, max) : min;
         public static float Range(float min, float max) => min + (max - min) * value;

@@ -18,6 +18,8 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath ?? NewDataPath());
             Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", reachability);
             Environment.SetEnvironmentVariable("UNITY_LOG", "0");
+            // Traffic and draws come out the same on every run.
+            Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "1");
 
             AssemblyLoadContext context = new Context();
             try
