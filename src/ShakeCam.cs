@@ -17,7 +17,7 @@ public class ShakeCam : MonoBehaviour
 
     public Vector3 positionShakeRange;
 
-    public float speed = 100f;
+    private const float Speed = 100f;
 
     private Vector3 restPosition;
 
@@ -39,8 +39,8 @@ public class ShakeCam : MonoBehaviour
         }
 
         // Dual: position and rotation each follow their own noise.
-        Vector3 positionNoise = SmoothRandom.GetVector3(speed);
-        Vector3 rotationNoise = SmoothRandom.GetVector3(speed * 1.7f);
+        Vector3 positionNoise = SmoothRandom.GetVector3(Speed);
+        Vector3 rotationNoise = SmoothRandom.GetVector3(Speed * 1.7f);
         transform.localPosition = restPosition + Vector3.Scale(positionNoise, positionShakeRange);
         transform.localRotation = restRotation * Quaternion.Euler(Vector3.Scale(rotationNoise, rotationShakeRange));
     }
