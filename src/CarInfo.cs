@@ -146,9 +146,10 @@ public class CarInfo
             carInfo.lives = 0;
             carInfo.totalLives = 1;
             carInfo.extraTime = 0;
-            carInfo.nearMissBonus = InGameTSVManager.instance.GetCarNearMissScore(Array.IndexOf(CarsData.instance.cars, carData));
-            carInfo.speedingBonus = InGameTSVManager.instance.GetCarSpeedingScore(Array.IndexOf(CarsData.instance.cars, carData));
-            carInfo.wrongWayBonus = InGameTSVManager.instance.GetCarWrongWayScore(Array.IndexOf(CarsData.instance.cars, carData));
+            int carIndex = Array.IndexOf(CarsData.instance.cars, carData);
+            carInfo.nearMissBonus = InGameTSVManager.instance.GetCarNearMissScore(carIndex);
+            carInfo.speedingBonus = InGameTSVManager.instance.GetCarSpeedingScore(carIndex);
+            carInfo.wrongWayBonus = InGameTSVManager.instance.GetCarWrongWayScore(carIndex);
             carInfo.available = carData.price == 0;
             carInfo.displayDuration = 0;
             if (carInfo.colors.Length > 0)
