@@ -140,6 +140,9 @@ namespace Host
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("[" + EngineHost.ActiveSceneName + "]");
+            // The curved world's bend (not drawn), while a ride's camera is its pivot.
+            if (VacuumShaders.CurvedWorld.CurvedWorldBend.Pivot != null)
+                sb.AppendLine("road bend: " + VacuumShaders.CurvedWorld.CurvedWorldBend.Amount);
             foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null).OrderBy(g => g.name))
                 Print(root.transform, 0, sb);
             return sb.ToString().TrimEnd();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using VacuumShaders.CurvedWorld;
 
 public class CurveWorldManager : MonoBehaviour {
 
@@ -90,11 +91,14 @@ public class CurveWorldManager : MonoBehaviour {
 
 	public void SetPivotPoint(Transform trans)
 	{
+		CurvedWorldBend.Pivot = trans;
 	}
 
 
 	public void ResetBend()
 	{
+		StopAllCoroutines();
+		CurvedWorldBend.Amount = Vector3.zero;
 	}
 	
 	IEnumerator Curving()
@@ -199,7 +203,13 @@ public class CurveWorldManager : MonoBehaviour {
 	{
 		float amount = 20;
 		float _Time=0;
-		yield break;
+		Vector3 start = CurvedWorldBend.Amount;
+		while (_Time < amount)
+		{
+			_Time += Time.deltaTime * _CurveSpeedFactor;
+			CurvedWorldBend.Amount = Vector3.Lerp(start, _BendingVector, _Time / amount);
+			yield return null;
+		}
 		}
 
 	}

@@ -8,11 +8,13 @@ using UnityEngine;
 public static class GPSAndroid
 {
 
+	private const string PluginClassPath = MIVEFEN.Notifications.Internal.Common.ProjectPackageName + ".gps.GPSPlugin";
+
 	/// <summary>
 	/// Handle to the native Java class. Every call below is a static call on it by method name, so
 	/// these strings must match the Java side.
 	/// </summary>
-	private static AndroidJavaClass pluginClass;
+	private static AndroidJavaClass pluginClass = new AndroidJavaClass(PluginClassPath);
 
 	
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using VacuumShaders.CurvedWorld;
 
 public class GameInterface : MonoBehaviour {
     enum BonusType { over100, opposite, oneWheel, combo }

@@ -284,6 +284,10 @@ public class GarageController : MonoBehaviour
         {
             MenuController.instance.ShowBuyPopup(Translations.Get("buy_color"), colorButton.price, BuyColor, SelectLastColor);
         }
+        else
+        {
+            ShowBuyMoneyPopup(colorButton.price);
+        }
     }
 
     public void BuyColor()
@@ -340,6 +344,10 @@ public class GarageController : MonoBehaviour
             {
                 MenuController.instance.ShowBuyPopup(Translations.Get("popupTitle_confirmUpgradeSpeed"), speedUpgradePrice, UpgradeSpeed);
             }
+            else
+            {
+                ShowBuyMoneyPopup(speedUpgradePrice);
+            }
         }
     }
 
@@ -370,6 +378,10 @@ public class GarageController : MonoBehaviour
             {
                 MenuController.instance.ShowBuyPopup(Translations.Get("popupTitle_confirmUpgradeExtraTime"), extraTimePrice, UpgradeExtraTime, null, ShopManager.CurrencyType.hard);
             }
+            else
+            {
+                ShowBuyMoneyPopup(extraTimePrice, ShopManager.CurrencyType.hard);
+            }
         }
     }
 
@@ -399,6 +411,10 @@ public class GarageController : MonoBehaviour
             if (ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard) >= lifePrice)
             {
                 MenuController.instance.ShowBuyPopup(Translations.Get("popupTitle_confirmUpgradeExtraLife"), lifePrice, UpgradeLives, null, ShopManager.CurrencyType.hard);
+            }
+            else
+            {
+                ShowBuyMoneyPopup(lifePrice, ShopManager.CurrencyType.hard);
             }
         }
     }
@@ -621,6 +637,10 @@ public class GarageController : MonoBehaviour
         {
             MenuController.instance.ShowBuyPopup(Translations.Get("buy_decal"), CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].Price, BuyDecal, SelectLastDecal);
         }
+        else
+        {
+            ShowBuyMoneyPopup(CarsData.instance.cars[selectedCarIndex].decals[selectedDecalIndex].Price);
+        }
     }
 
     private void TryBuyingDecalAndColor()
@@ -653,6 +673,10 @@ public class GarageController : MonoBehaviour
         if (ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft) >= totalPrice)
         {
             MenuController.instance.ShowBuyPopup(text, totalPrice, BuyDecalAndColor, action);
+        }
+        else
+        {
+            ShowBuyMoneyPopup(totalPrice);
         }
     }
 
@@ -745,6 +769,10 @@ public class GarageController : MonoBehaviour
         {
             MenuController.instance.ShowBuyPopup(Translations.Get("popupTitle_buyBikeConfirm"), carPrice, BuyCar);
         }
+        else
+        {
+            ShowBuyMoneyPopup(carPrice);
+        }
     }
 
     private void TryBuyCarPremium()
@@ -759,6 +787,18 @@ public class GarageController : MonoBehaviour
         {
             MenuController.instance.ShowBuyPopup(Translations.Get("popupTitle_buyBikeConfirm"), carPremiumPrice, BuyCarPremium, null, ShopManager.CurrencyType.hard);
         }
+        else
+        {
+            ShowBuyMoneyPopup(carPremiumPrice, ShopManager.CurrencyType.hard);
+        }
+    }
+
+    /// <summary>
+    /// A buy the balance falls short of: the popup that offers the missing amount of the price's currency.
+    /// </summary>
+    private void ShowBuyMoneyPopup(int price, ShopManager.CurrencyType currency = ShopManager.CurrencyType.soft)
+    {
+        MenuController.instance.ShowBuyMoneyPopup(price - (int)ShopManager.instance.GetMoney(currency), currency);
     }
 
     private void BuyCar()

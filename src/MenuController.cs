@@ -5,6 +5,7 @@ using MIVEFEN.Ads;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
+using VacuumShaders.CurvedWorld;
 
 public class MenuController : MonoBehaviour
 {
@@ -648,6 +649,7 @@ public class MenuController : MonoBehaviour
             if (KIllSwitch.dailyUpdate)
             {
                 var dQ = DailyQuestsManager.GetDailyQuestMissionInfo();
+                Global.sceneType = (Global.SceneType)dQ.dailyQuestRaceInfo.stageMapId;
                 switch (dQ.dailyQuestRaceInfo.stageMapId)
                 {
                     case 0:

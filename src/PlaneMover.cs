@@ -1,4 +1,5 @@
 using UnityEngine;
+using VacuumShaders.CurvedWorld;
 
 public class PlaneMover : MonoBehaviour
 {

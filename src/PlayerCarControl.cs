@@ -1,4 +1,5 @@
 using UnityEngine;
+using VacuumShaders.CurvedWorld;
 using UnityEngine.UI;
 
 public class PlayerCarControl : CarController

@@ -167,6 +167,17 @@ public class ResultWindow : MonoBehaviour {
                     GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.TwoWay, (int)GameController.instance.score);
                 }
             }
+            else if (Global.playModeType == Global.PlayModeType.time_challenge)
+            {
+                if (GameController.instance.score > PlayerPrefs.GetInt("scoreTime", 0))
+                {
+                    PlayerPrefs.SetInt("scoreTime", (int)GameController.instance.score);
+                    highScore.SetActive(true);
+                }
+                if (GPSManager.instance.IsLoggedIn()) {
+                    GPSManager.instance.SetLeaderboard(GPSManager.LeaderboardType.Time, (int)GameController.instance.score);
+                }
+            }
         }
 
         try

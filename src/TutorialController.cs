@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using VacuumShaders.CurvedWorld;
 
 /// <summary>
 /// Step-by-step control tutorial driven from Update. hintIndex picks the step, and tutorialMode

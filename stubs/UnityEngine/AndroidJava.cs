@@ -1,6 +1,8 @@
 // Plain stand-in for the Unity engine (renders nothing): the Android Java bridge. It answers only the Java
 // classes the game names:
 //   java.util.Locale                  getDefault().getLanguage() → ISO-639-1 code of Application.systemLanguage
+//   <package>.gps.GPSPlugin           the share plugin: _share(message, link) keeps both (AndroidShares.Shared)
+//                                     and logs them: [GPSPlugin] share: message "…", link "…"
 //   com.unity3d.player.UnityPlayer    GetStatic("currentActivity"); the activity's moveTaskToBack ends the
 //                                     program (EngineHost.QuitRequested, Quit at the end of the frame)
 //   <package>.notifications.NotifPlugin   the notification plugin, keeping scheduled notifications in memory:
@@ -43,7 +45,7 @@ namespace UnityEngine
         internal readonly bool m_Missing;
         internal readonly object[] m_CtorArgs;
 
-        internal static void Reset() { AndroidNotifications.Reset(); }
+        internal static void Reset() { AndroidNotifications.Reset(); AndroidShares.Shared.Clear(); }
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -56,7 +58,7 @@ namespace UnityEngine
         static bool Known(string className)
         {
             return className == "java.util.Locale" || className == "com.unity3d.player.UnityPlayer"
-                || className == "android.app.Activity" || className.EndsWith(".notifications.NotifPlugin")
+                || className == "android.app.Activity" || className.EndsWith(".gps.GPSPlugin") || className.EndsWith(".notifications.NotifPlugin")
                 || className.EndsWith(".notifications.MyNotification") || className.EndsWith(".notifications.NotifChannel");
         }
 
@@ -90,6 +92,7 @@ namespace UnityEngine
                     if (!isStatic && method == "moveTaskToBack") { EngineHost.RequestQuit(); return true; }
                     break;
                 default:
+                    if (m_ClassName.EndsWith(".gps.GPSPlugin") && isStatic && method == "_share") { AndroidShares.Add((string)args[0], (string)args[1]); return null; }
                     if (m_ClassName.EndsWith(".notifications.NotifPlugin") && isStatic) return Notifications(method, args);
                     break;
             }
@@ -148,5 +151,17 @@ namespace UnityEngine
     public class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    /// <summary>Host-facing: the shares the share plugin was handed, oldest first.</summary>
+    public static class AndroidShares
+    {
+        public static readonly List<(string Message, string Link)> Shared = new List<(string Message, string Link)>();
+
+        internal static void Add(string message, string link)
+        {
+            Shared.Add((message, link));
+            Debug.Log("[GPSPlugin] share: message \"" + message + "\", link \"" + link + "\"");
+        }
     }
 }

@@ -104,7 +104,7 @@ namespace Program.Tests
         // ---- R8 results ----
 
         [Fact]
-        public void TheResultsRestartTheRideOrLeaveForTheGarageTheShopAndTheStageMap()
+        public void TheResultsShareTheScoreRestartTheRideOrLeaveForTheGarageTheShopAndTheStageMap()
         {
             Fresh.Run(ResultButtons);
         }
@@ -114,6 +114,10 @@ namespace Program.Tests
             Play.Boot();
             Play.StartRide(Global.PlayModeType.two_line);
             CrashAndSkip();
+            // the share plugin gets GameServices' message and link, both blank, once the counting ends
+            Play.Do("touch ShareScore");
+            Assert.True(Game.RunUntil(() => AndroidShares.Shared.Count > 0, 10f), "nothing was shared");
+            Assert.Equal(("", ""), AndroidShares.Shared.Single());
             int races = Global.RacesPlayed;
             GameController ride = GameController.instance;
             Play.Do("touch restartButton");
@@ -180,6 +184,32 @@ namespace Program.Tests
             Assert.False(Results().highScore.activeSelf);
             Assert.Equal(500f, PlayerPrefs.GetFloat("maxSpeed", 0f));
             Assert.Equal(1, PlayerPrefs.GetInt("crashesTotal"));
+        }
+
+        // M18: the time challenge's best, as the other modes' bests, shows on the mode pane.
+        [Fact]
+        public void ATimeChallengeRecordIsSavedAndShownOnTheModePane()
+        {
+            Fresh.Run(TimeChallengeRecord);
+        }
+
+        static void TimeChallengeRecord()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.time_challenge);
+            Assert.True(Game.RunUntil(() => GameInterface.instance.reviveWindow.gameObject.activeSelf, 120f), "the time did not run out");
+            Play.Do("touch skipButton");
+            int score = (int)GameController.instance.score;
+            Assert.True(score > 0);
+            Assert.Equal(score, PlayerPrefs.GetInt("scoreTime"));
+            Assert.True(Results().highScore.activeSelf);
+
+            Play.Do("touch Garage");
+            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "MainMenu" && MenuController.instance.paneMainMenu.activeSelf, 60f), "Garage did not reach the menu");
+            Play.Do("tap MenuController.OpenModeSelect");
+            Play.Do("tap MenuController.OpenFreeModeSelect");
+            Play.Wait(0.1f);
+            Assert.Equal(score.ToString(), MenuController.instance.paneFreeModeSelect.GetComponent<FreeModeController>().timeScoreText.text);
         }
 
         // ---- R9 tutorial ----

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
+using VacuumShaders.CurvedWorld;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -142,7 +143,7 @@ namespace Program.Tests
         // ---- R2 ----
 
         [Fact]
-        public void RoadBlocksPassedAreLaidAheadAndTheLanesFollowTheLineWidth()
+        public void RoadBlocksPassedAreLaidAheadTheLanesFollowTheLineWidthAndTheRoadBendsUntilARestart()
         {
             Fresh.Run(Road);
         }
@@ -151,6 +152,7 @@ namespace Program.Tests
         {
             Play.Boot();
             Play.StartRide(Global.PlayModeType.one_line);
+            Assert.Equal(Ride.carCamera.transform, CurvedWorldBend.Pivot);
             // the suburbs' line width (4.6) spreads the five lines: lane 0 on the left, lane 3 on the right
             Assert.Equal(6.9f, Ride.tracks[0].GetCenter(), 3);
             Assert.Equal(-2.3f, Ride.tracks[2].GetCenter(), 3);
@@ -160,6 +162,21 @@ namespace Program.Tests
             float under = laid.Where(x => Mathf.Abs(x - BikeAt.x) <= 50f).Single();
             for (int i = 1; i <= 3; i++)
                 Assert.Contains(laid, x => Mathf.Abs(x - (under + 100f * i)) < 0.01f);
+
+            // the road bends toward a bend drawn from the curved_world table, steadily, then a restart straightens it
+            Assert.True(SteerTo(FreeLane, () => CurvedWorldBend.Amount != Vector3.zero, 40f), "the road never bent");
+            Vector3 a = CurvedWorldBend.Amount;
+            SteerTo(FreeLane, () => false, 1f);
+            Vector3 b = CurvedWorldBend.Amount;
+            SteerTo(FreeLane, () => false, 1f);
+            Vector3 c = CurvedWorldBend.Amount;
+            Assert.True(b != a && Vector3.Distance(c - b, b - a) < 0.01f, "the bend did not move steadily");
+            Assert.InRange(Mathf.Max(Mathf.Abs(c.x), Mathf.Abs(c.y)), 0f, 3f);
+            Play.Do("touch pauseButton");
+            Play.Do("touch restartButton");
+            Assert.Equal(Vector3.zero, CurvedWorldBend.Amount);
+            Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 30f), "the restarted ride did not start");
+            Assert.Equal(Vector3.zero, CurvedWorldBend.Amount);
         }
 
         // ---- R3 ----
@@ -322,7 +339,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ANearMissInTheDailyRaceShowsItsCash()
+        public void ADailyRaceAfterANightRideRidesUnderItsOwnSkyAndShowsItsNearMissCashUndoubled()
         {
             Fresh.Run(NearMissCash);
         }
@@ -331,9 +348,15 @@ namespace Program.Tests
         {
             Play.Boot();
             Play.Do("touch DailyBonusButton0");
+            Play.StartRide(Global.PlayModeType.one_line, Global.SceneType.night_city);
+            Leave();
             Play.Wait(1f);
+            // the day's first race is drawn on the suburbs
             Play.Do("tap DailyQuest.PlayDailyQuest");
             Assert.True(Game.RunUntil(() => Ride != null && Ride.GameStarted, 60f), "the daily race did not start");
+            Assert.Equal("Hawaii_Final", EngineHost.ActiveSceneName);
+            Assert.StartsWith("suburbs_sky_", Ride.SkyRenderer.sharedMaterial.name);
+            Assert.Null(GameObject.Find("moon(Clone)"));
             // on a two-way road, a car coming the other way; else one to catch up with
             TrafficCar car = FirstCarAhead(Ride.tracks[0].backward);
             Assert.True(SteerTo(() => Beside(car), () => Bike.overTaked > 0 || Ride.gameOver, 12f), "the car was never passed");

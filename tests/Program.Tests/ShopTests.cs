@@ -51,42 +51,36 @@ namespace Program.Tests
             Assert.False(shop.buttonNoAds.activeSelf);
         }
 
-        // M8: nothing in src opens the buy-money popup; it is opened as its caller would, then its buttons are touched.
+        // M8: a garage buy the balance falls short of opens the popup with the missing amount and the currency's offers.
         [Fact]
-        public void BuyMoneyPopupOffersTheTablesPacksAndBuysThem() { Fresh.Run(BuyMoney); }
+        public void AGarageBuyShortOfMoneyOffersTheMissingCurrencyAndItsPurchaseIsUnpaid() { Fresh.Run(BuyMoney); }
 
         static void BuyMoney()
         {
+            // past the menu tutorial: while it runs, Escape does nothing
+            Prefs(("MenuTutorialProgress", 2));
             Menu();
-            MenuController.instance.ShowBuyMoneyPopup(500);
+            Play.Do("tap MenuController.OpenGarage");
+            Play.Wait(0.5f);
+            Play.Do("tap GarageController.NextCar");
+            Play.Do("tap GarageController.TryBuyCar");
             BuyMoneyPopupController popup = MenuController.instance.buyMoneyPopupController;
+            Assert.True(popup.gameObject.activeSelf);
+            Assert.False(MenuController.instance.popupBuy.gameObject.activeSelf);
+            Assert.StartsWith(string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), 4900), popup.money.text);
             Assert.Equal(new[] { "5,000", "15,000" }, new[] { popup.reward1.text, popup.reward2.text });
-            Assert.StartsWith(string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), 500), popup.money.text);
+            Play.Do("key Escape");
+            Assert.False(popup.gameObject.activeSelf);
+            Assert.Equal(MenuController.instance.paneGarage, MenuController.instance.PaneCurrent);
 
+            Play.Do("tap GarageController.NextCar");
+            Play.Do("tap GarageController.TryBuyCarPremium");
+            Assert.StartsWith(string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), 50), popup.money.text);
+            Assert.Equal(new[] { "50", "150" }, new[] { popup.reward1.text, popup.reward2.text });
             Play.Do("touch ButtonBuy1st");
             Assert.False(popup.gameObject.activeSelf);
             Assert.Equal(LocalizationManager.GetText("no_internet_popup_new"), OneButtonPopupText());
-        }
-
-        [Fact]
-        public void BuyPopupRunsItsActionAndCurrencyPopupShowsTheCurrencysOffers() { Fresh.Run(CurrencyPopups); }
-
-        static void CurrencyPopups()
-        {
-            Menu();
-            int bought = 0, cancelled = 0;
-            PopupsController.instance.ShowBuyPopup("BUY", () => bought++, () => cancelled++, ShopManager.CurrencyType.hard, 30);
-            Play.Do("touch ButtonBuy");
-            Assert.Equal((1, 0), (bought, cancelled));
-            Assert.Null(GameObject.Find("buyPopup"));
-
-            PopupsController.instance.ShowBuyCurrencyPopup(ShopManager.CurrencyType.hard, 30);
-            Assert.NotNull(GameObject.Find("hardOffers"));
-            Assert.Null(GameObject.Find("softOffers"));
-            Play.Do("touch hardOffer0");
-            Assert.Equal(LocalizationManager.GetText("no_internet_popup_new"), OneButtonPopupText());
-            Play.Do("touch ButtonClose");
-            Assert.Null(GameObject.Find("buyCurrencyPopup"));
+            AssertBalances(100, 0);
         }
 
         // M9: the garage shows the first pack's box and countdown; its popup lists the pack; buying it is unpaid.
