@@ -36,6 +36,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FirstSessionEntryAdFlagIsReadFromTheAdsDataOnline()
+        {
+            // the ads data's address, answered from a file on this machine
+            string served = Fresh.NewDataPath();
+            string file = Path.Combine(served, "raw.githubusercontent.com", "fentenix", "data", "master", "az.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{\"first_session_entry\":\"true\"}");
+            Fresh.Run(EntryFlagIsSet, null, Online, served);
+        }
+
+        static void EntryFlagIsSet()
+        {
+            Play.Boot();
+            Assert.True(AdsDataDownloader.entryFirst);
+        }
+
+        [Fact]
         public void ConfigTablesLoadFromResourcesAndAreCopiedToTheDataFolder()
         {
             Fresh.Run(ConfigTables);

@@ -9,14 +9,16 @@ namespace Program.Tests
     /// <summary>
     /// Runs a test body as a fresh start of the program: the game's assemblies are loaded anew, so every
     /// static of the game and the engine starts as it does when the app is launched; the saved data
-    /// (PlayerPrefs, tables copied to persistentDataPath) lives in the folder the test gives.
+    /// (PlayerPrefs, tables copied to persistentDataPath) lives in the folder the test gives; web requests are
+    /// answered from the files under the folder it serves, if any.
     /// </summary>
     public static class Fresh
     {
-        public static void Run(Action body, string dataPath = null, string reachability = null)
+        public static void Run(Action body, string dataPath = null, string reachability = null, string served = null)
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath ?? NewDataPath());
             Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", reachability);
+            Environment.SetEnvironmentVariable("UNITY_WWW_PATH", served);
             Environment.SetEnvironmentVariable("UNITY_LOG", "0");
             // Traffic and draws come out the same on every run.
             Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", "1");
