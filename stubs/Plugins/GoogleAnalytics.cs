@@ -1,6 +1,7 @@
 // A stand-in for the Google Analytics v4 plugin: the tracker's LogEvent and the hit-builder base class.
-// Nothing is sent anywhere: logged events are kept in a public list so that they can be seen.
+// Nothing is sent anywhere: logged events are kept in a public list and written to the console.
 using System.Collections.Generic;
+using UnityEngine;
 
 public class GoogleAnalyticsV4
 {
@@ -25,6 +26,7 @@ public class GoogleAnalyticsV4
 	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
 	{
 		Events.Add(new LoggedEvent { Category = eventCategory, Action = eventAction, Label = eventLabel, Value = value });
+		Debug.Log("[GoogleAnalyticsV4] LogEvent(" + eventCategory + ", " + eventAction + ", " + eventLabel + ", " + value + ")");
 	}
 }
 

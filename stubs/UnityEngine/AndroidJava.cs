@@ -3,7 +3,7 @@
 //   java.util.Locale                  getDefault().getLanguage() → ISO-639-1 code of Application.systemLanguage
 //   com.unity3d.player.UnityPlayer    GetStatic("currentActivity"); the activity's moveTaskToBack ends the
 //                                     program (EngineHost.QuitRequested, Quit at the end of the frame)
-//   <package>.notifications.NotifPlugin   the notification plugin, keeping scheduled notifications in memory:
+//   <package>.notifications.NotifPlugin   the notification plugin, keeping scheduled notifications in memory and logging each schedule or removal:
 //                                     _getCurrNum, _clear(id, bool), _clearAll(bool); any static call whose
 //                                     first argument is a notification object ("..._set...") stores it.
 // Any other class is missing, as on a device without it: an error is logged and calls return defaults.
@@ -104,21 +104,26 @@ namespace UnityEngine
                 case "_getCurrNum":
                     return AndroidNotifications.CurrentNumber;
                 case "_clear":
+                    LogNotification(method, args);
                     AndroidNotifications.Scheduled.RemoveAll(e => e.Id == (int)args[0]);
                     return null;
                 case "_clearAll":
+                    LogNotification(method, args);
                     AndroidNotifications.Scheduled.Clear();
                     return null;
             }
             if (args.Length > 0 && args[0] is AndroidJavaObject notif && notif.m_ClassName.EndsWith(".notifications.MyNotification"))
             {
                 int id = notif.m_CtorArgs.Length > 0 && notif.m_CtorArgs[0] is int i ? i : AndroidNotifications.CurrentNumber;
+                LogNotification(method, notif.m_CtorArgs);
                 AndroidNotifications.Add(id, method, notif.m_CtorArgs);
                 return null;
             }
             Debug.LogError("AndroidJavaException: java.lang.NoSuchMethodError: no static method " + method);
             return null;
         }
+
+        static void LogNotification(string method, object[] args) { Debug.Log("[NotifPlugin] " + method + "(" + string.Join(", ", args) + ")"); }
 
         static string IsoCode(SystemLanguage lang)
         {

@@ -1,5 +1,5 @@
 // Plain stand-in for the Unity engine (renders nothing, plays no sound): audio sources and clips hold their settings,
-// and a source counts as playing from Play until Stop, or until its clip's length (when known) has passed when it does not loop.
+// and a source counts as playing from Play until Stop, or, when it does not loop, until its clip's length has passed (a clip of no length at once).
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -30,7 +30,7 @@ namespace UnityEngine
             set { if (s_Started.TryGetValue(this, out StrongBox<float> b)) b.Value = Time.realtimeSinceStartup - value; }
         }
 
-        public bool isPlaying => s_Started.TryGetValue(this, out StrongBox<float> b) && (loop || clip == null || clip.length <= 0f || Time.realtimeSinceStartup - b.Value < clip.length);
+        public bool isPlaying => s_Started.TryGetValue(this, out StrongBox<float> b) && (loop || clip != null && Time.realtimeSinceStartup - b.Value < clip.length);
 
         public void Play() => s_Started.AddOrUpdate(this, new StrongBox<float>(Time.realtimeSinceStartup));
         public void Stop() => s_Started.Remove(this);

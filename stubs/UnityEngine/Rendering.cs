@@ -1,11 +1,10 @@
 // Plain stand-in for the Unity engine (renders nothing): renderers, materials, textures, sprites, fonts, text meshes,
 // cameras and the quality/system settings src reads. Values are held so that the game logic sees what it set;
-// cameras do their projection maths from their transform, and textures hold real pixels (PNG in and out).
+// cameras do their projection maths from their transform, and textures hold real pixels (PNG in and out through the BigGustave package).
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Runtime.CompilerServices;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -171,120 +170,37 @@ namespace UnityEngine
         }
         public void Apply() { }
 
+        // the PNG codec is the BigGustave package's; its rows run top to bottom
         public byte[] EncodeToPNG()
         {
-            byte[] raw = new byte[height * (width * 4 + 1)];
-            int k = 0;
-            for (int y = height - 1; y >= 0; y--)
-            {
-                raw[k++] = 0;
+            PngBuilder png = PngBuilder.Create(width, height, true);
+            for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
                 {
                     Color c = _pixels[y * width + x];
-                    raw[k++] = ToByte(c.r); raw[k++] = ToByte(c.g); raw[k++] = ToByte(c.b); raw[k++] = ToByte(c.a);
+                    png.SetPixel(new Pixel(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a), false), x, height - 1 - y);
                 }
-            }
-            MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] ihdr = new byte[13];
-            WriteBE(ihdr, 0, (uint)width); WriteBE(ihdr, 4, (uint)height);
-            ihdr[8] = 8; ihdr[9] = 6;
-            WriteChunk(png, "IHDR", ihdr);
-            MemoryStream z = new MemoryStream();
-            using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-            WriteChunk(png, "IDAT", z.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
+            return png.Save();
         }
 
-        // reads 8-bit, non-interlaced PNG (grey, grey+alpha, RGB, RGBA); other data leaves the texture as it was
+        // data that is no PNG leaves the texture as it was
         public bool LoadImage(byte[] data)
         {
-            try
-            {
-                if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80 || data[2] != 78 || data[3] != 71) return false;
-                int pos = 8, w = 0, h = 0, colorType = 0, bitDepth = 0, interlace = 0;
-                MemoryStream idat = new MemoryStream();
-                while (pos + 8 <= data.Length)
-                {
-                    int len = (int)ReadBE(data, pos);
-                    string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-                    int body = pos + 8;
-                    if (type == "IHDR")
-                    {
-                        w = (int)ReadBE(data, body); h = (int)ReadBE(data, body + 4);
-                        bitDepth = data[body + 8]; colorType = data[body + 9]; interlace = data[body + 12];
-                    }
-                    else if (type == "IDAT") idat.Write(data, body, len);
-                    else if (type == "IEND") break;
-                    pos = body + len + 4;
-                }
-                int channels = colorType == 0 ? 1 : colorType == 2 ? 3 : colorType == 4 ? 2 : colorType == 6 ? 4 : 0;
-                if (w <= 0 || h <= 0 || bitDepth != 8 || channels == 0 || interlace != 0) return false;
-                idat.Position = 0;
-                MemoryStream rawStream = new MemoryStream();
-                using (ZLibStream zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(rawStream);
-                byte[] raw = rawStream.ToArray();
-                int stride = w * channels;
-                if (raw.Length < h * (stride + 1)) return false;
-                byte[] prev = new byte[stride], cur = new byte[stride];
-                Color[] pixels = new Color[w * h];
-                for (int row = 0; row < h; row++)
-                {
-                    int filter = raw[row * (stride + 1)];
-                    Array.Copy(raw, row * (stride + 1) + 1, cur, 0, stride);
-                    for (int i = 0; i < stride; i++)
-                    {
-                        int a = i >= channels ? cur[i - channels] : 0, b = prev[i], c = i >= channels ? prev[i - channels] : 0;
-                        int add = filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2 : filter == 4 ? Paeth(a, b, c) : 0;
-                        cur[i] = (byte)(cur[i] + add);
-                    }
-                    int y = h - 1 - row;
-                    for (int x = 0; x < w; x++)
-                    {
-                        int o = x * channels;
-                        Color col = channels == 1 ? new Color(cur[o] / 255f, cur[o] / 255f, cur[o] / 255f, 1f)
-                            : channels == 2 ? new Color(cur[o] / 255f, cur[o] / 255f, cur[o] / 255f, cur[o + 1] / 255f)
-                            : channels == 3 ? new Color(cur[o] / 255f, cur[o + 1] / 255f, cur[o + 2] / 255f, 1f)
-                            : new Color(cur[o] / 255f, cur[o + 1] / 255f, cur[o + 2] / 255f, cur[o + 3] / 255f);
-                        pixels[y * w + x] = col;
-                    }
-                    byte[] t = prev; prev = cur; cur = t;
-                }
-                width = w; height = h; _pixels = pixels;
-                return true;
-            }
+            Png png;
+            try { png = Png.Open(data); }
             catch (Exception) { return false; }
+            Color[] pixels = new Color[png.Width * png.Height];
+            for (int y = 0; y < png.Height; y++)
+                for (int x = 0; x < png.Width; x++)
+                {
+                    Pixel p = png.GetPixel(x, png.Height - 1 - y);
+                    pixels[y * png.Width + x] = new Color(p.R / 255f, p.G / 255f, p.B / 255f, p.A / 255f);
+                }
+            width = png.Width; height = png.Height; _pixels = pixels;
+            return true;
         }
 
-        static int Paeth(int a, int b, int c)
-        {
-            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
-        }
         static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-        static void WriteBE(byte[] b, int o, uint v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
-        static uint ReadBE(byte[] b, int o) => (uint)(b[o] << 24 | b[o + 1] << 16 | b[o + 2] << 8 | b[o + 3]);
-        static void WriteChunk(Stream s, string type, byte[] body)
-        {
-            byte[] head = new byte[8];
-            WriteBE(head, 0, (uint)body.Length);
-            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
-            s.Write(head, 0, 8);
-            s.Write(body, 0, body.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8; i++) crc = Crc(crc, head[i]);
-            foreach (byte b in body) crc = Crc(crc, b);
-            byte[] tail = new byte[4];
-            WriteBE(tail, 0, crc ^ 0xFFFFFFFF);
-            s.Write(tail, 0, 4);
-        }
-        static uint Crc(uint crc, byte b)
-        {
-            crc ^= b;
-            for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-            return crc;
-        }
     }
 
     public class Sprite : Object

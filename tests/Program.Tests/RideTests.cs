@@ -602,6 +602,18 @@ namespace Program.Tests
             Assert.Equal(0.3f * sound.gamePlayVolume, music.volume);
             Assert.DoesNotContain(sources, a => a.isPlaying && a.clip == sound.menuMusic);
             Assert.Equal(0.8f * sound.wheelSpinVolume, sources.Single(a => a.clip == sound.wheelSpinSound).volume);
+
+            // each sharp turn at speed sounds the next of its sounds, once the last one has ended
+            AudioSource sharpTurn = sources.Single(a => a.clip == sound.sharpTurnSounds[0]);
+            Assert.True(Game.RunUntil(() => Bike.currentSpeed > 100f, 10f));
+            foreach (float x in new[] { 1f, -1f })
+            {
+                Tilt(x);
+                Play.Wait(0.2f);
+                Tilt(0f);
+                Play.Wait(0.3f);
+            }
+            Assert.Equal(sound.sharpTurnSounds[1], sharpTurn.clip);
         }
 
         // ---- R14 ----
