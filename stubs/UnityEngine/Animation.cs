@@ -60,7 +60,6 @@ namespace UnityEngine
         public float GetFloat(string name) => P.floats.TryGetValue(name, out float f) ? f : 0f;
         public void SetTrigger(string name) => P.bools[name] = true;   // a trigger reads back as a set bool
         public void SetLayerWeight(int layerIndex, float weight) => P.layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => P.layerWeights.TryGetValue(layerIndex, out float w) ? w : (layerIndex == 0 ? 1f : 0f);
         // no state machine here: starting a state changes nothing that can be read back
         public void Play(string stateName) { }
     }

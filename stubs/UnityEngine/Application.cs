@@ -4,9 +4,8 @@
 //   UNITY_SYSTEM_LANGUAGE        a SystemLanguage name (default English)
 //   UNITY_INTERNET_REACHABILITY  NotReachable (default) | ReachableViaCarrierDataNetwork | ReachableViaLocalAreaNetwork
 //   UNITY_SCREEN_WIDTH / UNITY_SCREEN_HEIGHT   Screen size (default 1920 x 1080) until Screen.SetResolution
-// Host-facing: Application.LastOpenedUrl / OpenedUrls (what OpenURL was given).
+// Host-facing: Application.LastOpenedUrl (what OpenURL was given last).
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -22,10 +21,8 @@ namespace UnityEngine
     {
         /// <summary>Host-facing: the last URL given to OpenURL, or null.</summary>
         public static string LastOpenedUrl { get; private set; }
-        /// <summary>Host-facing: every URL given to OpenURL since the last reset.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
 
-        internal static void Reset() { LastOpenedUrl = null; OpenedUrls.Clear(); }
+        internal static void Reset() { LastOpenedUrl = null; }
 
         public static string persistentDataPath
         {
@@ -67,7 +64,6 @@ namespace UnityEngine
         {
             Debug.Log("OpenURL: " + url);
             LastOpenedUrl = url;
-            OpenedUrls.Add(url);
         }
     }
 

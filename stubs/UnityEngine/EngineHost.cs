@@ -14,7 +14,6 @@
 //                                    (a scene object is taken out of the scene silently);
 //   RegisterPrefab(path, build)      same, with every GameObject made inside build() an asset from the start
 //                                    (no Awake ever runs on it); returns the prefab.
-//   RegisterAsset(path, obj)         any other asset (AudioClip, Material, ...) for Resources.Load(path).
 //   LoadFirstScene(name)             loads a registered scene at once (outside a frame).
 //   StepSeconds                      the frame step in seconds (default 1/30); Time.deltaTime = StepSeconds * timeScale.
 //   Step(), RunFrames(n), RunSeconds(s)   run frames (RunFrames/RunSeconds stop once HasQuit).
@@ -25,7 +24,7 @@
 //   QuitRequested / HasQuit          the game asked to end (moveTaskToBack on the Android activity): Quit() runs at
 //                                    the end of that frame.
 //   ActiveSceneName                  name of the loaded scene.
-//   Debug.Errors / Debug.Exceptions / Debug.Warnings   what was logged (see Debug.cs).
+//   Debug.Exceptions                 the exceptions logged (see Debug.cs).
 //
 // One frame: Start (for new behaviours) → fixed steps (FixedUpdate, physics trigger/collision messages,
 // WaitForFixedUpdate coroutines) → mouse messages → Start → Update → coroutines (null, WaitForSeconds,
@@ -119,8 +118,6 @@ namespace UnityEngine
             RegisterPrefab(resourcePath, go);
             return go;
         }
-
-        public static void RegisterAsset(string resourcePath, Object asset) { Resources.Register(resourcePath, asset); }
 
         public static void LoadFirstScene(string name)
         {

@@ -4,12 +4,10 @@
 // Host-facing setters (static on Input):
 //   SetTouches(params Touch[])      the touches of the next frame only (Touch has settable position/fingerId/phase)
 //   PressKey(KeyCode | string)      the key goes down for the next frame (GetKeyDown true in that frame)
-//   SetMouse(Vector3 position, bool buttonDown)   mouse state from the next frame on (kept until changed)
 //   SetAcceleration(Vector3)        Input.acceleration
 //   SetGyroGravity(Vector3)         Input.gyro.gravity
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -34,8 +32,6 @@ namespace UnityEngine
         static Touch[] s_NextTouches;
         static readonly HashSet<string> s_Down = new HashSet<string>();
         static readonly HashSet<string> s_NextPress = new HashSet<string>();
-        static Vector3? s_SetMouse;
-        static bool s_SetMouseDown;
         static Vector3 s_Mouse;
         static bool s_MouseDown, s_MouseWasDown;
         static Vector3 s_Acceleration = new Vector3(0f, 0f, -1f);
@@ -48,8 +44,6 @@ namespace UnityEngine
             s_Touches = new Touch[0];
             s_NextTouches = null;
             s_Down.Clear(); s_NextPress.Clear();
-            s_SetMouse = null;
-            s_SetMouseDown = false;
             s_Mouse = Vector3.zero;
             s_MouseDown = s_MouseWasDown = false;
             s_Acceleration = new Vector3(0f, 0f, -1f);
@@ -66,7 +60,6 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches) { s_NextTouches = touches ?? new Touch[0]; }
         public static void PressKey(KeyCode key) { s_NextPress.Add(Key(key)); }
         public static void PressKey(string key) { s_NextPress.Add(Key(key)); }
-        public static void SetMouse(Vector3 position, bool buttonDown) { s_SetMouse = position; s_SetMouseDown = buttonDown; }
         public static void SetAcceleration(Vector3 acceleration) { s_Acceleration = acceleration; }
         public static void SetGyroGravity(Vector3 gravity) { s_Gravity = gravity; }
 
@@ -84,11 +77,6 @@ namespace UnityEngine
             {
                 s_Mouse = s_Touches[0].position;
                 s_MouseDown = s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled;
-            }
-            else if (s_SetMouse.HasValue)
-            {
-                s_Mouse = s_SetMouse.Value;
-                s_MouseDown = s_SetMouseDown;
             }
             else s_MouseDown = false;
         }
@@ -119,11 +107,7 @@ namespace UnityEngine
             Camera main = Camera.main;
             foreach (Camera c in Object.FindObjectsOfType<Camera>())
                 if (c.enabled && c != main) cams.Add(c);
-            PropertyInfo depthProp = typeof(Camera).GetProperty("depth");
-            FieldInfo depthField = typeof(Camera).GetField("depth");
             if (main != null) cams.Add(main);
-            if (depthProp != null || depthField != null)
-                cams.Sort((a, b) => Depth(b, depthProp, depthField).CompareTo(Depth(a, depthProp, depthField)));
             foreach (Camera cam in cams)
             {
                 RaycastHit hit;
@@ -131,12 +115,6 @@ namespace UnityEngine
                     return hit.collider.gameObject;
             }
             return null;
-        }
-
-        static float Depth(Camera c, PropertyInfo p, FieldInfo f)
-        {
-            object v = p != null ? p.GetValue(c) : f.GetValue(c);
-            return Convert.ToSingle(v);
         }
 
         // ---- the game's side ----

@@ -132,11 +132,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => _floats[Shader.PropertyToID(name)] = value;
         public float GetFloat(string name) => _floats.TryGetValue(Shader.PropertyToID(name), out float f) ? f : 0f;
         public void SetTexture(string name, Texture value) => _textures[Shader.PropertyToID(name)] = value;
-        public Texture GetTexture(string name) => _textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
         public void SetTextureOffset(string name, Vector2 value) => _offsets[Shader.PropertyToID(name)] = value;
         public Vector2 GetTextureOffset(string name) => _offsets.TryGetValue(Shader.PropertyToID(name), out Vector2 v) ? v : Vector2.zero;
         public void SetMatrix(string name, Matrix4x4 value) => _matrices[Shader.PropertyToID(name)] = value;
-        public Matrix4x4 GetMatrix(string name) => _matrices.TryGetValue(Shader.PropertyToID(name), out Matrix4x4 m) ? m : Matrix4x4.identity;
     }
 
     public class Texture : Object

@@ -3,8 +3,7 @@
 //   - a TextAsset from a file <path>.<ext> (.txt .json .xml .bytes .tsv .csv ...);
 //   - a ScriptableObject subclass from <path>.json or <path>.asset holding JSON of its serialized fields
 //     (an engine object field may name a resource path as a string);
-//   - a GameObject (or a component of it) from a prefab the host registered (EngineHost.RegisterPrefab),
-//     any asset the host registered (EngineHost.RegisterAsset);
+//   - a GameObject (or a component of it) from a prefab the host registered (EngineHost.RegisterPrefab);
 //   - otherwise a GameObject, AudioClip, Material, Texture, Sprite, Font, ... is a blank placeholder named
 //     after the last part of the path, so missing art never blocks; TextAsset and ScriptableObject are null
 //     when no file exists, as in the engine. Loaded assets are cached per path and type.

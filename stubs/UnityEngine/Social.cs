@@ -1,7 +1,6 @@
 // Plain stand-in for the Unity engine (renders nothing): the Social API on the engine's local platform.
 // Authenticate succeeds at once; reported scores (best per board) and achievement progress are kept in
-// memory. Host-facing: UnityEngine.SocialPlatforms.Local.Scores / .Achievements / .AchievementsUIShown,
-// and Local.AddUser(id, name) for other players that LoadUsers may return.
+// memory. Host-facing: UnityEngine.SocialPlatforms.Local.Scores / .Achievements / .AchievementsUIShown.
 // LoadScores gives a board's scores back, ranked (only the local user reports here: one row at most).
 using System;
 using System.Collections.Generic;
@@ -44,7 +43,6 @@ namespace UnityEngine.SocialPlatforms
     public sealed class Local : ISocialPlatform
     {
         readonly LocalUser m_LocalUser = new LocalUser();
-        static readonly List<UserProfile> s_Users = new List<UserProfile>();
 
         /// <summary>Host-facing: best score reported per leaderboard id.</summary>
         public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
@@ -53,14 +51,10 @@ namespace UnityEngine.SocialPlatforms
         /// <summary>Host-facing: how many times ShowAchievementsUI was called.</summary>
         public static int AchievementsUIShown { get; private set; }
 
-        /// <summary>Host-facing: another player known to the platform (for LoadUsers).</summary>
-        public static void AddUser(string id, string userName) { s_Users.Add(new UserProfile(userName, id)); }
-
         internal static void Reset()
         {
             Scores.Clear();
             Achievements.Clear();
-            s_Users.Clear();
             AchievementsUIShown = 0;
         }
 
@@ -77,11 +71,7 @@ namespace UnityEngine.SocialPlatforms
         {
             List<IUserProfile> found = new List<IUserProfile>();
             foreach (string id in userIDs)
-            {
-                if (m_LocalUser.authenticated && id == m_LocalUser.id) { found.Add(m_LocalUser); continue; }
-                UserProfile u = s_Users.Find(x => x.id == id);
-                if (u != null) found.Add(u);
-            }
+                if (m_LocalUser.authenticated && id == m_LocalUser.id) found.Add(m_LocalUser);
             if (callback != null) callback(found.ToArray());
         }
 
