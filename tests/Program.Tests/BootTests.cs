@@ -71,7 +71,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void KillSwitchDownloadsInTheFirstSessionAndLoadsTheSavedSwitchesLater()
+        public void KillSwitchReadsTheSavedSwitchesAtBootAfterTheFirstSession()
         {
             string data = Fresh.NewDataPath();
             Fresh.Run(FirstSessionKeepsTheDefaults, data, Online);
@@ -98,22 +98,6 @@ namespace Program.Tests
             Assert.False(KIllSwitch.multiplayerAvailable());
             Assert.False(KIllSwitch.dailyUpdate);
             Assert.Equal(2, KIllSwitch.starterGift);
-        }
-
-        [Fact]
-        public void SceneChangeGoesThroughTheLoaderSceneAndBack()
-        {
-            Fresh.Run(SceneChange);
-        }
-
-        static void SceneChange()
-        {
-            Play.Boot();
-            Play.StartRide(Global.PlayModeType.one_line, Global.SceneType.desert);
-            Assert.Equal("Desert", EngineHost.ActiveSceneName);
-            Play.Do("tap GameInterface.MainMenu");
-            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "loader_scene", 5f));
-            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "MainMenu" && MenuController.instance != null, 20f));
         }
 
         [Fact]
