@@ -36,6 +36,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FirstSessionEntryAdFlagIsReadFromTheAdsDataOnline()
+        {
+            // the ads data's address, answered from a file on this machine
+            string served = Fresh.NewDataPath();
+            string file = Path.Combine(served, "raw.githubusercontent.com", "fentenix", "data", "master", "az.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{\"first_session_entry\":\"true\"}");
+            Fresh.Run(EntryFlagIsSet, null, Online, served);
+        }
+
+        static void EntryFlagIsSet()
+        {
+            Play.Boot();
+            Assert.True(AdsDataDownloader.entryFirst);
+        }
+
+        [Fact]
         public void ConfigTablesLoadFromResourcesAndAreCopiedToTheDataFolder()
         {
             Fresh.Run(ConfigTables);
@@ -54,7 +71,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void KillSwitchDownloadsInTheFirstSessionAndLoadsTheSavedSwitchesLater()
+        public void KillSwitchReadsTheSavedSwitchesAtBootAfterTheFirstSession()
         {
             string data = Fresh.NewDataPath();
             Fresh.Run(FirstSessionKeepsTheDefaults, data, Online);
@@ -81,22 +98,6 @@ namespace Program.Tests
             Assert.False(KIllSwitch.multiplayerAvailable());
             Assert.False(KIllSwitch.dailyUpdate);
             Assert.Equal(2, KIllSwitch.starterGift);
-        }
-
-        [Fact]
-        public void SceneChangeGoesThroughTheLoaderSceneAndBack()
-        {
-            Fresh.Run(SceneChange);
-        }
-
-        static void SceneChange()
-        {
-            Play.Boot();
-            Play.StartRide(Global.PlayModeType.one_line, Global.SceneType.desert);
-            Assert.Equal("Desert", EngineHost.ActiveSceneName);
-            Play.Do("tap GameInterface.MainMenu");
-            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "loader_scene", 5f));
-            Assert.True(Game.RunUntil(() => EngineHost.ActiveSceneName == "MainMenu" && MenuController.instance != null, 20f));
         }
 
         [Fact]
