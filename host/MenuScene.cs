@@ -3,8 +3,8 @@
 // menu code reads. Panes and popups start as MenuController expects (closed until it opens them).
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
+using static Host.Build;
 
 namespace Host
 {
@@ -458,30 +458,6 @@ namespace Host
         static Sprite[] Sprites(int count)
         {
             return Enumerable.Range(0, count).Select(i => new Sprite { name = "sprite" + i }).ToArray();
-        }
-
-        static FieldInfo Member(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                    return f;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        /// <summary>
-        /// A serialized field as the scene file sets it, private ones too.
-        /// </summary>
-        static void Set(object target, string field, object value)
-        {
-            Member(target, field).SetValue(target, value);
-        }
-
-        static object Get(object target, string field)
-        {
-            return Member(target, field).GetValue(target);
         }
     }
 }

@@ -5,6 +5,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using static Host.Build;
 
 namespace Host
 {
@@ -434,17 +435,6 @@ namespace Host
             foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true))
                 if (renderer.sharedMaterials.Length == 0)
                     renderer.sharedMaterial = new Material((Shader)null) { name = renderer.name };
-        }
-
-        /// <summary>
-        /// A serialized private field, as the scene file sets it.
-        /// </summary>
-        static void Set(object target, string field, object value)
-        {
-            System.Reflection.FieldInfo info = null;
-            for (Type t = target.GetType(); info == null && t != null; t = t.BaseType)
-                info = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-            info.SetValue(target, value);
         }
     }
 }
