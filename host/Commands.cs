@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -13,7 +14,7 @@ namespace Host
     public static class Commands
     {
         public const string Help =
-            "tap Component.Method | touch Name | hold Name | release Name | key KeyName | tilt X | net on|off | app pause|resume | " +
+            "tap Component.Method | touch Name | hold Name | release Name | drag Name DX DY | key KeyName | tilt X | net on|off | app pause|resume | " +
             "run N (frames) | wait S (seconds) | scene Name | screen | prefs | quit";
 
         /// <summary>
@@ -36,6 +37,8 @@ namespace Host
                     return Touch(arg, true, false);
                 case "release":
                     return Touch(arg, false, true);
+                case "drag":
+                    return Drag(arg);
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
                     EngineHost.Step();
@@ -105,32 +108,138 @@ namespace Host
         }
 
         /// <summary>
-        /// A finger on the named object: its Touchable or Multitouchable gets the touch messages.
+        /// A finger on the named object: its Touchable or Multitouchable gets the touch messages in the next frame.
         /// </summary>
         public static string Touch(string name, bool down, bool up)
         {
-            GameObject go = Object.FindObjectsOfType<MonoBehaviour>()
-                .Where(b => b is Touchable || b is Multitouchable)
-                .Select(b => b.gameObject)
-                .FirstOrDefault(g => g.name == name);
+            GameObject go = Touched(name);
             if (go == null)
                 return "no active touchable " + name;
-            Vector3 position = go.transform.position;
+            Vector2 at = Fingers.ContainsKey(go) ? Fingers[go] : OnScreen(go);
+            InFrames(go, () =>
+            {
+                if (down) Finger(go, TouchPhase.Began, at);
+                if (up) Finger(go, TouchPhase.Ended, at);
+            });
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// A finger on the named object moves DX, DY screen pixels over a few frames: its touch handlers get the
+        /// drag, its uGUI drag handlers their event data. A finger held there stays down, else it goes down
+        /// before and up after.
+        /// </summary>
+        public static string Drag(string arg)
+        {
+            string[] words = arg.Split(' ');
+            GameObject go = Touched(words[0]);
+            if (go == null)
+                return "no active touchable " + words[0];
+            Vector2 step = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)) * (1f / DragFrames);
+            bool held = Fingers.ContainsKey(go);
+            Vector2 at = held ? Fingers[go] : OnScreen(go);
+            List<Action> frames = new List<Action>();
+            if (!held)
+                frames.Add(() => Finger(go, TouchPhase.Began, at));
+            for (int i = 1; i <= DragFrames; i++)
+            {
+                Vector2 to = new Vector2(at.x + step.x * i, at.y + step.y * i);
+                frames.Add(() => Finger(go, TouchPhase.Moved, to, step));
+            }
+            if (!held)
+                frames.Add(() => Finger(go, TouchPhase.Ended, at));
+            InFrames(go, frames.ToArray());
+            return string.Empty;
+        }
+
+        const int DragFrames = 5;
+
+        /// <summary>
+        /// Where each finger that is down rests on the screen, by the object it touches.
+        /// </summary>
+        static readonly Dictionary<GameObject, Vector2> Fingers = new Dictionary<GameObject, Vector2>();
+
+        static readonly HashSet<GameObject> Dragged = new HashSet<GameObject>();
+
+        static GameObject Touched(string name)
+        {
+            return Object.FindObjectsOfType<MonoBehaviour>()
+                .Where(b => b is Touchable || b is Multitouchable || b is IEventSystemHandler)
+                .Select(b => b.gameObject)
+                .FirstOrDefault(g => g.name == name);
+        }
+
+        /// <summary>
+        /// The object's place on the screen, seen by the interface camera the touch managers cast from.
+        /// </summary>
+        static Vector2 OnScreen(GameObject go)
+        {
+            TouchManager touches = Object.FindObjectsOfType<TouchManager>().FirstOrDefault();
+            if (touches == null)
+                return new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Vector3 viewport = touches.GetComponent<Camera>().WorldToViewportPoint(go.transform.position);
+            return new Vector2(viewport.x * UnityEngine.Screen.width, viewport.y * UnityEngine.Screen.height);
+        }
+
+        /// <summary>
+        /// Each action in a frame of its own, in the frame's Update after every pending Start, as a touch reaches the
+        /// game through a touch manager's Update.
+        /// </summary>
+        static void InFrames(GameObject go, params Action[] actions)
+        {
+            go.AddComponent<Fingertip>().actions = new Queue<Action>(actions);
+            EngineHost.RunFrames(actions.Length);
+        }
+
+        /// <summary>
+        /// The host's finger on an object: one action each Update, then it lifts.
+        /// </summary>
+        class Fingertip : MonoBehaviour
+        {
+            public Queue<Action> actions;
+
+            void Update()
+            {
+                actions.Dequeue()();
+                if (actions.Count == 0)
+                    Destroy(this);
+            }
+        }
+
+        /// <summary>
+        /// One touch message to the object's Touchable or Multitouchable and, for a move, its uGUI drag handlers.
+        /// </summary>
+        static void Finger(GameObject go, TouchPhase phase, Vector2 at, Vector2 delta = default(Vector2))
+        {
+            if (phase == TouchPhase.Ended)
+                Fingers.Remove(go);
+            else
+                Fingers[go] = at;
+            // a uGUI drag begins with the finger's first move and ends when it lifts
+            bool begins = phase == TouchPhase.Moved && Dragged.Add(go);
+            bool ends = phase == TouchPhase.Ended && Dragged.Remove(go);
+            PointerEventData data = new PointerEventData { position = at, delta = delta };
             foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
             {
+                if (begins && b is IBeginDragHandler begin)
+                    begin.OnBeginDrag(data);
+                if (phase == TouchPhase.Moved && b is IDragHandler drag)
+                    drag.OnDrag(data);
+                if (ends && b is IEndDragHandler end)
+                    end.OnEndDrag(data);
                 if (b is Touchable touchable)
                 {
-                    if (down) touchable.OnTouchDown(position);
-                    if (up) touchable.OnTouchUp();
+                    if (phase == TouchPhase.Began) touchable.OnTouchDown(at);
+                    if (phase == TouchPhase.Moved) touchable.OnTouchDrag(at);
+                    if (phase == TouchPhase.Ended) touchable.OnTouchUp();
                 }
                 else if (b is Multitouchable multitouchable)
                 {
-                    if (down) multitouchable.OnTouchDown(position);
-                    if (up) multitouchable.OnTouchUp();
+                    if (phase == TouchPhase.Began) multitouchable.OnTouchDown(at);
+                    if (phase == TouchPhase.Moved) multitouchable.OnTouchDrag(at);
+                    if (phase == TouchPhase.Ended) multitouchable.OnTouchUp();
                 }
             }
-            EngineHost.Step();
-            return string.Empty;
         }
 
         /// <summary>
@@ -169,12 +278,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The text an object shows: its TextMesh's, or its uGUI Text's.
+        /// The text an object shows: its TextMesh's, or its uGUI Text's; a progress bar of some width shows its fill.
         /// </summary>
         static string Caption(Transform t)
         {
             TextMesh text = t.GetComponent<TextMesh>();
             UnityEngine.UI.Text label = t.GetComponent<UnityEngine.UI.Text>();
+            ProgressBarController bar = t.GetComponent<ProgressBarController>();
+            if (bar != null && bar.maxSizeByX != 0f)
+                return (100f * bar.fill.transform.localScale.x / bar.maxSizeByX).ToString("0", CultureInfo.InvariantCulture) + "%";
             return text != null ? text.text : label != null ? label.text : null;
         }
 
@@ -187,7 +299,7 @@ namespace Host
         public static void RunScript(TextReader input, TextWriter output)
         {
             string line;
-            while ((line = input.ReadLine()) != null)
+            while (!EngineHost.HasQuit && (line = input.ReadLine()) != null)
             {
                 string result = Run(line);
                 if (result == null)
@@ -195,6 +307,9 @@ namespace Host
                 if (result.Length > 0)
                     output.WriteLine(result);
             }
+            // the game ended itself (its exit popup): no more commands reach it
+            if (EngineHost.HasQuit)
+                output.WriteLine("the game has quit");
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -46,8 +47,12 @@ namespace Program.Tests
             Play.Do("key Escape");
             Assert.False(menu.popupTwoButtons.gameObject.activeSelf);
             Play.Do("key Escape");
-            Play.Do("tap MenuController.TwoButtonPopupLeft");
+            // YES ends the game: the host says so and reads no more commands
+            StringWriter output = new StringWriter();
+            Commands.RunScript(new StringReader("tap MenuController.TwoButtonPopupLeft\ntap MenuController.OpenOptions\n"), output);
             Assert.True(EngineHost.HasQuit);
+            Assert.Equal("the game has quit", output.ToString().Trim());
+            Assert.False(menu.paneOptions.activeSelf);
             Assert.Empty(Debug.Exceptions);
         }
 
@@ -111,8 +116,8 @@ namespace Program.Tests
             Play.Do("tap MenuController.OpenOptions");
             Play.Do("tap OptionsController.ToggleSteering");
             Play.Do("tap OptionsController.ToggleAcceleration");
-            Drag("SliderButton_graphics", Screen.width);
-            Drag("SliderButton_music", 0);
+            Play.Do("drag SliderButton_graphics 2000 0");
+            Play.Do("drag SliderButton_music -2000 0");
             Assert.Equal(4, QualitySettings.GetQualityLevel());
             Assert.Equal(0f, PlayerPrefs.GetFloat("musicValue", -1f));
             Assert.False(PlayerPrefs.All.ContainsKey("steering"));
@@ -134,17 +139,6 @@ namespace Program.Tests
             Assert.Equal("MANUAL", options.textAcceleration.text);
             Slider graphics = Object.FindObjectsOfType<Slider>().Single(s => s.sliderMode == Slider.SliderMode.graphics);
             Assert.Equal(graphics.sliderBar.GetComponent<Renderer>().bounds.max.x, graphics.sliderButton.transform.position.x, 3);
-        }
-
-        /// <summary>
-        /// A finger on the slider's button, moved to the screen's x, then lifted.
-        /// </summary>
-        static void Drag(string button, float x)
-        {
-            Play.Do("hold " + button);
-            GameObject.Find(button).GetComponent<SliderButton>().OnTouchDrag(new Vector2(x, Screen.height / 2f));
-            Play.Wait(0.1f);
-            Play.Do("release " + button);
         }
 
         // M20: the options' language button lists English first; Spanish switches the menu's texts.

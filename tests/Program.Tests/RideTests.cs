@@ -555,7 +555,7 @@ namespace Program.Tests
             // the right arrow turns the bike right while held, and it straightens up when let go
             float z = BikeAt.z;
             Play.Do("hold rightArrow");
-            Play.Wait(0.3f);
+            Play.Wait(0.4f);
             Assert.True(Bike.turnValue > 0f && BikeAt.z < z - 0.5f, "the right arrow did not steer right");
             Play.Do("release rightArrow");
             Play.Wait(0.5f);

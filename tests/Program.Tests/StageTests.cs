@@ -39,6 +39,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void M16_ADragPansTheMapAgainstTheFingerUpToItsEdge()
+        {
+            Fresh.Run(PanTheMap);
+        }
+
+        static void PanTheMap()
+        {
+            ReturningPlayer();
+            OpenMap();
+            PanStageCamera map = MenuController.instance.panStageCamera;
+            float at = map.horizontalNormalizedPos;
+            Play.Do("drag paneStageSelect -100 0");
+            Assert.True(map.horizontalNormalizedPos > at, "the map did not pan against the finger");
+            Play.Do("drag paneStageSelect 100000 0");
+            Play.Wait(1f);
+            Assert.Equal(0f, map.horizontalNormalizedPos, 3);
+        }
+
+        [Fact]
         public void M17_StageOneFinishesWithStarsAndItsRewardAndStageTwoOpens()
         {
             Fresh.Run(StageOneResult);
