@@ -16,6 +16,12 @@ namespace Host
             loader.loadPanel = Host.Build.Child(loaderRoot, "loadPanel");
             loader.loaderObject = loaderRoot;
             loader.PrivacyPolicyPanel = Host.Build.Child(loaderRoot, "PrivacyPolicyPanel");
+            // Its caption, and the play button that accepts the policy.
+            Host.Build.Add<TextMesh>(loader.PrivacyPolicyPanel, "caption").text = "PRIVACY POLICY";
+            global::Button play = Host.Build.Add<global::Button>(loader.PrivacyPolicyPanel, "ButtonPlay");
+            play.control = loader;
+            play.methodName = "PPPlay";
+            Host.Build.Caption(play.gameObject, LocalizedString.play);
 
             Manager<Connectivity>();
             // CarsData must be there before InGameTSVManager starts: the bikes table calls back into it.

@@ -37,8 +37,9 @@ namespace Host
             menu.buttonShop = Btn(root, "buttonShop", menu, "OpenShop").gameObject;
             menu.upperBar = Host.Build.Child(root, "upperBar");
             Set(menu, "_CurrencyPanel", Host.Build.Add<CurrencyPanel>(menu.upperBar, "CurrencyPanel"));
-            foreach (string pane in new[] { "paneModeSelect", "paneFreeRide", "paneExtraMoney", "paneControllsSelect", "blend" })
+            foreach (string pane in new[] { "paneModeSelect", "paneFreeRide", "paneExtraMoney", "blend" })
                 Set(menu, pane, Host.Build.Child(root, pane, false));
+            menu.paneControllsSelect = ControlsPane(root, menu);
 
             menu.paneMainMenu = MainMenuPane(root);
             PackPopupController pack = Host.Build.Add<PackPopupController>(root, "packPopup", false);
@@ -110,9 +111,9 @@ namespace Host
             garage.upgrade = Host.Build.Child(pane, "upgrade");
             garage.colors = Host.Build.Child(pane, "colors");
             garage.decalsPanel = Host.Build.Child(pane, "decalsPanel");
-            garage.buttonTiresSelected = Tab(pane, "buttonTires");
-            garage.buttonColorsSelected = Tab(pane, "buttonColors");
-            garage.buttonUpgradeSelected = Tab(pane, "buttonUpgrade");
+            garage.buttonTiresSelected = Tab(pane, "buttonTires", LocalizedString.tires);
+            garage.buttonColorsSelected = Tab(pane, "buttonColors", LocalizedString.paint);
+            garage.buttonUpgradeSelected = Tab(pane, "buttonUpgrade", LocalizedString.upgrades);
 
             int colors = CarsData.instance.cars.Max(c => c.paintColors.Length);
             garage.colorButtons = Enumerable.Range(0, colors).Select(i =>
@@ -127,10 +128,10 @@ namespace Host
             garage.buttonSpeedUpgrade = Upgrade(garage, "buttonSpeedUpgrade", "TryUpgradeSpeed");
             garage.buttonLifeUpgrade = Upgrade(garage, "buttonLifeUpgrade", "TryUpgradeLives");
             garage.buttonBrakeUpgrade = Upgrade(garage, "buttonBrakeUpgrade", "TryUpgradeExtraTime");
-            garage.barSpeed = Host.Build.Add<StatisticBar>(pane, "barSpeed");
-            garage.barSpeed.jinDuTiao = Many<ProgressBarController>(garage.barSpeed.gameObject, "jinDuTiao", 3);
-            garage.barSteering = Host.Build.Add<StatisticBar>(pane, "barSteering");
-            garage.barBrake = Host.Build.Add<StatisticBar>(pane, "barBrake");
+            garage.barSpeed = Bar<StatisticBar>(pane, "barSpeed", LocalizedString.speedAcc);
+            garage.barSpeed.jinDuTiao = Enumerable.Range(0, 3).Select(i => Bar<ProgressBarController>(garage.barSpeed.gameObject, "jinDuTiao" + i)).ToArray();
+            garage.barSteering = Bar<StatisticBar>(pane, "barSteering", LocalizedString.steering);
+            garage.barBrake = Bar<StatisticBar>(pane, "barBrake", LocalizedString.braking);
 
             garage.lockedObject = Host.Build.Child(pane, "lockedObject");
             garage.carPrice = Host.Build.Add<TextMesh>(garage.lockedObject, "carPrice");
@@ -156,15 +157,28 @@ namespace Host
             return pane;
         }
 
-        static GarageController.GarageModeButton Tab(GameObject pane, string name)
+        static GarageController.GarageModeButton Tab(GameObject pane, string name, LocalizedString caption)
         {
             GameObject tab = Host.Build.Child(pane, name);
+            Caption(tab, caption);
             return new GarageController.GarageModeButton
             {
                 smallText = Host.Build.Child(tab, "smallText"),
                 bigText = Host.Build.Child(tab, "bigText"),
                 plain = Host.Build.Child(tab, "plain"),
             };
+        }
+
+        /// <summary>
+        /// A stat bar whose fill is as wide as the bar at full progress.
+        /// </summary>
+        static T Bar<T>(GameObject parent, string name, LocalizedString? caption = null) where T : ProgressBarController
+        {
+            T bar = Host.Build.Add<T>(parent, name);
+            bar.maxSizeByX = 200f;
+            if (caption != null)
+                Caption(bar.gameObject, caption.Value);
+            return bar;
         }
 
         static UpgradeButton Upgrade(GarageController garage, string name, string method)
@@ -210,11 +224,17 @@ namespace Host
         static GameObject OptionsPane(GameObject root)
         {
             GameObject pane = Host.Build.Child(root, "paneOptions", false);
-            pane.AddComponent<OptionsController>();
+            OptionsController options = pane.AddComponent<OptionsController>();
+            Caption(pane, LocalizedString.settings);
+            options.textSteering = Host.Build.Add<TextMesh>(pane, "textSteering");
+            Caption(options.textSteering.gameObject, LocalizedString.steer);
+            options.textAcceleration = Host.Build.Add<TextMesh>(pane, "textAcceleration");
+            Caption(options.textAcceleration.gameObject, LocalizedString.acceleration);
             foreach (Slider.SliderMode mode in Enum.GetValues(typeof(Slider.SliderMode)))
             {
                 Slider slider = Host.Build.Add<Slider>(pane, "Slider_" + mode);
                 slider.sliderMode = mode;
+                CaptionNamed(slider.gameObject, mode == Slider.SliderMode.traffic ? "trafficDensity" : mode.ToString());
                 // The bar's width is the slider's travel.
                 slider.sliderBar = Host.Build.Add<MeshRenderer>(slider.gameObject, "sliderBar").gameObject;
                 slider.sliderBar.transform.localScale = new Vector3(300f, 20f, 1f);
@@ -235,6 +255,7 @@ namespace Host
                 LanguageBtn button = Host.Build.Add<LanguageBtn>(popup.gameObject, "LanguageBtn" + i);
                 button.langPopup = popup;
                 button.options = true;
+                button.langText = Host.Build.Add<UnityEngine.UI.Text>(button.gameObject, "langText");
                 Btn(button.gameObject, button, "ChooseLanguage");
                 return button;
             }).ToArray();
@@ -251,6 +272,7 @@ namespace Host
                 button.menuController = menu;
                 button.gameModeController = modes;
                 button.playModeType = type;
+                CaptionNamed(button.gameObject, type.ToString());
             }
             return pane;
         }
@@ -264,6 +286,7 @@ namespace Host
                 SceneButton button = Host.Build.Add<SceneButton>(pane, "SceneButton_" + type);
                 button.sceneController = select;
                 button.sceneType = type;
+                CaptionNamed(button.gameObject, type.ToString());
                 return button;
             }).ToArray();
             return pane;
@@ -276,7 +299,7 @@ namespace Host
         {
             GameObject pane = Host.Build.Child(root, "paneStageMenu");
             StageMenu stageMenu = pane.AddComponent<StageMenu>();
-            pane.AddComponent<MultiplayerStage>();
+            Versus(pane.AddComponent<MultiplayerStage>());
             Set(stageMenu, "_ModesIcons", Sprites(Enum.GetValues(typeof(Global.PlayModeType)).Length));
             Set(stageMenu, "_MapImages", Sprites(Enum.GetValues(typeof(Global.SceneType)).Length));
             Set(stageMenu, "_GarageCamera", garageCamera);
@@ -290,6 +313,28 @@ namespace Host
             ButtonMultiplayer play = Add<ButtonMultiplayer>(pane, "ButtonPlayStage", stageMenu, "PlayStage");
             stageMenu.playButton = play.gameObject;
             return stageMenu;
+        }
+
+        /// <summary>
+        /// The ghost race's cards the stage panel fills, under the versus box that hides them all: the player's and
+        /// the opponent's (avatar, name, place, power), the place between them, and the offline mark.
+        /// </summary>
+        static void Versus(MultiplayerStage versus)
+        {
+            versus.Vs = Host.Build.Child(versus.gameObject, "Vs");
+            foreach (string card in new[] { "LocalPlayer", "OnlinePlayer" })
+            {
+                GameObject go = Host.Build.Child(versus.Vs, card);
+                Set(versus, card, go);
+                Set(versus, "Avatar" + card, Host.Build.Add<UnityEngine.UI.Image>(go, "Avatar"));
+                foreach (string text in new[] { "Name", "Position", "Power" })
+                    Set(versus, text + card, Host.Build.Add<UnityEngine.UI.Text>(go, text));
+            }
+            versus.ComparisonText = Host.Build.Add<UnityEngine.UI.Text>(versus.Vs, "ComparisonText");
+            versus.Offline = Host.Build.Child(versus.Vs, "Offline");
+            LocalizedLabelCanvas offline = Host.Build.Add<LocalizedLabelCanvas>(versus.Offline, "label");
+            Set(offline, "display", offline.gameObject.AddComponent<UnityEngine.UI.Text>());
+            offline.localizationId = "no_internet";
         }
 
         /// <summary>
@@ -320,6 +365,22 @@ namespace Host
                 return pin;
             }).ToArray();
             return map;
+        }
+
+        /// <summary>
+        /// The control picker before the first race: the steering and acceleration values, each a button that
+        /// toggles it, and the button that starts the race.
+        /// </summary>
+        static GameObject ControlsPane(GameObject root, MenuController menu)
+        {
+            GameObject pane = Host.Build.Child(root, "paneControllsSelect", false);
+            OptionsController options = pane.AddComponent<OptionsController>();
+            options.textSteering = Btn(pane, "ToggleSteering", options, "ToggleSteering").gameObject.AddComponent<TextMesh>();
+            Caption(options.textSteering.gameObject, LocalizedString.steer);
+            options.textAcceleration = Btn(pane, "ToggleAcceleration", options, "ToggleAcceleration").gameObject.AddComponent<TextMesh>();
+            Caption(options.textAcceleration.gameObject, LocalizedString.acceleration);
+            Caption(Btn(pane, "ButtonPlay", menu, "StartGame").gameObject, LocalizedString.play);
+            return pane;
         }
 
         static void Popups(GameObject root, MenuController menu)
@@ -439,6 +500,16 @@ namespace Host
             button.control = control ?? component;
             button.methodName = method;
             return component;
+        }
+
+        /// <summary>
+        /// The old-style caption named as the given name, without its underscores (one_line: oneLine), where the
+        /// language file has one.
+        /// </summary>
+        static void CaptionNamed(GameObject parent, string name)
+        {
+            if (Enum.TryParse(name.Replace("_", ""), true, out LocalizedString text))
+                Caption(parent, text);
         }
 
         static LocalizedLabel Label(GameObject parent, string id)

@@ -60,6 +60,9 @@ namespace Host
 
             Finish(world);
             Finish(ui);
+            // the last coin of a result window's chain starts no other
+            foreach (ResultWindow results in ui.GetComponentsInChildren<ResultWindow>(true))
+                results.coinBottom.coin = null;
         }
 
         // ---- the world ----
@@ -144,6 +147,8 @@ namespace Host
             return Asset<PlayerCarControl>(data.name, go =>
             {
                 go.layer = CarsLayer;
+                // headed down the road, as the traffic is
+                go.transform.eulerAngles = new Vector3(0f, 90f, 0f);
                 go.AddComponent<Rigidbody>().isKinematic = true;
                 PlayerCarControl bike = go.GetComponent<PlayerCarControl>();
                 GameObject collider = Host.Build.Child(go, "collider");
@@ -348,6 +353,16 @@ namespace Host
             // the per-mission rows hang under a parent the window moves and hides
             foreach (string row in new[] { "overtakes", "oneWheel", "wrongWay" })
                 Set(results, row, Host.Build.Add<TextMesh>(Host.Build.Child(window, row + "Row"), row));
+            // the coins that spin as the cash is credited, each starting the next, hidden until they do
+            CoinController[] coins = new[] { "coinTop", "coinMiddle", "coinBottom" }.Select(name =>
+            {
+                CoinController coin = Host.Build.Add<CoinController>(window, name, false);
+                coin.renderer = coin.gameObject.AddComponent<MeshRenderer>();
+                Set(results, name, coin);
+                return coin;
+            }).ToArray();
+            coins[0].coin = coins[1];
+            coins[1].coin = coins[2];
             return results;
         }
 
