@@ -252,6 +252,10 @@ namespace Host
             // The curved world's bend (not drawn), while a ride's camera is its pivot.
             if (VacuumShaders.CurvedWorld.CurvedWorldBend.Pivot != null)
                 sb.AppendLine("road bend: " + VacuumShaders.CurvedWorld.CurvedWorldBend.Amount);
+            // The showroom's pivot (not drawn), while the garage is open.
+            CarRotate showroom = Object.FindObjectOfType<CarRotate>();
+            if (showroom != null)
+                sb.AppendLine("showroom angle: " + ((Transform)Build.Get(showroom.showcaseCamera, "_Pivot")).localEulerAngles);
             foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null).OrderBy(g => g.name))
                 Print(root.transform, 0, sb);
             return sb.ToString().TrimEnd();

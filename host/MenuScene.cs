@@ -24,7 +24,18 @@ namespace Host
             ui.orthographicSize = Screen.height / 2f;
             ui.transform.position = new Vector3(0f, 0f, -100f);
             ui.gameObject.AddComponent<TouchManager>();
-            Camera garageCamera = Host.Build.Add<Camera>(cameras, "GarageCamera");
+            // The showroom: the garage camera turns about its pivot, sweeping by itself between ±60°.
+            GameObject pivot = Host.Build.Child(cameras, "GaragePivot");
+            Camera garageCamera = Host.Build.Add<Camera>(pivot, "GarageCamera");
+            ShowcaseCamera showcase = garageCamera.gameObject.AddComponent<ShowcaseCamera>();
+            Set(showcase, "_Camera", garageCamera);
+            Set(showcase, "_Pivot", pivot.transform);
+            Set(showcase, "_AutoRotate", true);
+            Set(showcase, "_Curve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)));
+            Set(showcase, "_MaxLeft", 60f);
+            Set(showcase, "_MaxRight", -60f);
+            Set(showcase, "_MaxTop", -5f);
+            Set(showcase, "_MaxBottom", 10f);
             Camera mapCamera = Host.Build.Add<Camera>(cameras, "StageMapCamera");
             mapCamera.transform.position = new Vector3(0f, 0f, -10f);
 
@@ -44,7 +55,7 @@ namespace Host
             menu.paneMainMenu = MainMenuPane(root);
             PackPopupController pack = Host.Build.Add<PackPopupController>(root, "packPopup", false);
             Set(pack, "_StarterPack", pack.gameObject.AddComponent<StarterPack>());
-            menu.paneGarage = GaragePane(root, menu, pack);
+            menu.paneGarage = GaragePane(root, menu, pack, showcase);
             menu.paneShop = ShopPane(root);
             menu.paneDaily = DailyPane(root, menu);
             menu.paneOptions = OptionsPane(root);
@@ -104,10 +115,14 @@ namespace Host
             return pane;
         }
 
-        static GameObject GaragePane(GameObject root, MenuController menu, PackPopupController pack)
+        static GameObject GaragePane(GameObject root, MenuController menu, PackPopupController pack, ShowcaseCamera showcase)
         {
             GameObject pane = Host.Build.Child(root, "paneGarage", false);
             GarageController garage = pane.AddComponent<GarageController>();
+            // The touch area over the bike that turns the showroom.
+            CarRotate turn = Host.Build.Add<CarRotate>(pane, "CarRotate");
+            turn.gameObject.AddComponent<BoxCollider>().size = new Vector3(800f, 500f, 1f);
+            turn.showcaseCamera = showcase;
             garage.upgrade = Host.Build.Child(pane, "upgrade");
             garage.colors = Host.Build.Child(pane, "colors");
             garage.decalsPanel = Host.Build.Child(pane, "decalsPanel");

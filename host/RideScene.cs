@@ -154,7 +154,9 @@ namespace Host
                 GameObject collider = Host.Build.Child(go, "collider");
                 collider.tag = PlayerTag;
                 collider.layer = CarsLayer;
-                bike.carCollider = Box(collider, new Vector3(0f, 1f, 0f), new Vector3(0.8f, 1f, 2f));
+                // as GameController sizes it: its x down the road, y across, z up
+                collider.transform.eulerAngles = new Vector3(-90f, 0f, 0f);
+                bike.carCollider = Box(collider, new Vector3(0f, 0f, 1f), new Vector3(2f, 0.8f, 1f));
                 bike.carBody = Host.Build.Child(go, "carBody");
                 bike.bodyRenderers = new Renderer[] { Host.Build.Add<MeshRenderer>(bike.carBody, "body") };
                 bike.glassRenderer = Host.Build.Add<MeshRenderer>(bike.carBody, "glass");

@@ -62,6 +62,38 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheShowroomTurnsByItselfADragTurnsItAndItsTiltStopsAtItsLimits()
+        {
+            Fresh.Run(Showroom);
+        }
+
+        /// <summary>The turn from one angle to another, in -180..180 degrees.</summary>
+        static float Turn(float from, float to)
+        {
+            return ((to - from) % 360f + 540f) % 360f - 180f;
+        }
+
+        static void Showroom()
+        {
+            OpenGarage(0);
+            Transform pivot = GameObject.Find("GaragePivot").transform;
+            float angle = pivot.localEulerAngles.y;
+            Play.Wait(1f);
+            Assert.True(Mathf.Abs(Turn(angle, pivot.localEulerAngles.y)) > 5f, "the showroom stood still");
+            angle = pivot.localEulerAngles.y;
+            Play.Do("drag CarRotate 100 0");
+            Assert.InRange(Turn(angle, pivot.localEulerAngles.y), 45f, 52f);
+            angle = pivot.localEulerAngles.y;
+            Play.Wait(1f);
+            Assert.True(Mathf.Abs(Turn(angle, pivot.localEulerAngles.y)) > 5f, "the showroom did not turn on after the release");
+            // the tilt is held between the top and bottom limits
+            Play.Do("drag CarRotate 0 -200");
+            Assert.Equal(-5f, Turn(0f, pivot.localEulerAngles.x), 3);
+            Play.Do("drag CarRotate 0 400");
+            Assert.Equal(10f, Turn(0f, pivot.localEulerAngles.x), 3);
+        }
+
+        [Fact]
         public void BoughtBikeCostsItsPriceAndStaysUnlockedAfterARestart()
         {
             string data = Fresh.NewDataPath();

@@ -370,6 +370,24 @@ namespace Program.Tests
         // ---- R6 ----
 
         [Fact]
+        public void TheBikeIsAsNarrowAsItsTableSaysAndRidesStraightOnBetweenTheLanesCars()
+        {
+            Fresh.Run(RideStraightOn);
+        }
+
+        static void RideStraightOn()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            Vector3 size = Bike.carCollider.bounds.size;
+            Assert.Equal(1f, size.z, 3);
+            Assert.Equal(2f, size.y, 3);
+            Play.Wait(30f);
+            Assert.Equal(0, Ride.crashes);
+            Assert.True(Ride.distanceTravelled > 1200f, "the bike rode " + Ride.distanceTravelled);
+        }
+
+        [Fact]
         public void SteeringIntoAnOncomingCarCostsALifeAndTheBikeRestartsBlinking()
         {
             Fresh.Run(LoseALife);
