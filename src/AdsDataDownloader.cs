@@ -46,15 +46,20 @@ public class AdsDataDownloader : MonoBehaviour {
         if (!string.IsNullOrEmpty(www.error) || failed) {
             www.Dispose();
         } else {
-            Dictionary<string, string> d = JsonMapper.ToObject<Dictionary<string, string>>(www.text);
-            // A missing key keeps entryFirst unchanged; only the exact "true" sets it.
-            if (d.ContainsKey(adKey)) {
-                if (d[adKey].Equals("true")) {
-                    entryFirst = true;
-                } else {
-                    entryFirst = false;
+            try {
+                Dictionary<string, string> d = JsonMapper.ToObject<Dictionary<string, string>>(www.text);
+                // A missing key keeps entryFirst unchanged; only the exact "true" sets it.
+                if (d.ContainsKey(adKey)) {
+                    if (d[adKey].Equals("true")) {
+                        entryFirst = true;
+                    } else {
+                        entryFirst = false;
+                    }
                 }
+            } catch {
+                // A body that is not a flat object of strings keeps entryFirst unchanged.
             }
+            www.Dispose();
         }
 
         // Set on error or timeout too: it marks the attempt finished.

@@ -80,6 +80,7 @@ public class KIllSwitch
                     }
                 }
             }
+            www.Dispose();
         }
 
         LoadConfig();

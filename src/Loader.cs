@@ -143,14 +143,14 @@ public class Loader : MonoBehaviour
                         {
                             yield return null;
                         }
+                        // When the entry ad was shown, EntryClosed has already finished and destroyed the
+                        // loader, so this returns before the cleanup below.
+                        yield break;
                     }
                 else
                 {
                     AdManager.InterstitialClosedEvent -= EntryClosed;
                 }
-                // When the entry ad was shown, EntryClosed has already finished and destroyed the
-                // loader, so this returns before the cleanup below.
-                yield break;
             }
             
         }

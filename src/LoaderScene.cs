@@ -37,7 +37,8 @@ public class LoaderScene : MonoBehaviour
             if (Global.sceneToLoad == "MainMenu" && AdManager.Instance.CanShowIngame())
             {
                 AdManager.InterstitialClosedEvent += WatchedVideo;
-                AdManager.Instance.TryShowIngame();
+                if (!AdManager.Instance.TryShowIngame())
+                    AdManager.InterstitialClosedEvent -= WatchedVideo;
             }
 
         }
@@ -51,7 +52,7 @@ public class LoaderScene : MonoBehaviour
     {
         // Any one condition lets loading go on. The 6-second check caps how long loading waits on
         // multiplayer readiness.
-        return time > 6 || Global.sceneToLoad.CompareTo("MainMenu") != -1 || !Global.isStoryMode || GPSManager.instance.IsLoggedIn() == false
+        return time > 6 || Global.sceneToLoad.CompareTo("MainMenu") == 0 || !Global.isStoryMode || GPSManager.instance.IsLoggedIn() == false
                || Application.internetReachability == NetworkReachability.NotReachable || KIllSwitch.multiplayerAvailable() == false
                || (Multiplayer.online != null && Multiplayer.online.isMultiplayerReady());
     }

@@ -288,10 +288,10 @@ public static class LocalizationManager
 	//Language switching
 	static string GetResourceForLanguage(string langId)
 	{
-		// An unknown language, or one with a null resourceId, maps to the "main" resource.
+		// An unknown language, or one with a null or blank resourceId, maps to the "main" resource.
 		string resName = settings.GetLanguageResourceName(langId);
 		
-		if (resName != null)
+		if (!string.IsNullOrEmpty(resName))
 		{
 			return resName;
 		}

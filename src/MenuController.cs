@@ -187,7 +187,7 @@ public class MenuController : MonoBehaviour
         MultiplayerStage.SelectedTier = null;
         if (backAction != null)
             backAction();
-        else if (popupLangTut == null)
+        else if (popupLangTut == null || popupLangTut.activeSelf)
         {
             if (PlayerPrefs.GetString("lang", String.Empty) == String.Empty )        //EN by default
                 PlayerPrefs.SetString("lang", "en");
@@ -725,15 +725,17 @@ public class MenuController : MonoBehaviour
         Global.noAds = true;
         buyMoneyPopupController.gameObject.SetActive(true);
         buyMoneyPopupController.SetMoney(money, currency);
-        backAction = onCancel;
-        backAction += BuyMoneyPopupBack;
+        buyMoneyPopupCancel = onCancel;
+        backAction = BuyMoneyPopupBack;
     }
+
+    private Action buyMoneyPopupCancel;
 
     public void BuyMoneyPopupBack()
     {
         backAction -= BuyMoneyPopupBack;
-        if (backAction != null)
-            backAction();
+        if (buyMoneyPopupCancel != null)
+            buyMoneyPopupCancel();
         Global.noAds = false;
         buyMoneyPopupController.gameObject.SetActive(false);
         SetBackAction();
@@ -762,6 +764,7 @@ public class MenuController : MonoBehaviour
     private void BuyPopupConfirm()
     {
         if (buyConfirmAction != null) buyConfirmAction();
+        buyPopupCancel = null;
         BuyPopupBack();
     }
 

@@ -72,7 +72,7 @@ public class TimeManager : MonoBehaviour
 			var binaryRes = Convert.ToInt64(oldResetTimeStr);
 			var oldResetTime = DateTime.FromBinary(binaryRes);
 
-			if (Mathf.Abs((int)DateTime.Now.Subtract(oldResetTime).TotalMinutes) < 59)
+			if ((int)DateTime.Now.Subtract(oldResetTime).TotalMinutes > -59)
 			{
 				Notifications.instance.RemoveNotification(0);
 				PlayerPrefs.DeleteKey("RESET_TIME");

@@ -141,6 +141,28 @@ namespace Program.Tests
             Assert.Equal(graphics.sliderBar.GetComponent<Renderer>().bounds.max.x, graphics.sliderButton.transform.position.x, 3);
         }
 
+        // M4/M8: confirming the buy popup runs its confirm action alone; Escape on it runs the cancel.
+        [Fact]
+        public void BuyPopupConfirmRunsTheConfirmAndNotTheCancel()
+        {
+            Fresh.Run(BuyPopupConfirm);
+        }
+
+        static int confirmed, cancelled;
+
+        static void BuyPopupConfirm()
+        {
+            Returning();
+            Play.Do("key Escape");
+            MenuController.instance.ShowBuyPopup("buy this scene", 0, () => confirmed++, () => cancelled++);
+            Play.Do("tap MenuController.BuyPopupConfirm");
+            Assert.Equal((1, 0), (confirmed, cancelled));
+            Assert.False(MenuController.instance.popupBuy.gameObject.activeSelf);
+            MenuController.instance.ShowBuyPopup("buy this scene", 0, () => confirmed++, () => cancelled++);
+            Play.Do("key Escape");
+            Assert.Equal((1, 1), (confirmed, cancelled));
+        }
+
         // M20: the options' language button lists English first; Spanish switches the menu's texts.
         [Fact]
         public void ChoosingSpanishChangesTheMenuTexts()
@@ -162,6 +184,38 @@ namespace Program.Tests
             Assert.False(popup.gameObject.activeSelf);
             Assert.Equal("ATRÁS", MenuController.instance.buttonBack.GetComponentInChildren<TextMesh>().text);
             Assert.Equal("AUTOMÁTICA", MenuController.instance.paneOptions.GetComponent<OptionsController>().textAcceleration.text);
+        }
+
+        // M20: a language whose resource is left blank in the settings reads the main resource.
+        [Fact]
+        public void LanguageWithABlankResourceReadsTheMainOne()
+        {
+            string resources = Fresh.NewDataPath();
+            string shipped = Path.Combine(AppContext.BaseDirectory, "Resources");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(resources, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            string settings = Path.Combine(resources, "LocalizationSettings.json");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("\"resourceId\": \"en\"", "\"resourceId\": \"\""));
+            File.Copy(Path.Combine(resources, "Languages", "langres-en.json"), Path.Combine(resources, "Languages", "langres-main.json"));
+            Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
+            try
+            {
+                Fresh.Run(MainResource);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", null);
+            }
+        }
+
+        static void MainResource()
+        {
+            Returning();
+            Assert.Equal("BACK", Translations.Get("button_back"));
         }
 
         // M20: on a Spanish device the menu starts in English, the popup offers Spanish second, the legacy texts

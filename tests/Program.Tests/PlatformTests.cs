@@ -165,6 +165,40 @@ namespace Program.Tests
             Assert.Contains("resetTime: RESET IN ", Commands.Screen());
         }
 
+        // The saved reset passed a day ago and the app stayed closed since: the next start clears it, the one
+        // after schedules the next reset.
+        [Fact]
+        public void ResetLongPastIsClearedAndTheNextOneIsScheduled()
+        {
+            string data = Fresh.NewDataPath();
+            Fresh.Run(ResetPassedADayAgo, data);
+            Fresh.Run(ResetIsCleared, data);
+            Fresh.Run(ResetIsScheduled, data);
+        }
+
+        static void ResetPassedADayAgo()
+        {
+            Play.Boot();
+            PlayerPrefs.SetString("RESET_TIME", DateTime.Now.AddDays(-1).ToBinary().ToString());
+        }
+
+        static void ResetIsCleared()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => MenuController.instance != null));
+            Play.Wait(1);
+            Assert.Equal("", PlayerPrefs.GetString("RESET_TIME", ""));
+        }
+
+        static void ResetIsScheduled()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => MenuController.instance != null));
+            Play.Wait(1);
+            Assert.Contains(AndroidNotifications.Scheduled, n => n.Id == 0);
+            Assert.True(DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("RESET_TIME"))) > DateTime.Now);
+        }
+
         // ---- B10 analytics and logging ----
 
         [Fact]
