@@ -4,6 +4,7 @@
 //   UNITY_SYSTEM_LANGUAGE        a SystemLanguage name (default English)
 //   UNITY_INTERNET_REACHABILITY  NotReachable (default) | ReachableViaCarrierDataNetwork | ReachableViaLocalAreaNetwork
 //   UNITY_SCREEN_WIDTH / UNITY_SCREEN_HEIGHT   Screen size (default 1920 x 1080) until Screen.SetResolution
+// The stand-in plays an Android device: Application.platform is Android.
 // Host-facing: Application.LastOpenedUrl (what OpenURL was given last).
 using System;
 using System.IO;
@@ -35,6 +36,8 @@ namespace UnityEngine
                 return path;
             }
         }
+
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 

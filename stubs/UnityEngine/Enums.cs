@@ -19,6 +19,8 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags { None = 0, DontSave = 52 }
 
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20 }
+
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public sealed class SleepTimeout

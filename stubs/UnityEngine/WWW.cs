@@ -53,7 +53,7 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public string error { get { return m_Error; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
-        public int bytesDownloaded { get { return m_Bytes.Length; } }
+        public float progress { get { return 1f; } }
 
         public void Dispose() { }
     }

@@ -71,6 +71,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ADownloadedTableEndingWithANewlineIsReadFromTheDataFolder()
+        {
+            // a Drive table saved by an update, its last line closed by a newline
+            string data = Fresh.NewDataPath();
+            string file = Path.Combine(data, "MIVEFEN", "GoogleDriveAccess", "TSV", "starterGift.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "starterGift\t\t\nsoft_start\thard_start\tcar_id\n600\t0\t0\n1200\t10\t0\n");
+            Fresh.Run(DownloadedTable, data);
+        }
+
+        static void DownloadedTable()
+        {
+            Play.Boot();
+            Assert.Equal(1200, StarterGiftData.GetSoftStart(true));
+        }
+
+        [Fact]
         public void KillSwitchReadsTheSavedSwitchesAtBootAfterTheFirstSession()
         {
             string data = Fresh.NewDataPath();

@@ -122,7 +122,7 @@ namespace MIVEFEN.GoogleDriveAccess
 			}
 			else
 			{
-				isDownloadingQueue = false;
+				isDownloadingQueue = HasFilesToDownload ();
 			}
 		}
 

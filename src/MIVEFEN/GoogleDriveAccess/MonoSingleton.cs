@@ -52,6 +52,7 @@ namespace MIVEFEN.GoogleDriveAccess
         {
             if (instance != null) return;
             ConnectInstanceIfExists();
+            if (instance != null) return;
 
             GameObject parent = new GameObject(GetObjectName());
             instance = parent.AddComponent<T>();

@@ -44,7 +44,7 @@ namespace MIVEFEN.GoogleDriveAccess
             while (!www.isDone)
             {
                 if (OnProgressChange != null)
-                    OnProgressChange.Invoke(www.bytesDownloaded);
+                    OnProgressChange.Invoke(www.progress);
 
                 yield return null;
             }
@@ -66,6 +66,7 @@ namespace MIVEFEN.GoogleDriveAccess
                     OnComplete.Invoke(www.text);
                 Finish();
             }
+            www.Dispose();
         }
 
         /// <summary>

@@ -142,8 +142,8 @@ namespace MIVEFEN.GoogleDriveAccess
         /// </summary>
         public static string[][] GetMatrixFromTSVText(string text)
         {
-            // assume all lines have same amount of values
-            string[] lines = text.Split(newlineChars, StringSplitOptions.None);
+            // lines may hold fewer values than the first one: the missing ones are empty; a newline at the end ends the last line
+            string[] lines = text.TrimEnd('\r', '\n').Split(newlineChars, StringSplitOptions.None);
             string[][] matrix = new string[lines.Length][];
             // get the first one from the matrix and initialize all other
             if (lines.Length > 0)
@@ -159,7 +159,7 @@ namespace MIVEFEN.GoogleDriveAccess
                     string[] lineSplitByTabulation = lines[lineIndex].Split('\t');
                     for (int chunkIndex = 0; chunkIndex < firstLineSize; chunkIndex++)
                     {
-                        matrix[lineIndex][chunkIndex] = lineSplitByTabulation[chunkIndex];
+                        matrix[lineIndex][chunkIndex] = chunkIndex < lineSplitByTabulation.Length ? lineSplitByTabulation[chunkIndex] : string.Empty;
                     }
                 }
             }

@@ -114,6 +114,8 @@ namespace MIVEFEN.GoogleDriveAccess
                 string id = !string.IsNullOrEmpty(r.id) ? r.id : files.spreadsheetId;
                 Requester.Instance.StartRequest<AuthorizedRequest>(GetUrlForTSV(id, r.gid), data => OnDownloadSuccess(internalName, data, onSuccess), reason => OnDownloadFailure(internalName, reason, onFailure), progress => OnDownloadProgressChange(internalName, progress));
             }
+            else if (onFailure != null)
+                onFailure("No TSV named " + internalName);
         }
 
         /// <summary>

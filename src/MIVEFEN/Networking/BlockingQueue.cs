@@ -18,6 +18,7 @@ namespace MIVEFEN.Networking
 		readonly AutoResetEvent					_waitHandle = new AutoResetEvent(false);
 		private bool							disposed = false;
 		private EventWaitHandle 				_shutdownHandle = new ManualResetEvent(false);
+		private bool							ownsShutdownHandle = true;
 		
 		/// <summary>
 		/// Creates a new instance of the <see cref="BlockingQueue{T}"/> class.
@@ -153,6 +154,8 @@ namespace MIVEFEN.Networking
 
 		public void SetShutdownWaitHandle( EventWaitHandle shutdownHandle )
 		{
+			if (this.ownsShutdownHandle) this._shutdownHandle.Close();
+			this.ownsShutdownHandle = false;
 			this._shutdownHandle = shutdownHandle;
 		}
 		
@@ -163,6 +166,7 @@ namespace MIVEFEN.Networking
 		/// </summary>
 		public void Close() 
 		{
+			_shutdownHandle.Set();
 			_waitHandle.Reset();
 			this.Dispose(true);
 			GC.SuppressFinalize(this);
@@ -176,6 +180,7 @@ namespace MIVEFEN.Networking
 				this.disposed = true;
 				try {
 					this._waitHandle.Close();
+					if (this.ownsShutdownHandle) this._shutdownHandle.Close();
 				} catch( Exception ex ) {
 				}
 			}

@@ -274,7 +274,7 @@ public class MultiplayerStage : MonoBehaviour
         this.PowerOnlinePlayer.text = LocalizationManager.GetText("power_new2") + " " + online.power.ToString();
         this.RefreshOnlineAvatar();
         int? num = (local.position != null && online.position != null) ? new int?(local.position.GetValueOrDefault() - online.position.GetValueOrDefault()) : null;
-        int? num2 = local.position;
+        int? num2 = num;
         if (num2 != null)
         {
             this.ComparisonText.text = Mathf.Abs(num.Value).ToString();
@@ -842,7 +842,7 @@ public class Notifications : NotificationsBase<Notifications>
         {
             return;
         }
-        NotificationsAndroid.SetNotification(new global::MIVEFEN.Notifications.Notification(id, new NotificationChannel(id.ToString()))
+        base.SetNotification(new global::MIVEFEN.Notifications.Notification(id, new NotificationChannel(id.ToString()))
         {
             Title = title,
             Content = message,
@@ -857,7 +857,7 @@ public class Notifications : NotificationsBase<Notifications>
 
     public void RemoveNotification(int id = 0)
     {
-        NotificationsAndroid.Remove(id);
+        base.Remove(new int[] { id });
     }
 
     private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour, TimeSpan offset)
@@ -895,12 +895,13 @@ public class OfferBox : MonoBehaviour
         }
         this._Container.SetActive(true);
         base.InvokeRepeating("Shake", 5f, 15f);
-        base.StartCoroutine(this.CountDown());
+        base.StartCoroutine("CountDown");
     }
 
     private void OnDisable()
     {
-        base.StopCoroutine(this.CountDown());
+        base.StopCoroutine("CountDown");
+        base.CancelInvoke("Shake");
     }
 
     public void Shake()

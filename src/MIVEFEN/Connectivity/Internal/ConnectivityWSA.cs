@@ -22,7 +22,7 @@ namespace MIVEFEN.Connectivity.Internal
 		public static bool IsConnectedWifi ()
 	{
 
-				if (Application.internetReachability == NetworkReachability.NotReachable) {
+				if (Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork) {
 					return false;
 				}
 				return true;
@@ -30,7 +30,7 @@ namespace MIVEFEN.Connectivity.Internal
 
 		public static bool IsConnectedMobile ()
 	{
-				if (Application.internetReachability == NetworkReachability.NotReachable) {
+				if (Application.internetReachability != NetworkReachability.ReachableViaCarrierDataNetwork) {
 					return false;
 				}
 				return true;

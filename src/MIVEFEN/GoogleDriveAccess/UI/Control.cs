@@ -61,6 +61,7 @@ namespace MIVEFEN.GoogleDriveAccess.UI
                 {
                     final += r.DebugValsString() + "\n";
                 }
+                Debug.Log(final);
             }
         }
 

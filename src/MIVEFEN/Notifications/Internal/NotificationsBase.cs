@@ -7,7 +7,10 @@ namespace MIVEFEN.Notifications.Internal
     public abstract class NotificationsBase<T> : MonoBehaviour where T : NotificationsBase<T>
     {
         private static string logTag = "[NotificationsBase] ";
-        private INotificationSetter notifSetter = new NotificationSetterAndroid();
+        private INotificationSetter notifSetter = Application.platform == RuntimePlatform.Android ? new NotificationSetterAndroid()
+            : Application.platform == RuntimePlatform.IPhonePlayer ? new NotificationSetterIos()
+            : Application.platform == RuntimePlatform.WSAPlayerX86 || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerARM ? new NotificationSetterWp8()
+            : (INotificationSetter)new NotificationSetterNull();
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
 
         protected NotificationsBase()
