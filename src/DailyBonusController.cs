@@ -147,6 +147,9 @@ public class DailyBonusController : MonoBehaviour
 				ShopManager.instance.CreditBalance ((decimal)GetReward (day % maxDays), ShopManager.CurrencyType.hard);
 			}
 		} else if (bonusType == RewardType.Car) {
+			if ((day % maxDays) == (maxDays - 1)) {
+				PlayerPrefs.SetInt ("dailyComboCount", (comboCount + 1));
+			}
 			CarInfo bike = CarsData.carsInfo [GetReward (day % maxDays)];
 			bike.available = true;
 			bike.Save ();

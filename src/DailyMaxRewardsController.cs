@@ -36,7 +36,7 @@ public class DailyMaxRewardsController : MonoBehaviour {
 
 		maxRewarGameObjects = new GameObject[maxRewards.Length];
 
-		distanceBetweenGO *= UIScalerX.UIRange / 1.333f;
+		distanceBetweenGO = 106f * UIScalerX.UIRange / 1.333f;
 		float initX = CenterXPos.transform.localPosition.x - (3 * distanceBetweenGO);
 		for (int i = 0; i < maxRewards.Length; i++) {
 

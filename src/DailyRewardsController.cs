@@ -27,7 +27,11 @@ public class DailyRewardsController : MonoBehaviour {
 
 	int offsetx;
 
+	float colSizeX;
+
 	public float margin = 10;
+
+	Coroutine marginCoroutine;
 
 	void Update()
 	{
@@ -64,7 +68,10 @@ public class DailyRewardsController : MonoBehaviour {
 	public void Show(bool win)
 	{
 		BoxCollider col = GetComponent<BoxCollider> ();
-		col.size = new Vector3 (col.size.x * UIScalerX.UIRange / 1.333f, col.size.y, col.size.z);
+		if (colSizeX == 0) {
+			colSizeX = col.size.x;
+		}
+		col.size = new Vector3 (colSizeX * UIScalerX.UIRange / 1.333f, col.size.y, col.size.z);
 
 		gameObject.SetActive (true);
 
@@ -270,8 +277,10 @@ public class DailyRewardsController : MonoBehaviour {
 	{
 		centerIndex = index;
 
-		StopCoroutine (ChangeMarginC (time, targetMargin));
-		StartCoroutine (ChangeMarginC (time, targetMargin));
+		if (marginCoroutine != null) {
+			StopCoroutine (marginCoroutine);
+		}
+		marginCoroutine = StartCoroutine (ChangeMarginC (time, targetMargin));
 	}
 
 	void ChangeMargin(float value)

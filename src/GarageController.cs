@@ -226,7 +226,7 @@ public class GarageController : MonoBehaviour
         for (int i = 0; i < colorButtons.Length; i++)
         {
             colorButtons[i].transform.position = new Vector3(posX, colorButtons[i].transform.position.y, colorButtons[i].transform.position.z);
-            posX += 110f;
+            posX += 110f + buttonDistance;
         }
     }
 
@@ -331,7 +331,7 @@ public class GarageController : MonoBehaviour
             CarsData.carsInfo[selectedCarIndex].Save();
             ShowBuyPlayButton();
             selectedCar.GetComponent<Renderer>().material.SetColor("_Color", CarsData.instance.cars[selectedCarIndex].paintColors[selectedColorIndex]);
-            selectedCar.GetComponent<Renderer>().material.SetColor("_SpecColor", CarsData.instance.cars[selectedCarIndex].paintColors[selectedColorIndex]);
+            selectedCar.GetComponent<Renderer>().material.SetColor("_SpecColor", CarsData.instance.cars[selectedCarIndex].specularColors[selectedColorIndex]);
         }
     }
 

@@ -111,9 +111,9 @@ public class PanStageCamera : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
             // velocity holds the last drag delta. The camera moves opposite to the finger, as in
             // OnDrag.
             MoveCameraBy(-velocity);
-            // This is set, not accumulated. Velocity loses this fraction each frame: at 60 fps
-            // with speed 3, that is 5% per frame.
-            slowingDownTimer = Time.deltaTime*_decelerationSpeed;
+            // This accumulates: velocity loses a growing fraction each frame, and the fling ends once
+            // it passes 1, after 1/_decelerationSpeed seconds.
+            slowingDownTimer += Time.deltaTime*_decelerationSpeed;
             velocity = new Vector3(Mathf.Lerp(velocity.x, 0, slowingDownTimer), Mathf.Lerp(velocity.y, 0, slowingDownTimer));
             if (slowingDownTimer > 1) slowingDown = false;
         }
@@ -205,6 +205,7 @@ public class PanStageCamera : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
     {
         // A new drag stops both the fling and the vertical snap.
         velocity = Vector3.zero;
+        slowingDown = false;
         resetingVerticalPos = false;
     }
     public void OnEndDrag(PointerEventData eventData)

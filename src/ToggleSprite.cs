@@ -25,6 +25,7 @@ public class ToggleSprite : MonoBehaviour
 	}
 
 	public void SetActive(bool active) {
+		_IsActive = active;
 		StartCoroutine(WaitForInstanceAndSetActive(active));
 	}
 

@@ -91,6 +91,30 @@ namespace Program.Tests
             Assert.False(CarsData.carsInfo[2].available);
         }
 
+        [Fact]
+        public void ABikeOnTheCyclesLastDayStillRaisesTheCombo()
+        {
+            Fresh.Run(LastDayBike);
+        }
+
+        static void LastDayBike()
+        {
+            BootWith(() =>
+            {
+                PlayerPrefs.SetString("dailyLastDate", DateTime.Now.AddDays(-1).ToString());
+                PlayerPrefs.SetInt("dailyRewardCount", 6);
+            });
+            // the remote table gives the third bike on day 7
+            string table = System.IO.Path.Combine(Application.persistentDataPath, "daily.tsv");
+            System.IO.File.WriteAllText(table, "daily_rewards\nnote\nid\tdaily_soft\tdaily_hard\tdaily_motor_id\tweek_multiplier\n" +
+                "1\t100\t0\t0\t0.1\n2\t200\t0\t0\t0.1\n3\t0\t5\t0\t0.1\n4\t300\t0\t0\t0.1\n5\t0\t0\t1\t0.1\n6\t500\t0\t0\t0.1\n7\t0\t0\t2\t0.1\n");
+            InGameTSVManager.instance.GenerateDailyRewards("file://" + table);
+            Play.Wait(0.5f);
+            Play.Do("touch DailyBonusButton6");
+            Assert.True(CarsData.carsInfo[2].available);
+            Assert.Equal(1, PlayerPrefs.GetInt("dailyComboCount"));
+        }
+
         // ---- M14 daily race start ----
 
         [Fact]

@@ -58,6 +58,27 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void M16_ALaterDragPansTheMapAsFarAsTheFirst()
+        {
+            Fresh.Run(DragAgain);
+        }
+
+        static void DragAgain()
+        {
+            ReturningPlayer();
+            OpenMap();
+            PanStageCamera map = MenuController.instance.panStageCamera;
+            float at = map.horizontalNormalizedPos;
+            Play.Do("drag paneStageSelect -5 0");
+            float first = map.horizontalNormalizedPos - at;
+            // the release's fling is over by now
+            Play.Wait(3f);
+            at = map.horizontalNormalizedPos;
+            Play.Do("drag paneStageSelect -5 0");
+            Assert.Equal(first, map.horizontalNormalizedPos - at, 3);
+        }
+
+        [Fact]
         public void M17_StageOneFinishesWithStarsAndItsRewardAndStageTwoOpens()
         {
             Fresh.Run(StageOneResult);
