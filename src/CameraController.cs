@@ -15,8 +15,8 @@ public class CameraController : MonoBehaviour
 		// Mismatched array lengths leave camera cycling off.
 		if (this.Cameras.Length == this.Time.Length)
 		{
-			// RealTime holds running totals: Time {2,3,4} gives {2,5,9}, and each switch waits
-			// RealTime[index].
+			// RealTime holds running totals: Time {2,3,4} gives {2,5,9}. Invoke's delay counts from
+			// the call, so each camera stays its own Time[index].
 			this.RealTime = new float[this.Time.Length];
 			float num = 0f;
 			for (int i = 0; i < this.Time.Length; i++)
@@ -47,7 +47,7 @@ public class CameraController : MonoBehaviour
 			this.Cameras[this.index].gameObject.SetActive(true);
 			if (this.index < this.Cameras.Length)
 			{
-				base.Invoke("SwitchCamera", this.RealTime[this.index]);
+				base.Invoke("SwitchCamera", this.Time[this.index]);
 			}
 		}
 	}

@@ -36,6 +36,7 @@ public class CloudMovement : MonoBehaviour
     private void RespawnCloud()
     {
         _startPos = RandStartPoint();
+        _endPos = _startPos + _moveDirection * _distance;
         transform.position = _startPos;
         _progress = 0;
         if (clouds.Length > 0)

@@ -25,7 +25,9 @@ public class FloatingText : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        gameObject.SetActive(!GameController.instance.isPaused);
+        foreach (var renderer in renderers) {
+            renderer.enabled = !GameController.instance.isPaused;
+        }
 
         transform.position = new Vector3(transform.position.x, transform.position.y
             + speed * Time.deltaTime, transform.position.z);

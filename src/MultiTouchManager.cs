@@ -87,6 +87,7 @@ public class MultiTouchManager : MonoBehaviour
 			{
 				((MultiTouch)pressedObjectList[i]).touchObject.OnTouchUp();
 				pressedObjectList.Remove(pressedObjectList[i]);
+				i--;
 			}
 		}
 		
@@ -105,6 +106,7 @@ public class MultiTouchManager : MonoBehaviour
 						{
 							multiTouch.touchObject.OnTouchUp();
 							pressedObjectList.Remove(multiTouch);
+							i--;
 						}
 						else 
 						{

@@ -676,7 +676,7 @@ public class ResultWindow : MonoBehaviour {
                 scorePhase = ScorePhase.wrongWay;
                 speed = wrongWayMoneyCount / (time / 4.0f);
             }
-            oneWheelMoney.text = oneWheelMoneyCount.ToString();
+            oneWheelMoney.text = "" + (int)oneWheelCurr;
         }
 
         else if (scorePhase == ScorePhase.wrongWay) {

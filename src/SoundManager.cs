@@ -196,6 +196,7 @@ public class SoundManager : MonoBehaviour {
 			coinAudioSource.volume = soundVolume * coinVolume;
 			gameMusicSource.volume = musicVolume * gamePlayVolume;
 			coin2AudioSource.volume = soundVolume * coin2Volume;
+            wheelSpinSource.volume = soundVolume * wheelSpinVolume;
             crashLandingSource.volume = soundVolume * crashLandingVolume;
         }
 	}

@@ -56,14 +56,21 @@ public class TutorialController : MonoBehaviour {
         steeringChosen = false;
     }
 
+    void OnEnable()
+    {
+        // Deactivating stops a Show coroutine before it sets wait, so the step is shown again.
+        if (tutorialOn && tutorialMode == TutorialMode.none)
+            tutorialMode = TutorialMode.showHint;
+    }
+
     void OnDestroy()
     {
         //Stop starting
         if (tutorialOn)
         {
-            // Destroying this mid-tutorial takes the full finished path, so it starts the game and
-            // marks the current scheme as taught.
-            EndTutorial(true);
+            // Destroying this mid-tutorial only hides the hints and clears the tutorial state; the
+            // scheme stays untaught.
+            EndTutorial(false);
         }
     }
 
@@ -323,13 +330,12 @@ public class TutorialController : MonoBehaviour {
 
     IEnumerator ShowingAcceleration()
     {
-        // Setup runs a frame later. Until wait is set, Update keeps calling this Show step every
-        // frame.
+        // Setup runs a frame later. Until wait is set, Update stays in none.
         yield return null;
         //Enable throtle button
         GameInterface.instance.throttleButton.GetComponent<BoxCollider>().enabled = true;
         //Make it pulse
-        Pulsing pulsing = throttleButton.GetComponent<Pulsing>() ?? throttleButton.gameObject.AddComponent<Pulsing>();
+        Pulsing pulsing = throttleButton.GetComponent<Pulsing>() != null ? throttleButton.GetComponent<Pulsing>() : throttleButton.gameObject.AddComponent<Pulsing>();
         pulsing.enabled = true;
         pulsing.sizeMultiplier = 1.5f;
         //Position the hint
@@ -376,7 +382,7 @@ public class TutorialController : MonoBehaviour {
         //Enable brake button
         GameInterface.instance.brakeButton.GetComponent<BoxCollider>().enabled = true;
 		//Make it pulse
-		Pulsing pulsing = brakeButton.GetComponent<Pulsing>() ?? brakeButton.gameObject.AddComponent<Pulsing>();
+		Pulsing pulsing = brakeButton.GetComponent<Pulsing>() != null ? brakeButton.GetComponent<Pulsing>() : brakeButton.gameObject.AddComponent<Pulsing>();
 		pulsing.enabled = true;
 		pulsing.sizeMultiplier = 1.5f;
         //Position the hint
@@ -420,7 +426,7 @@ public class TutorialController : MonoBehaviour {
         GameInterface.instance.bigBrakeButton.GetComponent<BoxCollider>().enabled = true;
         bigButtonBrakeRight.SetActive(true);
         //Make it pulse
-        Pulsing pulsing = bigButtonBrakeRight.GetComponent<Pulsing>() ?? bigButtonBrakeRight.AddComponent<Pulsing>();
+        Pulsing pulsing = bigButtonBrakeRight.GetComponent<Pulsing>() != null ? bigButtonBrakeRight.GetComponent<Pulsing>() : bigButtonBrakeRight.AddComponent<Pulsing>();
         pulsing.enabled = true;
         pulsing.sizeMultiplier = 1.5f;
         //Position the hint
@@ -438,7 +444,7 @@ public class TutorialController : MonoBehaviour {
             secondHint.SetActive(true);
             bigButtonBrakeLeft.SetActive(true);
             //Make it pulse
-            pulsing = bigButtonBrakeLeft.GetComponent<Pulsing>() ?? bigButtonBrakeLeft.AddComponent<Pulsing>();
+            pulsing = bigButtonBrakeLeft.GetComponent<Pulsing>() != null ? bigButtonBrakeLeft.GetComponent<Pulsing>() : bigButtonBrakeLeft.AddComponent<Pulsing>();
             pulsing.enabled = true;
             pulsing.sizeMultiplier = 1.5f;
             //Position the hint
@@ -545,7 +551,7 @@ public class TutorialController : MonoBehaviour {
         //No need for the left button tutorial it;s sole purpose is for the touch screen
         tutorialInformation.SetActive(false);
         //Make it pulse
-        Pulsing pulsing = leftArrowButton.GetComponent<Pulsing>() ?? leftArrowButton.gameObject.AddComponent<Pulsing>();
+        Pulsing pulsing = leftArrowButton.GetComponent<Pulsing>() != null ? leftArrowButton.GetComponent<Pulsing>() : leftArrowButton.gameObject.AddComponent<Pulsing>();
         pulsing.enabled = true;
         // Arrows pulse at 2.0, against 1.5 for the pedal buttons.
         pulsing.sizeMultiplier = 2.0f;
@@ -579,7 +585,7 @@ public class TutorialController : MonoBehaviour {
     {
         GameInterface.instance.rightArrow.GetComponent<BoxCollider>().enabled = true;
         //Make it pulse
-        Pulsing pulsing = rightArrowButton.GetComponent<Pulsing>() ?? rightArrowButton.gameObject.AddComponent<Pulsing>();
+        Pulsing pulsing = rightArrowButton.GetComponent<Pulsing>() != null ? rightArrowButton.GetComponent<Pulsing>() : rightArrowButton.gameObject.AddComponent<Pulsing>();
         pulsing.enabled = true;
         pulsing.sizeMultiplier = 2.0f;
         //Position the hint
@@ -624,6 +630,8 @@ public class TutorialController : MonoBehaviour {
         if (tutorialMode == TutorialMode.showHint)
         {
            
+            // Each step is set up once: none holds until its Show sets wait.
+            tutorialMode = TutorialMode.none;
             // Shown on every showHint frame. ShowTilt hides it again in the same frame.
             hint.SetActive(true);
             // Manual order is throttle, brake, steering, then the right arrow. Auto skips

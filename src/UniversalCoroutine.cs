@@ -41,7 +41,10 @@ public class UniversalCoroutine
     public void Stop()
     {
         if (coro!= null && anchorBehaviour)
+        {
             anchorBehaviour.StopCoroutine(coro);
+            anchorBehaviour.StopCoroutine(routine);
+        }
     }
 
     /// <summary>

@@ -45,7 +45,7 @@ public class WeatherController : MonoBehaviour {
 			SetSkyMaterial(InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID));
 		colorController = GameController.instance.carCamera.gameObject.AddComponent<AmplifyColorEffect>();
 		colorController.QualityLevel = AmplifyColor.Quality.Mobile;
-		SetAmplifierTexture(InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID));
+		SetAmplifierTexture(KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race ? DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.timeOfDayId : InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID));
 		I = this;
 
 	}

@@ -15,7 +15,7 @@ public class XPosChanger : MonoBehaviour
 	{
 		transform.position = new Vector3 (transform.position.x, transform.position.y, xTarget.position.z);
 		transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x,
-																							transform.localEulerAngles.z ,
+																							transform.localEulerAngles.y ,
 																							-xTarget.transform.localEulerAngles.z);
 		float yAngle = xTarget.transform.localEulerAngles.y;
 		if (yAngle > 180f ) {

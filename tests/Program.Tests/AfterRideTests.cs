@@ -249,6 +249,35 @@ namespace Program.Tests
             Assert.True(GameController.instance.distanceTravelled > 0);
         }
 
+        [Fact]
+        public void AManualThrottlePlayerHoldingTheThrottleAsItsStepShowsGoesOnToTheBrakeStep()
+        {
+            Fresh.Run(ThrottleHeld);
+        }
+
+        static void ThrottleHeld()
+        {
+            Play.Boot();
+            // manual throttle: its step comes first, and the player's finger is on the throttle already
+            PlayerPrefs.SetInt("acceleration", 1);
+            Global.isStoryMode = false;
+            Global.playModeType = Global.PlayModeType.one_line;
+            Global.sceneType = Global.SceneType.suburbs;
+            Play.Do("tap MenuController.StartGame");
+            Assert.True(Game.RunUntil(() => GameInterface.instance != null && GameInterface.instance.throttleButton.gameObject.activeInHierarchy, 60f), "no throttle button");
+            Play.Do("hold throttleButton");
+            Assert.True(Game.RunUntil(() => TutorialController.tutorialOn, 60f), "no tutorial on the first ride");
+            TutorialController tutorial = GameInterface.instance.tutorialController;
+            Play.Wait(0.5f);
+            Play.Do("release throttleButton");
+
+            Assert.True(Game.RunUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_slowDown"), 5f), "no brake step");
+            Play.Do("hold brakeButton");
+            Play.Wait(0.5f);
+            Play.Do("release brakeButton");
+            Assert.True(Game.RunUntil(() => tutorial.tiltHint.activeSelf, 5f), "no tilt step");
+        }
+
         // ---- R12 ghost opponent ----
 
         [Fact]
