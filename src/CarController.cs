@@ -36,7 +36,7 @@ public class CarController : MonoBehaviour
 
         gameObject.transform.Translate(new Vector3(0, 0, Global.GetUnitySpeed(currentSpeed) * Time.deltaTime));
 
-        gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, turnValue * turnSpeed + (!backward ? 90 : 270), gameObject.transform.rotation.z);
+        gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.eulerAngles.x, turnValue * turnSpeed + (!backward ? 90 : 270), gameObject.transform.eulerAngles.z);
 
         if (transform.position.z - carCollider.bounds.size.z / 2 > GameController.instance.tracks[0].leftLine.transform.position.z - 1.8f)
         {

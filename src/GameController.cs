@@ -752,12 +752,12 @@ public class GameController : MonoBehaviour
                         trafficCarGO.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, trafficCarGO.transform.position.y, tracks[tryTrack].GetCenter());
                         lastTrackIndex = tryTrack;
                         trafficCarGO.GetComponent<TrafficCar>().trackIndex = tryTrack;
+                        carCount++;
                         break;
                     }
                 }
             }
         }
-        carCount++;
 	}
 
 	int GetPlayerTrack ()

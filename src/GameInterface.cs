@@ -226,6 +226,8 @@ public class GameInterface : MonoBehaviour {
     }
 
     void HideBonus(BonusType stat) {
+        if (!visibleStats.Contains(stat))
+            return;
         BonusType curr = visibleStats.Peek();
         if (visibleStats.Count == 2 && curr != stat) {
             visibleStats.Enqueue(visibleStats.Dequeue());
@@ -270,7 +272,7 @@ public class GameInterface : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape))
             Back();
 
-        if (throttleButton.isPressed && (!brakeButton.isPressed || !bigBrakeButton.isPressed)) {
+        if (throttleButton.isPressed && (!brakeButton.isPressed && !bigBrakeButton.isPressed)) {
             GameController.instance.playerObj.isThrottleOn = true;
         } else {
             GameController.instance.playerObj.isThrottleOn = false;
@@ -557,7 +559,7 @@ public class GameInterface : MonoBehaviour {
                 BoxCollider trustCollider = bigBrakeButton.GetComponent<BoxCollider>();
                 float width = Mathf.Abs(MultiTouchManager.instance.leftTop.x -
                                         MultiTouchManager.instance.rightBottom.x);
-                float size = trustCollider.size.x * width / 2;
+                float size = width / 2;
 
                 trustCollider.size = new Vector3(size,
                     trustCollider.size.y, trustCollider.size.z);

@@ -58,7 +58,10 @@ public class GyroControl : MonoBehaviour {
 				lowPassKernelWidthInSeconds;
 			if (logState) {
 			}
-		} 
+		} else if (deviceHasAccel = SystemInfo.supportsAccelerometer) {
+			lowPassFilterFactor = accelerometerUpdateInterval /
+				lowPassKernelWidthInSeconds;
+		}
     }
     public void StartGyro()
     {

@@ -508,7 +508,7 @@ public class PlayerCarControl : CarController
         }
         GameController.instance.crashes++;
         (GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
-        if( Global.isStoryMode || Global.playModeType == Global.PlayModeType.free_mode || Global.playModeType == Global.PlayModeType.time_challenge || Global.playModeType == Global.PlayModeType.daily_race || LifeAmount > 1)
+        if( Global.isStoryMode || Global.playModeType == Global.PlayModeType.time_challenge || Global.playModeType == Global.PlayModeType.daily_race || LifeAmount > 1)
         {
             --LifeAmount;
             GameController.instance.carCamera.Crash(turnValue <= 0 ? CarCamera.CrashDirection.Crash_Right : CarCamera.CrashDirection.Crash_Left);
@@ -749,8 +749,7 @@ public class PlayerCarControl : CarController
             Horn();
         }
 
-        overTakingTime -= Time.deltaTime;
-        if (overTakingTime < 0)
+        if (overTakingTime <= 0)
         {
             if (overTakedCurrent > maxCombo)
             {
@@ -842,7 +841,7 @@ public class PlayerCarControl : CarController
         }
         if (!IsInvoking("RestartCar"))
         {
-            gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.rotation.x, turnValue * turnSpeed + (backward ? 270 : 90), gameObject.transform.rotation.z);
+            gameObject.transform.rotation = Quaternion.Euler(gameObject.transform.eulerAngles.x, turnValue * turnSpeed + (backward ? 270 : 90), gameObject.transform.eulerAngles.z);
         }
 
         CheckBarrierCrashAndAnim();

@@ -43,7 +43,7 @@ public class ReviveWindow : MonoBehaviour
 
         _HardPrice.text = hardPrice.ToString();
 
-        _VideoRevive.gameObject.SetActive(hardPrice > 0);
+        _VideoRevive.gameObject.SetActive(_videoRevive);
 
         gameObject.SetActive(true);
         StartCoroutine(CountDown());
@@ -72,7 +72,7 @@ public class ReviveWindow : MonoBehaviour
 
         _TimeScale = duration / 5f;
 
-        _HardPrice.gameObject.SetActive(true);
+        _HardRevive.gameObject.SetActive(true);
         _VideoRevive.gameObject.SetActive(true);
 
         gameObject.SetActive(true);

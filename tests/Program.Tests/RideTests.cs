@@ -264,6 +264,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OnAPhoneWithoutAGyroscopeTheAccelerometerSteers()
+        {
+            Fresh.Run(NoGyroscope);
+        }
+
+        static void NoGyroscope()
+        {
+            SystemInfo.supportsGyroscope = false;
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.one_line);
+            float z = BikeAt.z;
+            Tilt(-0.3f);
+            Play.Wait(0.5f);
+            Assert.True(BikeAt.z > z + 0.5f, "tilting left did not steer left");
+        }
+
+        [Fact]
         public void ADragOnTheSwipeAreaSteersAndLettingGoStraightensUp()
         {
             Fresh.Run(Swipe);
@@ -296,6 +313,17 @@ namespace Program.Tests
             z = BikeAt.z;
             Play.Wait(0.3f);
             Assert.Equal(z, BikeAt.z, 2);
+
+            // the big brake button covers the right half of the screen, after a pause as before it
+            BoxCollider brake = GameInterface.instance.bigBrakeButton.GetComponent<BoxCollider>();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal(MultiTouchManager.instance.rightBottom.x, brake.bounds.max.x, 1);
+                Assert.Equal((MultiTouchManager.instance.leftTop.x + MultiTouchManager.instance.rightBottom.x) / 2f, brake.bounds.min.x, 1);
+                Play.Do("touch pauseButton");
+                Play.Do("touch resumeButton");
+                Assert.True(Game.RunUntil(() => !Ride.isPaused, 2f), "the ride did not resume");
+            }
         }
 
         static void Finger(Vector2 position, TouchPhase phase)
@@ -333,9 +361,41 @@ namespace Program.Tests
             FloatingText text = Object.FindObjectsOfType<FloatingText>().Single();
             Assert.Equal("pointsFloatingText(Clone)", text.name);
             Assert.Equal("+ 400", text.textMesh.text);
+            // the combo lasts the score table's 5 s (reset_t) from the near miss
+            SteerTo(FreeLane, () => false, 4f);
+            Assert.True(Bike.overTakedCurrent > 0, "the combo ran out before its time");
             // riding on the oncoming side over 100 km/h scores too, and the interface shows it
             Assert.True(Ride.over100Time > 0f && Ride.oppositeDirectionTime > 0f);
             Assert.Equal(((int)Ride.score).ToString(), GameInterface.instance.statTexts[1].text);
+        }
+
+        [Fact]
+        public void SpeedingOneWheelAndTheWrongWayShowTheirStatsAndAllEndWithoutAFault()
+        {
+            Fresh.Run(ThreeStats);
+        }
+
+        static void ThreeStats()
+        {
+            Play.Boot();
+            Play.StartRide(Global.PlayModeType.two_line);
+            // the lane on one side (the oncoming lanes are 0 and 1) whose nearest car ahead is furthest off
+            Func<int, Func<float>> side = first => () => Ride.tracks.Skip(first).Take(2).Select(t => t.GetCenter()).OrderBy(z => Object.FindObjectsOfType<TrafficCar>()
+                .Where(c => Mathf.Abs(c.transform.position.z - z) < 3.5f && c.transform.position.x > BikeAt.x - 15f)
+                .Select(c => c.transform.position.x).DefaultIfEmpty(float.MaxValue).Min()).Last();
+            Assert.True(SteerTo(side(2), () => Ride.over100TimeCurr > 0.5f && Ride.oppositeDirectionTimeCurr == 0f, 10f), "the bike did not speed");
+            Play.Do("touch hornButton");
+            // on one wheel onto the wrong side: the third stat pushes the first (over 100) out
+            Assert.True(SteerTo(side(0), () => Ride.oppositeDirectionTimeCurr > 0.3f, 1.5f), "the bike did not ride the wrong way");
+            Assert.True(OneWheelDrivingButton.IsOnOneWheel);
+            // the one-wheel ride ends, the bike goes back to its side, then brakes under 100 km/h
+            Assert.True(SteerTo(side(0), () => !OneWheelDrivingButton.IsOnOneWheel, 3f));
+            Assert.True(SteerTo(side(2), () => BikeAt.z < 0f && Ride.oppositeDirectionTimeCurr == 0f, 3f), "the bike did not go back");
+            Play.Do("hold brakeButton");
+            Assert.True(SteerTo(side(2), () => Ride.over100TimeCurr == 0f || Ride.gameOver, 5f), "the brake did not slow the bike");
+            Play.Wait(0.2f);
+            Assert.False(Ride.gameOver);
+            Assert.Empty(Debug.Exceptions);
         }
 
         [Fact]
@@ -434,7 +494,8 @@ namespace Program.Tests
         static void LastLife()
         {
             Play.Boot();
-            Play.StartRide(Global.PlayModeType.two_line);
+            // a free ride: lives, as on a two-line road
+            Play.StartRide(Global.PlayModeType.free_mode);
             TrafficCar car = FirstCarAhead(true);
             Transform camera = Ride.carCamera.transform;
             Vector3 before = camera.localPosition;
@@ -592,6 +653,10 @@ namespace Program.Tests
             speed = Bike.currentSpeed;
             Play.Wait(0.5f);
             Assert.True(Bike.currentSpeed > speed + 5f, "the throttle did not speed the bike up");
+            // the brake held with it takes the throttle off
+            Play.Do("hold brakeButton");
+            Assert.True(Bike.isBrakesOn && !Bike.isThrottleOn, "the throttle stayed on while braking");
+            Play.Do("release brakeButton");
 
             // the right arrow turns the bike right while held, and it straightens up when let go
             float z = BikeAt.z;
