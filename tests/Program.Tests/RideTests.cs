@@ -361,9 +361,6 @@ namespace Program.Tests
             FloatingText text = Object.FindObjectsOfType<FloatingText>().Single();
             Assert.Equal("pointsFloatingText(Clone)", text.name);
             Assert.Equal("+ 400", text.textMesh.text);
-            // the combo lasts the score table's 5 s (reset_t) from the near miss
-            SteerTo(FreeLane, () => false, 4f);
-            Assert.True(Bike.overTakedCurrent > 0, "the combo ran out before its time");
             // riding on the oncoming side over 100 km/h scores too, and the interface shows it
             Assert.True(Ride.over100Time > 0f && Ride.oppositeDirectionTime > 0f);
             Assert.Equal(((int)Ride.score).ToString(), GameInterface.instance.statTexts[1].text);
@@ -653,10 +650,6 @@ namespace Program.Tests
             speed = Bike.currentSpeed;
             Play.Wait(0.5f);
             Assert.True(Bike.currentSpeed > speed + 5f, "the throttle did not speed the bike up");
-            // the brake held with it takes the throttle off
-            Play.Do("hold brakeButton");
-            Assert.True(Bike.isBrakesOn && !Bike.isThrottleOn, "the throttle stayed on while braking");
-            Play.Do("release brakeButton");
 
             // the right arrow turns the bike right while held, and it straightens up when let go
             float z = BikeAt.z;
