@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MIVEFEN.GoogleDriveAccess;
 using UnityEngine;
 
@@ -113,7 +114,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		return float.Parse(data[raceId]["stage_starting_time"]);
+		return float.Parse(data[raceId]["stage_starting_time"], CultureInfo.InvariantCulture);
 	}
 
 	public static int GetStageAdditionalTime(int raceId)
@@ -162,7 +163,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		float[] array2 = new float[array.Length];
 		for (int i = 0; i < array.Length; i++)
 		{
-			array2[i] = float.Parse(array[i]);
+			array2[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
 		}
 		return array2;
 	}
@@ -177,7 +178,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		float[] array2 = new float[array.Length];
 		for (int i = 0; i < array.Length; i++)
 		{
-			array2[i] = float.Parse(array[i]);
+			array2[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
 		}
 		return array2;
 	}
@@ -224,7 +225,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		return float.Parse(data[raceId]["z1"]);
+		return float.Parse(data[raceId]["z1"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZ2(int raceId)
@@ -233,7 +234,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		return float.Parse(data[raceId]["z2"]);
+		return float.Parse(data[raceId]["z2"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZ3(int raceId)
@@ -242,7 +243,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		return float.Parse(data[raceId]["z3"]);
+		return float.Parse(data[raceId]["z3"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZMax(int raceId)
@@ -251,7 +252,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		return float.Parse(data[raceId]["z_max"]);
+		return float.Parse(data[raceId]["z_max"], CultureInfo.InvariantCulture);
 	}
 
 	public static int[] GetCarSpawnModif(int raceId)

@@ -193,20 +193,22 @@ public class GPSManager : MonoBehaviour
 
         Social.LoadUsers(userIDs, (users) =>
         {
-            for (int i = 0; i < users.Length; i++)
+            for (int i = 0; i < usersScores.Count; i++)
             {
-                var user = users.First(u => u.id == usersScores[i].ID);
-                usersScores[i].Name = user.userName;
+                var user = users.FirstOrDefault(u => u.id == usersScores[i].ID);
+                if (user != null)
+                    usersScores[i].Name = user.userName;
                 StartCoroutine(UpdateField(
                        i,
-                       user.userName,
+                       usersScores[i].Name,
                        usersScores[i].Score,
                        usersScores[i].Rank));
 
-                StartCoroutine(WaitForAvatar(user, i));
+                if (user != null)
+                    StartCoroutine(WaitForAvatar(user, i));
             }
 
-            for (int i = users.Length; i < 9; i++)
+            for (int i = usersScores.Count; i < 9; i++)
             {
                 StartCoroutine(UpdateField(
                        i,
@@ -315,11 +317,11 @@ public class GPSManager : MonoBehaviour
             return;
 
         currenLeaderboardIndex++;
-        if (currenLeaderboardIndex > 1)
+        if (currenLeaderboardIndex > 2)
             currenLeaderboardIndex = 0;
 
         if (_IsCurrentWeekShown)
-            ShowLeaderboards(LeaderboardType.OneWay);
+            ShowLeaderboards(LeaderboardType.Current);
         else
             RetrieveLeaderboards(LeaderboardType.Current);
     }
@@ -334,7 +336,7 @@ public class GPSManager : MonoBehaviour
             currenLeaderboardIndex = 2;
 
         if (_IsCurrentWeekShown)
-            ShowLeaderboards(LeaderboardType.OneWay);
+            ShowLeaderboards(LeaderboardType.Current);
         else
             RetrieveLeaderboards(LeaderboardType.Current);
     }
@@ -353,7 +355,7 @@ public class GPSManager : MonoBehaviour
     {
         string ID = GetLeaderboardIDMultiplayer(stage);
 
-        int timeX100;
+        long timeX100;
         timeX100 = (int)(time * 100f);
         timeX100 = timeX100 * 100000;
 

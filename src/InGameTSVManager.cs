@@ -216,10 +216,7 @@ public class InGameTSVManager : MonoBehaviour
     {
         if (url == string.Empty)
         {
-            LoadFromResources(_BuyOrderFileName, out _BuyOrderData, () =>
-            {
-                _IsAdManagementReady = true;
-            });
+            LoadFromResources(_BuyOrderFileName, out _BuyOrderData);
         }
         else
         {
@@ -874,7 +871,7 @@ public class InGameTSVManager : MonoBehaviour
                          && x.id_stage_max >= id)
                 .SingleOrDefault();
 
-        return result.id_leaderboard;
+        return result != null ? result.id_leaderboard : 0;
     }
 
     #endregion
@@ -1882,8 +1879,8 @@ public class InGameTSVManager : MonoBehaviour
         int resultID = -1;
         foreach (SpawningCar sc in SpawnCarsList)
         {
-            sc.counter = Mathf.Max(0, sc.counter - 1);
             float workNumber = (sc.counter != 0) ? sc.spawnChanceMod : sc.defaultSpawnChance;
+            sc.counter = Mathf.Max(0, sc.counter - 1);
 
             total += workNumber;
 
@@ -2074,7 +2071,8 @@ public class InGameTSVManager : MonoBehaviour
     {
         _TextAsset = Resources.Load(Path.GetFileNameWithoutExtension(fileName)) as TextAsset;
         Lines = _TextAsset.text.Split(new[] {"\r\n", "\r", "\n"}, StringSplitOptions.RemoveEmptyEntries);
-        File.WriteAllText(Application.persistentDataPath + "/" + fileName, _TextAsset.text);
+        if (!File.Exists(Application.persistentDataPath + "/" + fileName))
+            File.WriteAllText(Application.persistentDataPath + "/" + fileName, _TextAsset.text);
         LoadFile(out data, OnFinished);
     }
     
@@ -2255,6 +2253,8 @@ public class InGameTSVManager : MonoBehaviour
         {
             LoadFromFile(_DailyRewardsFileName, out _DailyRewards);
         }
+
+        _IsDailyRewardReady = true;
     }
 
     private TSVData DailyRewardEntry(int day)

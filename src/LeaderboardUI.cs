@@ -92,6 +92,14 @@ public class LeaderboardUI : MonoBehaviour
             Field(avatar.Index).UpdateAvatar(avatar.Texture);
             _Avatars.RemoveAt(0);
         }
+
+        if(_FieldsToUpdate.Count > 0)
+        {
+            FieldToUpdate field = _FieldsToUpdate[0];
+            Field(field.Index).UpdateField(field.Name, field.Score, field.Rank);
+            Field(field.Index).Select(field.Selected);
+            _FieldsToUpdate.RemoveAt(0);
+        }
     }
 
     public void AddAvatarToUpdate(int index, string userId, Texture2D tex)

@@ -39,5 +39,6 @@ public class LeaderboardsCashModeUI : Touchable
         {
             text.text = LocalizationManager.GetText("off_new");
         }
+        textshadow.text = text.text;
     }
 }

@@ -63,7 +63,7 @@ public class SetXPosMotion : MonoBehaviour {
 
         if (StageDistanceMultiplayerLine.Instance != null && Multiplayer.online != null && Multiplayer.online.isMultiplayerReady())
         {
-            StageDistanceMultiplayerLine.Instance.setOnlineProgress((posToChange.position.x - startPosX) / (newPos.x - startPosX) * procentObject.transform.localScale.x);
+            StageDistanceMultiplayerLine.Instance.setOnlineProgress((posToChange.position.x - startPosX) / max * procentObject.transform.localScale.x);
         }
     }
     /// <summary>

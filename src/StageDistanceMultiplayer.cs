@@ -85,7 +85,7 @@ public class StageDistanceMultiplayer : StageDistance
 
 	public void SimulateRace(MultiplayerUser player)
 	{
-		if (Multiplayer.online == null && !Global.isStoryMode || !KIllSwitch.dailyUpdate) {
+		if (Multiplayer.online == null && !Global.isStoryMode && !KIllSwitch.dailyUpdate) {
 			return;
 		}
 

@@ -57,9 +57,11 @@ public class StageDistanceMultiplayerLine : MonoBehaviour {
 	}
 
 	void Update() {
+#if UNITY_EDITOR
 		if (Input.GetKeyDown("c")) {
 			Crash();
 		}
+#endif
 	}
 	// Use this for initialization
 	void Start ()

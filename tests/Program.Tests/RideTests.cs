@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -222,6 +223,26 @@ namespace Program.Tests
                 return false;
             }, 10f), "the car was not removed");
             Assert.True(lastX < BikeAt.x, "removed ahead of the bike");
+            Assert.Empty(Debug.Exceptions);
+        }
+
+        [Fact]
+        public void TrafficKeepsSpawningAsARaisedChanceRunsOut()
+        {
+            Fresh.Run(RaisedChance);
+        }
+
+        static void RaisedChance()
+        {
+            Play.Boot();
+            // a downloaded traffic table: after a one-line sedan, the sedan's chance is 500 for the next car, else 50
+            string table = Path.Combine(Application.persistentDataPath, "raised.tsv");
+            File.WriteAllText(table, File.ReadAllText(Path.Combine(Application.persistentDataPath, "traffic.tsv")).Replace("\n0\t50\t0\t50\t", "\n0\t50\t1\t500\t"));
+            InGameTSVManager.instance.GenerateTrafficData("file://" + table);
+            Play.Wait(0.5f);
+            Play.StartRide(Global.PlayModeType.one_line);
+            Assert.Equal(500f, InGameTSVManager.instance.GetSpawnChanceMod(0));
+            SteerTo(FreeLane, () => false, 30f);
             Assert.Empty(Debug.Exceptions);
         }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -36,6 +37,53 @@ namespace Program.Tests
             // the stage's missions show once the rolling start is over
             Assert.True(Game.RunUntil(() => GameObject.Find("MissionUI(Clone)/_Progress") != null, 10f), "no mission progress");
             Assert.Equal("0/5", Text("MissionUI(Clone)/_Progress"));
+        }
+
+        [Fact]
+        public void M16_AnOnlineStageRaceRunsItsOpponentWithTheDailySwitchOff()
+        {
+            Fresh.Run(OpponentWithTheDailySwitchOff, null, "ReachableViaLocalAreaNetwork");
+        }
+
+        static void OpponentWithTheDailySwitchOff()
+        {
+            PlayerPrefs.SetInt("KIllSwitchFirstSesion", 0);
+            PlayerPrefs.SetInt("kill_switchdailyUpdate", 1);
+            ReturningPlayer();
+            Assert.False(KIllSwitch.dailyUpdate);
+            OpenMap();
+            Play.Do("touch Stage0");
+            Assert.True(Game.RunUntil(() => Multiplayer.online != null, 10f), "no opponent was found");
+            Play.Do("touch ButtonPlayStage");
+            Assert.True(Game.RunUntil(() => GameController.instance != null && GameController.instance.GameStarted, 60f), "the stage ride did not start");
+            Play.Wait(5f);
+            Assert.True(GameInterface.instance.statisticsMultiplayer.percentage > 0f, "the opponent did not ride");
+        }
+
+        [Fact]
+        public void M14_ADailyRaceReadsItsTableInACommaDecimalLocale()
+        {
+            Fresh.Run(DailyRaceInACommaLocale);
+        }
+
+        static void DailyRaceInACommaLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                // the device is set to a language that writes a decimal comma
+                ReturningPlayer(new CultureInfo("de-DE"));
+                Play.Do("tap DailyQuest.PlayDailyQuest");
+                Assert.True(Game.RunUntil(() => GameController.instance != null && GameController.instance.GameStarted, 60f), "the daily race did not start");
+                DailyQuestRaceInfo race = DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo;
+                // the ride's table values 0.16 and 1.5 are read with their decimal point
+                Assert.Equal(0.16f, race.z1);
+                Assert.Equal(1.5f, race.zMax);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -182,9 +230,10 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// A player past the first session's tutorials (menu and ride) with the first stage open, started anew.
+        /// A player past the first session's tutorials (menu and ride) with the first stage open, started anew
+        /// (on a device set to the given culture).
         /// </summary>
-        static void ReturningPlayer()
+        static void ReturningPlayer(CultureInfo culture = null)
         {
             foreach (string key in new[] { "sessionsCount", "PrivacyPolicy", "tutorialAutoTilt" })
                 PlayerPrefs.SetInt(key, 1);
@@ -192,7 +241,10 @@ namespace Program.Tests
             PlayerPrefs.SetInt("racesPlayed", 2);
             PlayerPrefs.SetString("lang", "en");
             PlayerPrefs.Save();
-            Play.Boot();
+            Game.Start();
+            if (culture != null)
+                CultureInfo.CurrentCulture = culture;
+            Assert.True(Game.RunUntil(() => MenuController.instance != null && GameObject.Find("Loader") == null, 120f), "boot did not reach the main menu");
             Play.Do("touch DailyBonusButton0");
         }
 
