@@ -289,6 +289,47 @@ namespace Program.Tests
             Assert.Empty(Debug.Exceptions);
         }
 
+        // M21: the arrow opens the two-way board; a row queued for update is shown.
+        [Fact]
+        public void TheLeaderboardsArrowOpensTheTwoWayBoardAndARowUpdateIsShown()
+        {
+            Fresh.Run(OtherBoard, null, "ReachableViaLocalAreaNetwork");
+        }
+
+        static void OtherBoard()
+        {
+            Play.Boot();
+            Play.Do("touch DailyBonusButton0");
+            // the platform holds the player's two-way score
+            Local.Scores["LEADERBOARD_ID_TWO_WAY"] = 4321;
+            Play.Do("tap MainMenuController.LeaderBoards");
+            Play.Wait(1);
+            Assert.Equal("NONE", Row(0));
+            Play.Do("tap GPSManager.PreviousLeaderboard");
+            Play.Wait(1);
+            Assert.Equal("LOCAL USER - 4,321", Row(0));
+
+            LeaderboardUI.instance.AddFieldToUpdate(1, "RIDER", 1200, 2, false);
+            Play.Wait(0.1f);
+            Assert.Equal("RIDER - 1,200", Row(1));
+        }
+
+        // M21: a stage time over three and a half minutes is reported whole.
+        [Fact]
+        public void AStageTimeOverThreeAndAHalfMinutesIsReportedWhole()
+        {
+            Fresh.Run(LongStageTime, null, "ReachableViaLocalAreaNetwork");
+        }
+
+        static void LongStageTime()
+        {
+            Play.Boot();
+            Assert.True(GPSManager.instance.IsLoggedIn());
+            // stage 1 in 300 s on the first bike (id 0) of power 105: time x100, then bike and power in five digits
+            GPSManager.instance.SetLeaderboardMultiplayer(1, 300f, 0, 105);
+            Assert.Equal(3000000105L, Local.Scores["LEADERBOARD_ID_STAGE_1"]);
+        }
+
         // M22: the profile shows the saved records of the ride played; the chosen avatar is saved.
         [Fact]
         public void ProfileShowsTheRecordsAndSavesTheAvatar()

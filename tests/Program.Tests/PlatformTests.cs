@@ -6,7 +6,6 @@ using MIVEFEN.GoogleDriveAccess;
 using MIVEFEN.GoogleDriveAccess.UI;
 using MIVEFEN.Rater.Controller;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 namespace Program.Tests
@@ -223,52 +222,6 @@ namespace Program.Tests
             Play.Do("touch RateLater");
             GoogleAnalyticsV4.LoggedEvent e = GoogleAnalyticsV4.instance.Events.Single();
             Assert.Equal(("rater", "later", "none", 0L), (e.Category, e.Action, e.Label, e.Value));
-        }
-
-        // ---- M21 leaderboards ----
-
-        [Fact]
-        public void TheLeaderboardsArrowOpensTheTwoWayBoardAndARowUpdateIsShown()
-        {
-            Fresh.Run(OtherBoard, null, Online);
-        }
-
-        static void OtherBoard()
-        {
-            Play.Boot();
-            Play.Do("touch DailyBonusButton0");
-            // the platform holds the player's two-way score
-            Local.Scores["LEADERBOARD_ID_TWO_WAY"] = 4321;
-            Play.Do("tap MainMenuController.LeaderBoards");
-            Play.Wait(1);
-            Assert.Equal("NONE", Row(0));
-            Play.Do("tap GPSManager.PreviousLeaderboard");
-            Play.Wait(1);
-            Assert.Equal("LOCAL USER - 4,321", Row(0));
-
-            LeaderboardUI.instance.AddFieldToUpdate(1, "RIDER", 1200, 2, false);
-            Play.Wait(0.1f);
-            Assert.Equal("RIDER - 1,200", Row(1));
-        }
-
-        [Fact]
-        public void AStageTimeOverThreeAndAHalfMinutesIsReportedWhole()
-        {
-            Fresh.Run(LongStageTime, null, Online);
-        }
-
-        static void LongStageTime()
-        {
-            Play.Boot();
-            Assert.True(GPSManager.instance.IsLoggedIn());
-            // stage 1 in 300 s on the first bike (id 0) of power 105: time x100, then bike and power in five digits
-            GPSManager.instance.SetLeaderboardMultiplayer(1, 300f, 0, 105);
-            Assert.Equal(3000000105L, Local.Scores["LEADERBOARD_ID_STAGE_1"]);
-        }
-
-        static string Row(int index)
-        {
-            return GameObject.Find("Leaderboard").transform.Find("field" + index + "/name_txt").GetComponent<TextMesh>().text;
         }
 
         // ---- B3 Drive tables ----

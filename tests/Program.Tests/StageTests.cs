@@ -98,32 +98,17 @@ namespace Program.Tests
             OpenMap();
             PanStageCamera map = MenuController.instance.panStageCamera;
             float at = map.horizontalNormalizedPos;
-            Play.Do("drag paneStageSelect -100 0");
-            Assert.True(map.horizontalNormalizedPos > at, "the map did not pan against the finger");
-            Play.Do("drag paneStageSelect 100000 0");
-            Play.Wait(1f);
-            Assert.Equal(0f, map.horizontalNormalizedPos, 3);
-        }
-
-        [Fact]
-        public void M16_ALaterDragPansTheMapAsFarAsTheFirst()
-        {
-            Fresh.Run(DragAgain);
-        }
-
-        static void DragAgain()
-        {
-            ReturningPlayer();
-            OpenMap();
-            PanStageCamera map = MenuController.instance.panStageCamera;
-            float at = map.horizontalNormalizedPos;
             Play.Do("drag paneStageSelect -5 0");
             float first = map.horizontalNormalizedPos - at;
-            // the release's fling is over by now
+            Assert.True(first > 0, "the map did not pan against the finger");
+            // once the release's fling is over, a later drag pans it as far
             Play.Wait(3f);
             at = map.horizontalNormalizedPos;
             Play.Do("drag paneStageSelect -5 0");
             Assert.Equal(first, map.horizontalNormalizedPos - at, 3);
+            Play.Do("drag paneStageSelect 100000 0");
+            Play.Wait(1f);
+            Assert.Equal(0f, map.horizontalNormalizedPos, 3);
         }
 
         [Fact]
