@@ -36,11 +36,11 @@ public class DailyMaxRewardsController : MonoBehaviour {
 
 		maxRewarGameObjects = new GameObject[maxRewards.Length];
 
-		distanceBetweenGO = 106f * UIScalerX.UIRange / 1.333f;
-		float initX = CenterXPos.transform.localPosition.x - (3 * distanceBetweenGO);
+		float distance = distanceBetweenGO * UIScalerX.UIRange / 1.333f;
+		float initX = CenterXPos.transform.localPosition.x - (3 * distance);
 		for (int i = 0; i < maxRewards.Length; i++) {
 
-			Vector3 posTo = new Vector3(initX + (distanceBetweenGO * (i % 7)),100 - (138 * (i / 7)),0);
+			Vector3 posTo = new Vector3(initX + (distance * (i % 7)),100 - (138 * (i / 7)),0);
 			Vector3 posInit = posTo;
 			posInit.x = posToSpawn.transform.localPosition.x;
 

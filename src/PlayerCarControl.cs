@@ -223,7 +223,7 @@ public class PlayerCarControl : CarController
         tempLightsFront.transform.localRotation = lightsFrontRot;
         lightsFront = tempLightsFront;
         lightsFront.SetActive(false);
-        if (Global.sceneType == Global.SceneType.night_city || (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race ? DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.timeOfDayId : InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID)) == 2)
+        if (Global.sceneType == Global.SceneType.night_city || WeatherController.TimeOfDay() == 2)
         {
             lightsFront.SetActive(true);
         }
@@ -1115,7 +1115,7 @@ public class PlayerCarControl : CarController
                 carBody.transform.GetChild(i).gameObject.SetActive(true);
             }
             lightsBack.SetActive(false);
-            lightsFront.SetActive(Global.sceneType == Global.SceneType.night_city || (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race ? DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.timeOfDayId : InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID)) == 2);
+            lightsFront.SetActive(Global.sceneType == Global.SceneType.night_city || WeatherController.TimeOfDay() == 2);
         }
     }
 

@@ -45,13 +45,18 @@ public class WeatherController : MonoBehaviour {
 			SetSkyMaterial(InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID));
 		colorController = GameController.instance.carCamera.gameObject.AddComponent<AmplifyColorEffect>();
 		colorController.QualityLevel = AmplifyColor.Quality.Mobile;
-		SetAmplifierTexture(KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race ? DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.timeOfDayId : InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID));
+		SetAmplifierTexture(TimeOfDay());
 		I = this;
 
 	}
 
 	void Start () {
 		UpdateFxSettings();
+	}
+
+	// The ride's time of day: a daily race's own while daily updates are on, else its stage's.
+	public static int TimeOfDay() {
+		return KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race ? DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.timeOfDayId : InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID);
 	}
 
 	public void UpdateFxSettings () {
