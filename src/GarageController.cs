@@ -351,9 +351,9 @@ public class GarageController : MonoBehaviour
         }
     }
 
-    public string ItemName(string sufix)
+    public string ItemName(string suffix)
     {
-        return $"{selectedCarIndex}_{CurrentCarInfo.name}_{selectedCarIndex + 1}{sufix}";
+        return $"{selectedCarIndex}_{CurrentCarInfo.name}_{selectedCarIndex + 1}{suffix}";
     }
 
     private void UpgradeSpeed()
@@ -364,7 +364,7 @@ public class GarageController : MonoBehaviour
             MenuController.instance.UpdateMoney();
             CarsData.carsInfo[selectedCarIndex].speed++;
             CarsData.carsInfo[selectedCarIndex].Save();
-            UpdateUpgradeButotns();
+            UpdateUpgradeButtons();
             UpdateStatistic();
         }
     }
@@ -399,7 +399,7 @@ public class GarageController : MonoBehaviour
     {
         CarsData.carsInfo[selectedCarIndex].extraTime++;
         CarsData.carsInfo[selectedCarIndex].Save();
-        UpdateUpgradeButotns();
+        UpdateUpgradeButtons();
         UpdateStatistic();
     }
 
@@ -434,7 +434,7 @@ public class GarageController : MonoBehaviour
         CarsData.carsInfo[selectedCarIndex].lives++;
         CarsData.carsInfo[selectedCarIndex].totalLives++;
         CarsData.carsInfo[selectedCarIndex].Save();
-        UpdateUpgradeButotns();
+        UpdateUpgradeButtons();
         UpdateStatistic();
         _Extras.UpdateFields();
     }
@@ -476,11 +476,11 @@ public class GarageController : MonoBehaviour
         _Pages[index].sprite = _ActivePage;
         selectedCarIndex = index;
         carDisplayName.text = string.Format(Translations.Get("info_motocycle_power"), CarsData.instance.cars[index].displayName, InGameTSVManager.instance.GetCarPower(index, CurrentCarInfo.speed), InGameTSVManager.instance.GetCarPower(index), InGameTSVManager.instance.GetCarMaxPower(index));
-        string str = "Garage/";
-        str += CarsData.instance.cars[index].name;
-        print(str);
-        GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(str));
-        selectedCar = gameObject.GetComponent<GarageCar>();
+        string path = "Garage/";
+        path += CarsData.instance.cars[index].name;
+        print(path);
+        GameObject carObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
+        selectedCar = carObject.GetComponent<GarageCar>();
         selectedCar.transform.parent = carsObject.transform;
         selectedCar.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
         selectedCar.transform.localPosition = Vector3.zero;
@@ -512,7 +512,7 @@ public class GarageController : MonoBehaviour
         carPrice.text = _carPrice.ToString();
         carPricePremium.text = _carPricePremium.ToString();
         UpdateColorButtons();
-        UpdateUpgradeButotns();
+        UpdateUpgradeButtons();
         UpdateStatistic();
         _Extras.UpdateFields();
         ShowBuyPlayButton();
@@ -709,7 +709,7 @@ public class GarageController : MonoBehaviour
         }
     }
 
-    private void UpdateUpgradeButotns()
+    private void UpdateUpgradeButtons()
     {
         if (CarsData.carsInfo[selectedCarIndex].speed == InGameTSVManager.instance.GetSpeedUpgradesCount(selectedCarIndex))
         {
@@ -872,10 +872,10 @@ public class GarageController : MonoBehaviour
         if (Global.playModeType != Global.PlayModeType.daily_race)
         {
             int carIndex = PlayerPrefs.GetInt("car", 0);
-            int races = CarsData.carsInfo[PlayerPrefs.GetInt("favouriteCarIndex", 0)].races;
+            int favouriteCarRaces = CarsData.carsInfo[PlayerPrefs.GetInt("favouriteCarIndex", 0)].races;
             CarsData.carsInfo[carIndex].races++;
             CarsData.carsInfo[carIndex].Save();
-            if (races < CarsData.carsInfo[carIndex].races)
+            if (favouriteCarRaces < CarsData.carsInfo[carIndex].races)
             {
                 PlayerPrefs.SetInt("favouriteCarIndex", carIndex);
                 PlayerPrefs.SetString("favouriteCar", CarsData.instance.cars[carIndex].displayName);
