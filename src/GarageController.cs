@@ -445,7 +445,7 @@ public class GarageController : MonoBehaviour
         SelectLastDecal();
         SelectLastColor();
         print("车子Id"+nextIndex);
-        if (nextIndex > 9)
+        if (nextIndex > TOTAL_CAR_NUM - 1)
         {
             nextIndex = 0;
         }
@@ -459,7 +459,7 @@ public class GarageController : MonoBehaviour
         SelectLastColor();
         if (previousIndex < 0)
         {
-            previousIndex = 9;
+            previousIndex = TOTAL_CAR_NUM - 1;
         }
         print("车子Id"+previousIndex);
         SelectCar(previousIndex);
