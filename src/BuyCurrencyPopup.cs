@@ -21,11 +21,10 @@ public class BuyCurrencyPopup : MonoBehaviour
 		// material=1 icon tag below.
 		MeshRenderer component = this.currencyAmountTextMesh.GetComponent<MeshRenderer>();
 		Material[] materials = component.materials;
-		ShopManager.CurrencyType currencyType2 = currencyType;
 		// Any other currency type leaves the previous material and offer panels as they were.
-		if (currencyType2 != ShopManager.CurrencyType.soft)
+		if (currencyType != ShopManager.CurrencyType.soft)
 		{
-			if (currencyType2 == ShopManager.CurrencyType.hard)
+			if (currencyType == ShopManager.CurrencyType.hard)
 			{
 				materials[1] = this.premium;
 			}
@@ -37,10 +36,9 @@ public class BuyCurrencyPopup : MonoBehaviour
 		component.materials = materials;
 		// The amount and a size-55 currency icon sit between two translated halves.
 		this.currencyAmountTextMesh.text = string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), currencyAmount) + "<quad material=1 size=55/>" + Translations.Get("popupTitle_noCashUpgradeRight");
-		ShopManager.CurrencyType currencyType3 = currencyType;
-		if (currencyType3 != ShopManager.CurrencyType.soft)
+		if (currencyType != ShopManager.CurrencyType.soft)
 		{
-			if (currencyType3 == ShopManager.CurrencyType.hard)
+			if (currencyType == ShopManager.CurrencyType.hard)
 			{
 				this.hardOffers.SetActive(true);
 				this.softOffers.SetActive(false);

@@ -45,10 +45,9 @@ public class BuyMoneyPopupController : MoneyPopup
 		// the quad tag.
 		MeshRenderer component = this.money.GetComponent<MeshRenderer>();
 		Material[] materials = component.materials;
-		ShopManager.CurrencyType currencyType = currency;
-		if (currencyType != ShopManager.CurrencyType.soft)
+		if (currency != ShopManager.CurrencyType.soft)
 		{
-			if (currencyType == ShopManager.CurrencyType.hard)
+			if (currency == ShopManager.CurrencyType.hard)
 			{
 				materials[1] = this.premium;
 			}
@@ -61,10 +60,8 @@ public class BuyMoneyPopupController : MoneyPopup
 		this.money.text = string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), moneyCount) + "<quad material=1 size=55/>" + Translations.Get("popupTitle_noCashUpgradeRight");
 		// The slot 1 and slot 2 ints are cast straight to PurchaseType, and the label ids are cast
 		// straight to FlagType.
-		int purchaseType = InGameTSVManager.instance.PopupPurchaseType(1, (int)currency);
-		int purchaseType2 = InGameTSVManager.instance.PopupPurchaseType(2, (int)currency);
-		this.purchaseType = (ShopManager.PurchaseType)purchaseType;
-		this.purchaseType2 = (ShopManager.PurchaseType)purchaseType2;
+		this.purchaseType = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(1, (int)currency);
+		this.purchaseType2 = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(2, (int)currency);
 		this.reward1.text = ShopManager.instance.GetReward(this.purchaseType).StringAmount;
 		this.price1.text = ShopManager.instance.GetPrice(this.purchaseType);
 		this._Flag1.SetFlag((FlagToggle.FlagType)InGameTSVManager.instance.PopupLabelID(1, (int)currency));

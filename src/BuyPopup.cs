@@ -24,10 +24,9 @@ public class BuyPopup : MonoBehaviour
 		// Callbacks are replaced on each show; only the latest pair is kept.
 		this.OnBuy = _OnBuy;
 		this.OnCancel = _OnCancel;
-		ShopManager.CurrencyType currencyType2 = currencyType;
-		if (currencyType2 != ShopManager.CurrencyType.soft)
+		if (currencyType != ShopManager.CurrencyType.soft)
 		{
-			if (currencyType2 == ShopManager.CurrencyType.hard)
+			if (currencyType == ShopManager.CurrencyType.hard)
 			{
 				this.hard.SetActive(true);
 				this.soft.SetActive(false);
