@@ -19,8 +19,8 @@ public class BuyCurrencyPopup : MonoBehaviour
 	{
 		// materials returns a copy, so it is edited and then assigned back. Slot 1 feeds the quad
 		// material=1 icon tag below.
-		MeshRenderer component = this.currencyAmountTextMesh.GetComponent<MeshRenderer>();
-		Material[] materials = component.materials;
+		MeshRenderer meshRenderer = this.currencyAmountTextMesh.GetComponent<MeshRenderer>();
+		Material[] materials = meshRenderer.materials;
 		// Any other currency type leaves the previous material and offer panels as they were.
 		if (currencyType != ShopManager.CurrencyType.soft)
 		{
@@ -33,7 +33,7 @@ public class BuyCurrencyPopup : MonoBehaviour
 		{
 			materials[1] = this.coin;
 		}
-		component.materials = materials;
+		meshRenderer.materials = materials;
 		// The amount and a size-55 currency icon sit between two translated halves.
 		this.currencyAmountTextMesh.text = string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), currencyAmount) + "<quad material=1 size=55/>" + Translations.Get("popupTitle_noCashUpgradeRight");
 		if (currencyType != ShopManager.CurrencyType.soft)

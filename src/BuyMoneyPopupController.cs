@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class BuyMoneyPopupController : MoneyPopup
 {
-	private ShopManager.PurchaseType purchaseType;
+	private ShopManager.PurchaseType firstPurchaseType;
 
-	private ShopManager.PurchaseType purchaseType2;
+	private ShopManager.PurchaseType secondPurchaseType;
 
 	public TextMesh price1;
 
@@ -43,8 +43,8 @@ public class BuyMoneyPopupController : MoneyPopup
 	{
 		// materials returns a copy, so it is edited and then assigned back. Slot 1 is the icon in
 		// the quad tag.
-		MeshRenderer component = this.money.GetComponent<MeshRenderer>();
-		Material[] materials = component.materials;
+		MeshRenderer meshRenderer = this.money.GetComponent<MeshRenderer>();
+		Material[] materials = meshRenderer.materials;
 		if (currency != ShopManager.CurrencyType.soft)
 		{
 			if (currency == ShopManager.CurrencyType.hard)
@@ -56,17 +56,17 @@ public class BuyMoneyPopupController : MoneyPopup
 		{
 			materials[1] = this.coin;
 		}
-		component.materials = materials;
+		meshRenderer.materials = materials;
 		this.money.text = string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), moneyCount) + "<quad material=1 size=55/>" + Translations.Get("popupTitle_noCashUpgradeRight");
 		// The slot 1 and slot 2 ints are cast straight to PurchaseType, and the label ids are cast
 		// straight to FlagType.
-		this.purchaseType = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(1, (int)currency);
-		this.purchaseType2 = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(2, (int)currency);
-		this.reward1.text = ShopManager.instance.GetReward(this.purchaseType).StringAmount;
-		this.price1.text = ShopManager.instance.GetPrice(this.purchaseType);
+		this.firstPurchaseType = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(1, (int)currency);
+		this.secondPurchaseType = (ShopManager.PurchaseType)InGameTSVManager.instance.PopupPurchaseType(2, (int)currency);
+		this.reward1.text = ShopManager.instance.GetReward(this.firstPurchaseType).StringAmount;
+		this.price1.text = ShopManager.instance.GetPrice(this.firstPurchaseType);
 		this._Flag1.SetFlag((FlagToggle.FlagType)InGameTSVManager.instance.PopupLabelID(1, (int)currency));
-		this.reward2.text = ShopManager.instance.GetReward(this.purchaseType2).StringAmount;
-		this.price2.text = ShopManager.instance.GetPrice(this.purchaseType2);
+		this.reward2.text = ShopManager.instance.GetReward(this.secondPurchaseType).StringAmount;
+		this.price2.text = ShopManager.instance.GetPrice(this.secondPurchaseType);
 		this._Flag2.SetFlag((FlagToggle.FlagType)InGameTSVManager.instance.PopupLabelID(2, (int)currency));
 		// Unlike the material choice above, any non-soft currency gets the hard sprites.
 		if (currency == ShopManager.CurrencyType.soft)
@@ -85,14 +85,14 @@ public class BuyMoneyPopupController : MoneyPopup
 	private void Buy1st()
 	{
 		// The purchase is issued first, then the menu goes back and the popup hides.
-		ShopManager.instance.Buy(this.purchaseType);
+		ShopManager.instance.Buy(this.firstPurchaseType);
 		MenuController.instance.BuyMoneyPopupBack();
 		base.gameObject.SetActive(false);
 	}
 
 	private void Buy2nd()
 	{
-		ShopManager.instance.Buy(this.purchaseType2);
+		ShopManager.instance.Buy(this.secondPurchaseType);
 		MenuController.instance.BuyMoneyPopupBack();
 		base.gameObject.SetActive(false);
 	}
