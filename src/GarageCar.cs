@@ -6,23 +6,23 @@ public class GarageCar : MonoBehaviour
 	public GameObject[] tears;
 	public bool special = false;
 	
-	public void ChangeTear (int tearIndex)
+	public void ChangeTire (int tireIndex)
 	{
-		Transform tearToChange = tears[0].transform;
-		int tearCurrentLayer = tears[0].layer;
+		Transform tireToChange = tears[0].transform;
+		int tireLayer = tears[0].layer;
 		Vector3 prevSize = tears[0].GetComponent<Renderer>().bounds.size;
 		
 		Destroy (tears[0]);
 		
 		string path = "Garage/Wheel_";
-		path += (tearIndex + 1).ToString();
+		path += (tireIndex + 1).ToString();
 		path += "_L";
 		tears[0] = (GameObject)Instantiate((GameObject)Resources.Load (path));
-		tears[0].transform.parent = tearToChange.parent;
-		tears[0].transform.localPosition = tearToChange.localPosition;
-		tears[0].transform.localEulerAngles = tearToChange.localEulerAngles;		
-		tears[0].transform.localScale = tearToChange.localScale;
-		tears[0].layer = tearCurrentLayer;
+		tears[0].transform.parent = tireToChange.parent;
+		tears[0].transform.localPosition = tireToChange.localPosition;
+		tears[0].transform.localEulerAngles = tireToChange.localEulerAngles;		
+		tears[0].transform.localScale = tireToChange.localScale;
+		tears[0].layer = tireLayer;
 		
 		Vector3 newScale = tears[0].transform.localScale;
 		float newScaleCoefficient = prevSize.x / tears[0].GetComponent<Renderer>().bounds.size.x;
@@ -30,18 +30,18 @@ public class GarageCar : MonoBehaviour
 		newScale.y *= newScaleCoefficient;
 		tears[0].transform.localScale = newScale;
 		
-		tearToChange = tears[1].transform;
+		tireToChange = tears[1].transform;
 		prevSize = tears[1].GetComponent<Renderer>().bounds.size;
 		Destroy (tears[1]);
 		path = "Garage/Wheel_";
-		path += (tearIndex + 1).ToString();
+		path += (tireIndex + 1).ToString();
 		path += "_R";
 		tears[1] = (GameObject)Instantiate((GameObject)Resources.Load (path));
-		tears[1].transform.parent = tearToChange.parent;
-		tears[1].transform.localPosition = tearToChange.localPosition;
-		tears[1].transform.localEulerAngles = tearToChange.localEulerAngles;		
-		tears[1].transform.localScale = tearToChange.localScale;
-		tears[1].layer = tearCurrentLayer;
+		tears[1].transform.parent = tireToChange.parent;
+		tears[1].transform.localPosition = tireToChange.localPosition;
+		tears[1].transform.localEulerAngles = tireToChange.localEulerAngles;		
+		tears[1].transform.localScale = tireToChange.localScale;
+		tears[1].layer = tireLayer;
 		
 		newScale = tears[1].transform.localScale;
 		newScaleCoefficient = prevSize.x / tears[1].GetComponent<Renderer>().bounds.size.x;
@@ -49,18 +49,18 @@ public class GarageCar : MonoBehaviour
 		newScale.y *= newScaleCoefficient;
 		tears[1].transform.localScale = newScale;
 		
-		tearToChange = tears[2].transform;
+		tireToChange = tears[2].transform;
 		prevSize = tears[2].GetComponent<Renderer>().bounds.size;
 		Destroy (tears[2]);
 		path = "Garage/Wheel_";
-		path += (tearIndex + 1).ToString();
+		path += (tireIndex + 1).ToString();
 		path += "_BL";
 		tears[2] = (GameObject)Instantiate((GameObject)Resources.Load (path));
-		tears[2].transform.parent = tearToChange.parent;
-		tears[2].transform.localPosition = tearToChange.localPosition;
-		tears[2].transform.localEulerAngles = tearToChange.localEulerAngles;		
-		tears[2].transform.localScale = tearToChange.localScale;
-		tears[2].layer = tearCurrentLayer;
+		tears[2].transform.parent = tireToChange.parent;
+		tears[2].transform.localPosition = tireToChange.localPosition;
+		tears[2].transform.localEulerAngles = tireToChange.localEulerAngles;		
+		tears[2].transform.localScale = tireToChange.localScale;
+		tears[2].layer = tireLayer;
 		
 		newScale = tears[2].transform.localScale;
 		newScaleCoefficient = prevSize.x / tears[2].GetComponent<Renderer>().bounds.size.x;
@@ -68,18 +68,18 @@ public class GarageCar : MonoBehaviour
 		newScale.y *= newScaleCoefficient;
 		tears[2].transform.localScale = newScale;
 		
-		tearToChange = tears[3].transform;
+		tireToChange = tears[3].transform;
 		prevSize = tears[3].GetComponent<Renderer>().bounds.size;
 		Destroy (tears[3]);
 		path = "Garage/Wheel_";
-		path += (tearIndex + 1).ToString();
+		path += (tireIndex + 1).ToString();
 		path += "_BR";
 		tears[3] = (GameObject)Instantiate((GameObject)Resources.Load (path));
-		tears[3].transform.parent = tearToChange.parent;
-		tears[3].transform.localPosition = tearToChange.localPosition;
-		tears[3].transform.localEulerAngles = tearToChange.localEulerAngles;		
-		tears[3].transform.localScale = tearToChange.localScale;
-		tears[3].layer = tearCurrentLayer;
+		tears[3].transform.parent = tireToChange.parent;
+		tears[3].transform.localPosition = tireToChange.localPosition;
+		tears[3].transform.localEulerAngles = tireToChange.localEulerAngles;		
+		tears[3].transform.localScale = tireToChange.localScale;
+		tears[3].layer = tireLayer;
 		
 		newScale = tears[3].transform.localScale;
 		newScaleCoefficient = prevSize.x / tears[3].GetComponent<Renderer>().bounds.size.x;
