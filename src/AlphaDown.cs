@@ -28,12 +28,12 @@ public class AlphaDown : MonoBehaviour {
 	/// Called every frame. Handles alpha and decay
 	////////////////////////////////////////////////////////////////////////
 	void Update () {
-        Color aux;
-        aux = material.color;
+        Color color;
+        color = material.color;
         // Fades at 2 alpha per second: full opacity reaches 0 in 0.5 s.
-        aux.a -= Time.deltaTime * 2;
+        color.a -= Time.deltaTime * 2;
         // Clamped so alpha stays at 0.
-        if (aux.a < 0) aux.a = 0;
-        material.color = aux;
+        if (color.a < 0) color.a = 0;
+        material.color = color;
     }
 }
