@@ -105,7 +105,7 @@ public class DailyRewardController : MonoBehaviour {
 
 	void UnlockAnim()
 	{
-		controller.MoveRewardByMargines (index, 10, 1.5f);
+		controller.MoveRewardByMargins (index, 10, 1.5f);
 		animationDailyReward.clip = UnlockClip;
 		animationDailyReward.Play ();
 		
@@ -113,7 +113,7 @@ public class DailyRewardController : MonoBehaviour {
 
 	public void Complete()
 	{
-		controller.MoveRewardByMargines (index, 0, 1.7f);
+		controller.MoveRewardByMargins (index, 0, 1.7f);
 		checkShine.SetActive (true);
 		animationDailyReward.clip = comp;
 		animationDailyReward.Play ();

@@ -273,7 +273,7 @@ public class DailyRewardsController : MonoBehaviour {
 
 	#endregion
 
-	public void MoveRewardByMargines(int index, float targetMargin, float time)
+	public void MoveRewardByMargins(int index, float targetMargin, float time)
 	{
 		centerIndex = index;
 
