@@ -77,7 +77,7 @@ public class MenuController : MonoBehaviour
 
 	private IEnumerator Start()
     {
-        bool firstTimePerma = firstTime;
+        bool wasFirstTime = firstTime;
 
         TimeManager.instance.UpdateResetTime(resetTime);
 
@@ -113,11 +113,11 @@ public class MenuController : MonoBehaviour
             OpenMainMenu();
             OpenShop();
         }
-        else if (!firstTimePerma)
+        else if (!wasFirstTime)
         { 
             OpenMainMenu();
         }
-        ChceckFreeBikePopup();
+        CheckFreeBikePopup();
     }
 
     private void WatchedVideo()
@@ -128,13 +128,13 @@ public class MenuController : MonoBehaviour
     
     public void ShowDaily()
     {
-        DailyBonusController dBC = paneDaily.GetComponent<DailyBonusController>();
+        DailyBonusController dailyBonus = paneDaily.GetComponent<DailyBonusController>();
 
-        bool show = dBC.ShowDaily();
+        bool show = dailyBonus.ShowDaily();
         if (show)
         {
             paneDaily.SetActive(true);
-            dBC.StartCheckingTime();
+            dailyBonus.StartCheckingTime();
             blend.SetActive(true);
         }
         else if (paneOptions.activeSelf == false)
@@ -143,7 +143,7 @@ public class MenuController : MonoBehaviour
         if (paneDaily.activeSelf)
         {
             paneCurrent = paneDaily;
-            backAction = dBC.ClaimReward;
+            backAction = dailyBonus.ClaimReward;
         }
         firstTime = false;
     }
@@ -648,9 +648,9 @@ public class MenuController : MonoBehaviour
         {
             if (KIllSwitch.dailyUpdate)
             {
-                var dQ = DailyQuestsManager.GetDailyQuestMissionInfo();
-                Global.sceneType = (Global.SceneType)dQ.dailyQuestRaceInfo.stageMapId;
-                switch (dQ.dailyQuestRaceInfo.stageMapId)
+                var dailyQuest = DailyQuestsManager.GetDailyQuestMissionInfo();
+                Global.sceneType = (Global.SceneType)dailyQuest.dailyQuestRaceInfo.stageMapId;
+                switch (dailyQuest.dailyQuestRaceInfo.stageMapId)
                 {
                     case 0:
                         {
@@ -888,7 +888,7 @@ public class MenuController : MonoBehaviour
         GPSManager.instance.RetrieveLeaderboards(GPSManager.LeaderboardType.Time);
     }
 
-    private void ChceckFreeBikePopup()
+    private void CheckFreeBikePopup()
     {
         if (KIllSwitch.freeBike == false) 
             return;
