@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Switches to Global.sceneToLoad once the preload is done and multiIsLoad allows it. onlyOnce
-/// keeps the switch from firing twice.
+/// Switches to Global.sceneToLoad once the preload is done and MultiplayerReadyOrSkipped allows it.
+/// onlyOnce keeps the switch from firing twice.
 /// </summary>
 public class LoaderScene : MonoBehaviour
 {
@@ -25,7 +25,7 @@ public class LoaderScene : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (!onlyOnce && Global.loadingOperation != null && Global.loadingOperation.isDone && multiIsLoad())
+        if (!onlyOnce && Global.loadingOperation != null && Global.loadingOperation.isDone && MultiplayerReadyOrSkipped())
         {
             Resources.UnloadUnusedAssets();
             SceneManager.LoadSceneAsync(Global.sceneToLoad);
@@ -48,7 +48,7 @@ public class LoaderScene : MonoBehaviour
         }
     }
 
-    private bool multiIsLoad()
+    private bool MultiplayerReadyOrSkipped()
     {
         // Any one condition lets loading go on. The 6-second check caps how long loading waits on
         // multiplayer readiness.
