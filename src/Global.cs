@@ -65,12 +65,12 @@ public static class Global {
 	}
 
 	public static void AddToScore(string key,int score){
-		int temp = PlayerPrefs.GetInt(key,0);
-		PlayerPrefs.SetInt(key,temp + score);
+		int current = PlayerPrefs.GetInt(key,0);
+		PlayerPrefs.SetInt(key,current + score);
 	}
 	public static void AddToScore(string key,float score){
-		float temp = PlayerPrefs.GetFloat(key,0.0f);
-		PlayerPrefs.SetFloat(key,temp + score);
+		float current = PlayerPrefs.GetFloat(key,0.0f);
+		PlayerPrefs.SetFloat(key,current + score);
 	}
 	public static int RacesPlayed{
 		get{

@@ -94,8 +94,8 @@ public class Lang
         {
             if(_instance == null)
             {
-                var pluginClass = new AndroidJavaClass("java.util.Locale");
-                var userLang = pluginClass.CallStatic<AndroidJavaObject>("getDefault").Call<string>("getLanguage");
+                var localeClass = new AndroidJavaClass("java.util.Locale");
+                var userLang = localeClass.CallStatic<AndroidJavaObject>("getDefault").Call<string>("getLanguage");
                 systemLang = userLang;
 
                 _instance = LoadXML(userLang);

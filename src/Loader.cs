@@ -46,10 +46,10 @@ public class Loader : MonoBehaviour
 		}
         LanguageController.Init();
         // An empty saved language falls back to the default language id.
-        string d = PlayerPrefs.GetString("lang",string.Empty);
-        if (d != string.Empty)
+        string savedLang = PlayerPrefs.GetString("lang",string.Empty);
+        if (savedLang != string.Empty)
         {
-            LocalizationManager.SwitchTo(LanguageController.LangVal(d));
+            LocalizationManager.SwitchTo(LanguageController.LangVal(savedLang));
         }
         else
         {

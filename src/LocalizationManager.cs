@@ -337,9 +337,9 @@ public static class LocalizationManager
             label.Refresh();
         } 
 
-        LocalizedLabelCanvas[] labels1 = UnityEngine.Object.FindObjectsOfType<LocalizedLabelCanvas>();
+        LocalizedLabelCanvas[] canvasLabels = UnityEngine.Object.FindObjectsOfType<LocalizedLabelCanvas>();
 
-        foreach (var label in labels1)
+        foreach (var label in canvasLabels)
         {
             label.Refresh();
         }

@@ -83,12 +83,12 @@ public class MainMenuController : MonoBehaviour
         // twitterShowed limits it to one per press, and the "twitter" pref hides the button for
         // good.
         if (pauseStatus == false && twitterShowed) {
-            int inc = 1000;
-            ShopManager.instance.CreditBalance(inc, ShopManager.CurrencyType.soft);
+            int reward = 1000;
+            ShopManager.instance.CreditBalance(reward, ShopManager.CurrencyType.soft);
             MenuController.instance.UpdateMoney();
             
             string text = "CONGRATULATIONS!\nYOU HAVE WON ";
-            text += inc.ToString();
+            text += reward.ToString();
             text += " CASH";
             MenuController.instance.ShowOneButtonPopup(text, "BACK", MenuController.instance.CloseOneButtonPopup);
             PlayerPrefs.SetInt("twitter", 1);
