@@ -129,10 +129,9 @@ public static class LocalizationManager
 
 		if (loc != null)
 		{
-			string str = loc.text;
 			try
 			{
-				return string.Format(str, args);
+				return string.Format(loc.text, args);
 			}
 			catch (Exception)
 			{
