@@ -680,11 +680,11 @@ public class MenuController : MonoBehaviour
                 map[(int)Global.SceneType.snow] = PlayerPrefs.GetInt(Global.SceneType.snow.ToString(), 0) == 1;
                 map[(int)Global.SceneType.night_city] = PlayerPrefs.GetInt(Global.SceneType.night_city.ToString(), 0) == 1;
 
-                int number = UnityEngine.Random.Range(0, 4);
-                while (!map[number])
-                    number = UnityEngine.Random.Range(0, 4);
-                Global.sceneType = (Global.SceneType)number;
-                switch (number)
+                int sceneIndex = UnityEngine.Random.Range(0, 4);
+                while (!map[sceneIndex])
+                    sceneIndex = UnityEngine.Random.Range(0, 4);
+                Global.sceneType = (Global.SceneType)sceneIndex;
+                switch (sceneIndex)
                 {
                     case 0:
                         {
