@@ -129,10 +129,9 @@ public static class LocalizationManager
 
 		if (loc != null)
 		{
-			string str = loc.text;
 			try
 			{
-				return string.Format(str, args);
+				return string.Format(loc.text, args);
 			}
 			catch (Exception)
 			{
@@ -337,9 +336,9 @@ public static class LocalizationManager
             label.Refresh();
         } 
 
-        LocalizedLabelCanvas[] labels1 = UnityEngine.Object.FindObjectsOfType<LocalizedLabelCanvas>();
+        LocalizedLabelCanvas[] canvasLabels = UnityEngine.Object.FindObjectsOfType<LocalizedLabelCanvas>();
 
-        foreach (var label in labels1)
+        foreach (var label in canvasLabels)
         {
             label.Refresh();
         }
