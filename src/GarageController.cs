@@ -747,13 +747,13 @@ public class GarageController : MonoBehaviour
     {
         float value = InGameTSVManager.instance.GetVelocityCarsMax(selectedCarIndex) * InGameTSVManager.instance.GetCarSpeedMod(selectedCarIndex, CarsData.carsInfo[selectedCarIndex].speed);
         barSpeed.SetValue(value / 250f);
-        barSpeed.SetJinDuTiao(0, (value / 250f * 100f) / 120f);
+        barSpeed.SetSubBarProgress(0, (value / 250f * 100f) / 120f);
         value = InGameTSVManager.instance.GetCarSteering(selectedCarIndex);
         barSteering.SetValue(value / 50f);
-        barSpeed.SetJinDuTiao(1, (value / 50f * 100f) / 35f);
+        barSpeed.SetSubBarProgress(1, (value / 50f * 100f) / 35f);
         value = InGameTSVManager.instance.GetBrakeVelocityMax(selectedCarIndex);
         barBrake.SetValue(value / 500f);
-        barSpeed.SetJinDuTiao(2, (value / 500f * 100f) / 30f);
+        barSpeed.SetSubBarProgress(2, (value / 500f * 100f) / 30f);
         carDisplayName.text = string.Format(Translations.Get("info_motocycle_power"), CarsData.instance.cars[selectedCarIndex].displayName, InGameTSVManager.instance.GetCarPower(selectedCarIndex, CurrentCarInfo.speed), InGameTSVManager.instance.GetCarPower(selectedCarIndex), InGameTSVManager.instance.GetCarMaxPower(selectedCarIndex));
     }
 

@@ -12,7 +12,7 @@ public class StatisticBar : ProgressBarController
         SetProgress(Mathf.Clamp01(value));
     }
 
-    public void SetJinDuTiao(int index, float percent)
+    public void SetSubBarProgress(int index, float percent)
     {
         jinDuTiao[index].SetProgress(Mathf.Clamp01(percent));
     }
