@@ -109,7 +109,7 @@ public class ShowcaseCamera : MonoBehaviour
 	}
 
 	[ContextMenu("Set Bottom")]
-	private void MAxBottom()
+	private void MaxBottom()
 	{
 		_MaxBottom = _TD_Rotation;
 	}
