@@ -63,14 +63,14 @@ public class TimeManager : MonoBehaviour
 
 		if (string.IsNullOrEmpty(oldResetTimeStr))
 		{
-			var resetNotificationId = Notifications.instance.CreateNotificationNextWeekday(DayOfWeek.Sunday, 9, _DateOffset, Translations.Get("notification_leaderboard"), 0).ToBinary().ToString();
-			PlayerPrefs.SetString("RESET_TIME", resetNotificationId);
+			var resetTimeStr = Notifications.instance.CreateNotificationNextWeekday(DayOfWeek.Sunday, 9, _DateOffset, Translations.Get("notification_leaderboard"), 0).ToBinary().ToString();
+			PlayerPrefs.SetString("RESET_TIME", resetTimeStr);
 			PlayerPrefs.Save();
 		}
 		else
 		{
-			var binaryRes = Convert.ToInt64(oldResetTimeStr);
-			var oldResetTime = DateTime.FromBinary(binaryRes);
+			var oldResetTimeBinary = Convert.ToInt64(oldResetTimeStr);
+			var oldResetTime = DateTime.FromBinary(oldResetTimeBinary);
 
 			if ((int)DateTime.Now.Subtract(oldResetTime).TotalMinutes > -59)
 			{
