@@ -3,27 +3,27 @@ using UnityEngine;
 public class WheelLoadingAnimation : MonoBehaviour {
 
 	public GameObject wheelObject;
-	bool rollit;
+	bool rolling;
 	private float speed = 200f;
 
 	// Update is called once per frame
 	void Update () {
-		if (rollit)
+		if (rolling)
 		{
-			Vector3 a = wheelObject.transform.localEulerAngles;
-			a.z -= speed * Time.deltaTime;
-			wheelObject.transform.localEulerAngles = a;
+			Vector3 angles = wheelObject.transform.localEulerAngles;
+			angles.z -= speed * Time.deltaTime;
+			wheelObject.transform.localEulerAngles = angles;
 
 		}
 	}
 
 	void OnEnable()
 	{
-		rollit = true;
+		rolling = true;
 	}
 
 	void OnDisable()
 	{
-		rollit = false;
+		rolling = false;
 	}
 }
