@@ -15,7 +15,7 @@ public class StarterGiftController : MonoBehaviour {
 
 	int hardWithAdAmount;
 	int softWithAdAmount;
-	int softWithOutAdAmount;
+	int softWithoutAdAmount;
 	int bikeId;
 
 	public void Show()
@@ -25,7 +25,7 @@ public class StarterGiftController : MonoBehaviour {
 		{
 			hardWithAdAmount = StarterGiftData.GetHardStart(true);
 			softWithAdAmount = StarterGiftData.GetSoftStart(true);
-			softWithOutAdAmount = StarterGiftData.GetSoftStart(false);
+			softWithoutAdAmount = StarterGiftData.GetSoftStart(false);
 			bikeId = StarterGiftData.GetCarId(false);
 
 			if (AdManager.Instance.IsRewardedVideoCached() && Connectivity.IsInternetConnected())
@@ -38,7 +38,7 @@ public class StarterGiftController : MonoBehaviour {
 
 				hardWithAd.text = hardWithAdAmount.ToString();
 				softWithAd.text = softWithAdAmount.ToString();
-				softWithoutAd.text = softWithOutAdAmount.ToString();
+				softWithoutAd.text = softWithoutAdAmount.ToString();
 
 				bikeSprite.sprite = CarsData.instance.cars[bikeId].carSprite;
 
@@ -76,7 +76,7 @@ public class StarterGiftController : MonoBehaviour {
 
 	public void GetWithoutAd()
 	{ 
-		ShopManager.instance.CreditBalance((decimal)softWithOutAdAmount);
+		ShopManager.instance.CreditBalance((decimal)softWithoutAdAmount);
 		CarInfo carInfo = CarsData.carsInfo[bikeId];
 		carInfo.available = true;
 		carInfo.Save();
@@ -88,10 +88,10 @@ public class StarterGiftController : MonoBehaviour {
 	{
 		if (!ClaimedStarterGift())
 		{
-			softWithOutAdAmount = StarterGiftData.GetSoftStart(false);
+			softWithoutAdAmount = StarterGiftData.GetSoftStart(false);
 			bikeId = StarterGiftData.GetCarId(false);
 
-			ShopManager.instance.CreditBalance((decimal)softWithOutAdAmount);
+			ShopManager.instance.CreditBalance((decimal)softWithoutAdAmount);
 			CarInfo carInfo = CarsData.carsInfo[bikeId];
 			carInfo.available = true;
 			carInfo.Save();
