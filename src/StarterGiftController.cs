@@ -76,7 +76,7 @@ public class StarterGiftController : MonoBehaviour {
 
 	public void GetWithoutAd()
 	{ 
-		ShopManager.instance.CreditBalance((decimal)softWithoutAdAmount);
+		ShopManager.instance.CreditBalance(softWithoutAdAmount);
 		CarInfo carInfo = CarsData.carsInfo[bikeId];
 		carInfo.available = true;
 		carInfo.Save();
@@ -91,7 +91,7 @@ public class StarterGiftController : MonoBehaviour {
 			softWithoutAdAmount = StarterGiftData.GetSoftStart(false);
 			bikeId = StarterGiftData.GetCarId(false);
 
-			ShopManager.instance.CreditBalance((decimal)softWithoutAdAmount);
+			ShopManager.instance.CreditBalance(softWithoutAdAmount);
 			CarInfo carInfo = CarsData.carsInfo[bikeId];
 			carInfo.available = true;
 			carInfo.Save();
@@ -104,8 +104,8 @@ public class StarterGiftController : MonoBehaviour {
 	{
 		if (watched)
 		{
-			ShopManager.instance.CreditBalance((decimal)hardWithAdAmount, ShopManager.CurrencyType.hard);
-			ShopManager.instance.CreditBalance((decimal)softWithAdAmount);
+			ShopManager.instance.CreditBalance(hardWithAdAmount, ShopManager.CurrencyType.hard);
+			ShopManager.instance.CreditBalance(softWithAdAmount);
 			CarInfo carInfo = CarsData.carsInfo[bikeId];
 			carInfo.available = true;
 			carInfo.Save();
