@@ -4,21 +4,21 @@ using MIVEFEN.GoogleDriveAccess;
 
 public class StarterGiftData
 {
-	static bool Init = false;
+	static bool initialized = false;
 	static TSVData data;
 
 	public static void Initialize()
 	{
-		if (!Init)
+		if (!initialized)
 		{
 			data = TSVManager.Instance.LoadTSV("starterGift");
-			Init = true;
+			initialized = true;
 		}
 	}
 
 	public static int GetSoftStart(bool videoAd)
 	{
-		if (!Init)
+		if (!initialized)
 		{
 			Initialize();
 		}
@@ -27,7 +27,7 @@ public class StarterGiftData
 
 	public static int GetHardStart(bool videoAd)
 	{
-		if (!Init)
+		if (!initialized)
 		{
 			Initialize();
 		}
@@ -36,7 +36,7 @@ public class StarterGiftData
 
 	public static int GetCarId(bool videoAd)
 	{
-		if (!Init)
+		if (!initialized)
 		{
 			Initialize();
 		}
