@@ -15,9 +15,9 @@ public class PopupsController : MonoBehaviour
         instance = this;
     }
 
-    public void ShowBuyPopup(string buyText, Action OnBuy, Action OnCancel, ShopManager.CurrencyType currencyType, int currencyAmount)
+    public void ShowBuyPopup(string buyText, Action onBuy, Action onCancel, ShopManager.CurrencyType currencyType, int currencyAmount)
     {
-        buyPopup.ShowPopup(buyText, OnBuy, OnCancel, currencyType, currencyAmount);
+        buyPopup.ShowPopup(buyText, onBuy, onCancel, currencyType, currencyAmount);
     }
 
     public void ShowBuyCurrencyPopup(ShopManager.CurrencyType currencyType, int currencyAmount)
