@@ -10,7 +10,7 @@ public class UpgradeButton : LockButton
     public void Lock(bool locked)
     {
         available = !locked;
-        for (int inx = 0; inx < lockedObject.Length; inx++)
-            lockedObject[inx].SetActive(locked);
+        for (int i = 0; i < lockedObject.Length; i++)
+            lockedObject[i].SetActive(locked);
     }
 }
