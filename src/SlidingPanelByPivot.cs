@@ -16,7 +16,7 @@ public class SlidingPanelByPivot : MonoBehaviour {
     private bool _shownAtStart;
     private RectTransform _myTransform;
 
-    public Vector2 _pivot
+    public Vector2 Pivot
     {
         set
         {
@@ -38,7 +38,7 @@ public class SlidingPanelByPivot : MonoBehaviour {
 
         if (instant)
         {
-            _pivot = endPos;
+            Pivot = endPos;
         }
         else
         {
@@ -50,6 +50,6 @@ public class SlidingPanelByPivot : MonoBehaviour {
 
     void MovePivot(Vector2 inBetweenPos)
     {
-        _pivot = inBetweenPos;
+        Pivot = inBetweenPos;
     }
 }
