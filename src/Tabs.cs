@@ -23,7 +23,7 @@ public class Tabs : MonoBehaviour
 		//Mover flecha
 		_Selector.transform.position = _TabTexts[index].gameObject.transform.position;
 
-		//Desactivar la Ãºltima tab
+		//Desactivar la última tab
 		_TabTexts[_LastActive].color = _InactiveTabColor;
 
 		//Activar nueva tab
