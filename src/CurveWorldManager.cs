@@ -29,14 +29,14 @@ public class CurveWorldManager : MonoBehaviour {
 	float module_change_chance; 
 	float init_time_min;
 	float init_time_max;
-	float min_m_k;
-	float max_m_k;
-	float min_z_n;
-	float max_z_n;
-	float min_p_j;
-	float max_p_j;
-	float min_l_t;
-	float max_l_t;
+	float min_up_angle;
+	float max_up_angle;
+	float min_down_angle;
+	float max_down_angle;
+	float min_right_angle;
+	float max_right_angle;
+	float min_left_angle;
+	float max_left_angle;
 	float min_time_next;
 	float max_time_next;
 
@@ -68,14 +68,14 @@ public class CurveWorldManager : MonoBehaviour {
 		flat_chance = InGameTSVManager.instance.WorldFlatChance(ID);
 		init_time_min	= InGameTSVManager.instance.WorldInitTimeRange(ID,0);
 		init_time_max = InGameTSVManager.instance.WorldInitTimeRange(ID,1);
-		min_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID,0);
-		max_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID,1);
-		min_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID,0);
-		max_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID,1);
-		min_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID,0);
-		max_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID,1);
-		min_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID,0);
-		max_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID,1);
+		min_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID,0);
+		max_up_angle = InGameTSVManager.instance.WorldUpAngleRange(ID,1);
+		min_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID,0);
+		max_down_angle = InGameTSVManager.instance.WorldDownAngleRange(ID,1);
+		min_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID,0);
+		max_right_angle = InGameTSVManager.instance.WorldRightAngleRange(ID,1);
+		min_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID,0);
+		max_left_angle = InGameTSVManager.instance.WorldLeftAngleRange(ID,1);
 		min_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 0);
 		max_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 1);
 		_CurveSpeedFactor	= InGameTSVManager.instance.BendMod(ID);
@@ -153,7 +153,7 @@ public class CurveWorldManager : MonoBehaviour {
 			if (bendDirection == 0)
 			{
 				//Right-Chance
-				bend = Random.Range(min_p_j, max_p_j);
+				bend = Random.Range(min_right_angle, max_right_angle);
 			}
 			else if (bendDirection == 1)
 			{
@@ -163,7 +163,7 @@ public class CurveWorldManager : MonoBehaviour {
 			else if (bendDirection == 2)
 			{
 				//Left-Chance
-				bend = Random.Range(min_l_t, max_l_t);
+				bend = Random.Range(min_left_angle, max_left_angle);
 			}
 			
 			_BendingVector.x = bend;
@@ -178,7 +178,7 @@ public class CurveWorldManager : MonoBehaviour {
 			if (bendDirection == 0)
 			{
 				//Up-Chance
-				bend = Random.Range(min_m_k, max_m_k);
+				bend = Random.Range(min_up_angle, max_up_angle);
 			}
 			else if (bendDirection == 1)
 			{
@@ -188,7 +188,7 @@ public class CurveWorldManager : MonoBehaviour {
 			else if (bendDirection == 2)
 			{
 				//Down-Chance
-				bend = Random.Range(min_z_n, max_z_n);
+				bend = Random.Range(min_down_angle, max_down_angle);
 			}
 			
 			_BendingVector.y = bend;
