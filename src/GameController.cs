@@ -163,14 +163,14 @@ public class GameController : MonoBehaviour
 		{
 			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
-            float finishDistance = Mathf.RoundToInt(startPlayerCarPosition + (InGameTSVManager.instance.StageFinishDistance(StageController.s_currentStageID))) * 1.33f;
+            float finishDistance = Mathf.RoundToInt(startPlayerCarPosition + (InGameTSVManager.instance.StageFinishDistance(StageController.s_currentStageID))) * Global.meter;
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
         }
 		else if (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race && DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.idAi > 0)
 		{
 			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
-            int finishDistance = Mathf.RoundToInt((startPlayerCarPosition + DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.finishDistance) * 1.33f);
+            int finishDistance = Mathf.RoundToInt((startPlayerCarPosition + DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.finishDistance) * Global.meter);
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
         }
         else
@@ -551,7 +551,7 @@ public class GameController : MonoBehaviour
                     else
                     {
                         oppositeDirectionTime += Time.deltaTime;
-                        wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * 1.33f;
+                        wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * Global.meter;
                     }
 
                     float scoreToAdd = Mathf.Pow(playerObj.currentSpeed, WrongWayR) / WrongWayT * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
@@ -597,7 +597,7 @@ public class GameController : MonoBehaviour
 		{
 			if (gameReady)
 			{
-				distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / 1.33f);
+				distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / Global.meter);
 
 
 				if (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race)
@@ -727,16 +727,16 @@ public class GameController : MonoBehaviour
         {
 			
             int tryTrack = (trackToSpawn + curTrack) % tracks.Length;
-            Vector3 checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetLeft());
+            Vector3 checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetLeft());
             Ray ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
             RaycastHit hit;
             if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
             {
-                checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetCenter());
+                checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetCenter());
                 ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
                 if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
                 {
-                    checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetRight());
+                    checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetRight());
                     ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
                     if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
                     {
@@ -749,7 +749,7 @@ public class GameController : MonoBehaviour
                         {
                             trafficCarGO.GetComponent<TrafficCar>().SetNightReflect();
                         }
-                        trafficCarGO.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, trafficCarGO.transform.position.y, tracks[tryTrack].GetCenter());
+                        trafficCarGO.transform.position = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, trafficCarGO.transform.position.y, tracks[tryTrack].GetCenter());
                         lastTrackIndex = tryTrack;
                         trafficCarGO.GetComponent<TrafficCar>().trackIndex = tryTrack;
                         carCount++;

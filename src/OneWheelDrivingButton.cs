@@ -65,7 +65,7 @@ public class OneWheelDrivingButton : GameBoolButton
     /// </summary>
     public static float s_DistanceTravelledOnce
     {
-        get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition)/1.33f; }
+        get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition)/Global.meter; }
     }
 
     public override void OnTouchDown(Vector3 touchPos)
@@ -89,7 +89,7 @@ public class OneWheelDrivingButton : GameBoolButton
         GameController.instance.carCamera.Stand(false);
 
         _IsOnOneWheel = false;
-        s_DistanceTravelled += (GameController.instance.playerObj.transform.position.x - s_LastPosition)/1.33f;
+        s_DistanceTravelled += (GameController.instance.playerObj.transform.position.x - s_LastPosition)/Global.meter;
         // Stops the standing countdown first, then reuses the same timer for the cooldown. The
         // callback is cleared so the cooldown's end does not call Deactivate again.
         StopAllCoroutines();

@@ -387,7 +387,7 @@ public class PlayerCarControl : CarController
                         {
                             float distLeft = Mathf.Abs(carCollider.bounds.min.z - car.carCollider.bounds.max.z);
                             float distRight = Mathf.Abs(carCollider.bounds.max.z - car.carCollider.bounds.min.z);
-                            if ((distLeft < distRight ? distLeft : distRight) < 1.33f * overTakingDistance)
+                            if ((distLeft < distRight ? distLeft : distRight) < Global.meter * overTakingDistance)
                             {
                                 overTakingCar = car;
                                 overTaking = true;
