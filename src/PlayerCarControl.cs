@@ -12,7 +12,7 @@ public class PlayerCarControl : CarController
     private WeatherController _weather;
 
     private int gearIndex;
-    private float breakTime;
+    private float brakeTime;
     private float gearTime;
 
     public float rotTimeLR = 0.15f;
@@ -56,7 +56,7 @@ public class PlayerCarControl : CarController
 
     private GyroControl gyro;
 
-    private float currRMP = 1000f;
+    private float currentRPM = 1000f;
     private float _MinTurn = 0.005f;
     private float policeSignalsTime;
     public static event System.Action CrashAction;
@@ -267,7 +267,7 @@ public class PlayerCarControl : CarController
     private void StartAcceleration()
     {
         accelerating = true;
-        currentAccelerationTime = GetCurrentValue();
+        currentAccelerationTime = GetAccelerationTimeForSpeed();
     }
 
     private void UpdateGear()
@@ -277,7 +277,7 @@ public class PlayerCarControl : CarController
             if(currentSpeed >= gears[i].minVel && currentSpeed <= gears[i].maxVel)
             {
                 GearIndex = i;
-                currentAccelerationTime = GetCurrentValue();
+                currentAccelerationTime = GetAccelerationTimeForSpeed();
                 break;
             }
         }
@@ -289,13 +289,13 @@ public class PlayerCarControl : CarController
         {
             float ratio = ((currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel));
             if (ratio > 1f) ratio = 1f;
-            currRMP = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * ratio + gears[gearIndex].minRPM;
-            EngineSoundController.instance.SetRPM(currRMP);
+            currentRPM = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * ratio + gears[gearIndex].minRPM;
+            EngineSoundController.instance.SetRPM(currentRPM);
         }
         else
         {
-            currRMP = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
-            EngineSoundController.instance.SetRPM(currRMP);
+            currentRPM = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
+            EngineSoundController.instance.SetRPM(currentRPM);
         }
     }
 
@@ -307,7 +307,7 @@ public class PlayerCarControl : CarController
     private void StartBraking()
     {
         braking = true;
-        breakTime = 0;
+        brakeTime = 0;
         lightsBack.SetActive(true);
         SoundManager.instance.PlayBrakeSound();
     }
@@ -319,7 +319,7 @@ public class PlayerCarControl : CarController
         lightsBack.SetActive(false);
     }
 
-    private float GetCurrentValue()
+    private float GetAccelerationTimeForSpeed()
     {
         for(float val = 0; val <= 1; val += 0.001f)
         {
@@ -335,7 +335,7 @@ public class PlayerCarControl : CarController
     {
         if (braking)
         {
-            float val = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_BrakeMod : 1f);
+            float val = brakeController.curve.Evaluate(brakeTime / brakeController.timeToMax) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_BrakeMod : 1f);
             float velMod = val * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
             return currentSpeed - velMod * Time.deltaTime;
         }
@@ -456,10 +456,10 @@ public class PlayerCarControl : CarController
                     }
                     else
                     {
-                        int temp = Global.dailyReward;
+                        int cash = Global.dailyReward;
                         if (PlayerPrefs.GetInt("doubleMoney", 0) == 1 || PlayerPrefs.GetInt("doubleMoneyNoAds", 0) == 1)
-                            temp *= 2;
-                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), temp, false);
+                            cash *= 2;
+                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), cash, false);
                     }
                     overTaking = false;
                     overTakingTime = ResetT;
@@ -763,10 +763,10 @@ public class PlayerCarControl : CarController
 
         if (braking)
         {
-            breakTime += Time.deltaTime;
-            if (breakTime > brakeController.timeToMax)
+            brakeTime += Time.deltaTime;
+            if (brakeTime > brakeController.timeToMax)
             {
-                breakTime = brakeController.timeToMax;
+                brakeTime = brakeController.timeToMax;
             }
             currentSpeed = GetCurrentSpeed();
             if (currentSpeed < gears[gearIndex].minVel)
@@ -1127,7 +1127,7 @@ public class PlayerCarControl : CarController
 
     public float CurrentRPM
     {
-        get { return currRMP; }
+        get { return currentRPM; }
     }
 
     public float MaxRPM
