@@ -858,7 +858,7 @@ public class PlayerCarControl : CarController
         {
             bool enoughAcceleration = Mathf.Abs(_AccelerationValue) > minAcceleration;
             _Animator.SetFloat("Accelerate", !enoughAcceleration ? 0f : _AccelerationValue);
-            if (_AccelerationValue < -0.05f)
+            if (_AccelerationValue < -minAcceleration)
                 (GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
         }
     }
