@@ -356,7 +356,7 @@ public class GameInterface : MonoBehaviour {
             redGreenChanger.ChangeToRed();
     }
 
-    public void DebbugDifficulty(int distance, int total, float difficulty) {
+    public void DebugDifficulty(int distance, int total, float difficulty) {
         DebugText.text = String.Format("progress= {0}/{1}\ndifficulty= {2}", distance, total, difficulty);
     }
 
@@ -456,40 +456,40 @@ public class GameInterface : MonoBehaviour {
     }
 
     void EnablingInterface() {
-        int currentA = PlayerPrefs.GetInt("acceleration", 0);
-        int currentS = PlayerPrefs.GetInt("steering", 0);
+        int accelerationMode = PlayerPrefs.GetInt("acceleration", 0);
+        int steeringMode = PlayerPrefs.GetInt("steering", 0);
 
-        throttleButton.gameObject.SetActive(currentA == 1);
+        throttleButton.gameObject.SetActive(accelerationMode == 1);
 
         if (throttleButton.gameObject.activeSelf) {
-            if (currentS == 0) {
-                BoxCollider aceleratorCollider = throttleButton.GetComponent<BoxCollider>();
+            if (steeringMode == 0) {
+                BoxCollider throttleCollider = throttleButton.GetComponent<BoxCollider>();
 
                 float width = Mathf.Abs(MultiTouchManager.instance.leftTop.x -
                                         MultiTouchManager.instance.rightBottom.x);
 
                 float size = width / 2;
 
-                aceleratorCollider.size = new Vector3(size, aceleratorCollider.size.y, aceleratorCollider.size.z);
+                throttleCollider.size = new Vector3(size, throttleCollider.size.y, throttleCollider.size.z);
 
                 float distance = Mathf.Abs(MultiTouchManager.instance.rightBottom.x -
-                                           aceleratorCollider.bounds.max.x);
+                                           throttleCollider.bounds.max.x);
 
-                aceleratorCollider.center = new Vector3(aceleratorCollider.center.x - distance,
-                    aceleratorCollider.center.y, aceleratorCollider.center.z);
+                throttleCollider.center = new Vector3(throttleCollider.center.x - distance,
+                    throttleCollider.center.y, throttleCollider.center.z);
             } else {
                 throttleButton.GetComponent<BoxCollider>().center = colliderThrottlePos;
                 throttleButton.GetComponent<BoxCollider>().size = colliderThrottleSize;
             }
         }
 
-        brakeButton.gameObject.SetActive(currentS != 1 || currentA != 0);
+        brakeButton.gameObject.SetActive(steeringMode != 1 || accelerationMode != 0);
 
         if (brakeButton.gameObject.activeSelf) {
             bool enabled = brakeButton.GetComponent<BoxCollider>().enabled;
             brakeButton.GetComponent<BoxCollider>().enabled = true;
 
-            if (currentS == 0) {
+            if (steeringMode == 0) {
                 brakeButton.transform.localPosition = new Vector3(-throttleButton.transform.localPosition.x,
                     brakeButton.transform.localPosition.y, brakeButton.transform.localPosition.z);
                 brakeButton.transform.localScale = Vector3.one;
@@ -520,12 +520,12 @@ public class GameInterface : MonoBehaviour {
             brakeButton.GetComponent<BoxCollider>().enabled = enabled;
         }
 
-        leftArrow.SetActive(currentS == 1);
+        leftArrow.SetActive(steeringMode == 1);
         bool enabledLeftArrow = leftArrow.GetComponent<BoxCollider>().enabled;
         leftArrow.GetComponent<BoxCollider>().enabled = true;
-        rightArrow.SetActive(currentS == 1);
+        rightArrow.SetActive(steeringMode == 1);
 
-        if (currentA == 1) {
+        if (accelerationMode == 1) {
             float rightArrowX = leftArrow.GetComponent<BoxCollider>().bounds.max.x + 30 +
                                 rightArrow.GetComponent<BoxCollider>().bounds.size.x / 2;
             rightArrow.transform.position = new Vector3(rightArrowX, rightArrow.transform.position.y,
@@ -537,32 +537,32 @@ public class GameInterface : MonoBehaviour {
 
         leftArrow.GetComponent<BoxCollider>().enabled = enabledLeftArrow;
 
-        bigBrakeButton.gameObject.SetActive(currentA == 0);
+        bigBrakeButton.gameObject.SetActive(accelerationMode == 0);
 
         if (bigBrakeButton.gameObject.activeSelf) {
-            if (currentS == 0) {
+            if (steeringMode == 0) {
                 bigBrakeButton.GetComponent<BoxCollider>().size = colliderBigBrakeSize;
                 bigBrakeButton.transform.localPosition = new Vector3(0, bigBrakeButton.transform.localPosition.y,
                     bigBrakeButton.transform.localPosition.z);
-            } else if (currentS == 1) {
-                BoxCollider trustCollider = bigBrakeButton.GetComponent<BoxCollider>();
+            } else if (steeringMode == 1) {
+                BoxCollider bigBrakeCollider = bigBrakeButton.GetComponent<BoxCollider>();
 
                 float width = Mathf.Abs(leftArrow.GetComponent<BoxCollider>().bounds.max.x -
                                         rightArrow.GetComponent<BoxCollider>().bounds.min.x) - 20;
 
-                trustCollider.size = new Vector3(width, trustCollider.size.y, trustCollider.size.z);
+                bigBrakeCollider.size = new Vector3(width, bigBrakeCollider.size.y, bigBrakeCollider.size.z);
 
 
                 bigBrakeButton.transform.localPosition = new Vector3(0, bigBrakeButton.transform.localPosition.y,
                     bigBrakeButton.transform.localPosition.z);
             } else {
-                BoxCollider trustCollider = bigBrakeButton.GetComponent<BoxCollider>();
+                BoxCollider bigBrakeCollider = bigBrakeButton.GetComponent<BoxCollider>();
                 float width = Mathf.Abs(MultiTouchManager.instance.leftTop.x -
                                         MultiTouchManager.instance.rightBottom.x);
                 float size = width / 2;
 
-                trustCollider.size = new Vector3(size,
-                    trustCollider.size.y, trustCollider.size.z);
+                bigBrakeCollider.size = new Vector3(size,
+                    bigBrakeCollider.size.y, bigBrakeCollider.size.z);
 
                 float x = MultiTouchManager.instance.leftTop.x +
                           Mathf.Abs(MultiTouchManager.instance.leftTop.x - MultiTouchManager.instance.rightBottom.x) *
@@ -572,11 +572,11 @@ public class GameInterface : MonoBehaviour {
             }
         }
 
-        swipe.SetActive(currentS == 2);
+        swipe.SetActive(steeringMode == 2);
 
         hornButton.gameObject.SetActive(true);
         Vector3 hornPosition = hornButton.transform.localPosition;
-        hornPosition.y = currentA != 0 || currentS != 0 ? 0 : throttleButton.transform.localPosition.y;
+        hornPosition.y = accelerationMode != 0 || steeringMode != 0 ? 0 : throttleButton.transform.localPosition.y;
         hornButton.transform.localPosition = hornPosition;
 
 
@@ -636,13 +636,13 @@ public class GameInterface : MonoBehaviour {
             if (optionWindow.activeSelf) {
                 optionWindow.SetActive(false);
 
-                int currentA = PlayerPrefs.GetInt("acceleration", 0);
-                int currentS = PlayerPrefs.GetInt("steering", 0);
+                int accelerationMode = PlayerPrefs.GetInt("acceleration", 0);
+                int steeringMode = PlayerPrefs.GetInt("steering", 0);
 
                 GameController.instance.playerObj.maxCarRot = CarRotationValue;
 
                 if (tutorialController != null) {
-                    if ((currentAccelerationMode != currentA || currentSteeringMode != currentS)) {
+                    if ((currentAccelerationMode != accelerationMode || currentSteeringMode != steeringMode)) {
                         if (Global.playModeType != Global.PlayModeType.daily_race) {
                             tutorialController.EndTutorial(false);
                             tutorialController.StartTutorial();
