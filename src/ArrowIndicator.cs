@@ -48,7 +48,7 @@ public class ArrowIndicator : MonoBehaviour
 		this._Magnitude = this._MaxAngle - this._MinAngle;
 		this._MaxSpeed = GameController.instance.playerObj.MaxSpeed;
 		this._GearsCount = GameController.instance.playerObj.gears.Length;
-		this._MaxRPM = (float)GameController.instance.playerObj.MaxRPM;
+		this._MaxRPM = GameController.instance.playerObj.MaxRPM;
 	}
 
 	private void Update()
@@ -59,7 +59,7 @@ public class ArrowIndicator : MonoBehaviour
 			this._RotateAngle = GameController.instance.playerObj.currentSpeed / this._MaxSpeed;
 			break;
 		case ArrowIndicator.ValueRefference.RPM:
-			this._RotateAngle = (float)GameController.instance.playerObj.CurrentRPM / this._MaxRPM;
+			this._RotateAngle = GameController.instance.playerObj.CurrentRPM / this._MaxRPM;
 			break;
 		case ArrowIndicator.ValueRefference.GEAR:
 			// The needle reaches _MaxAngle only when the gear equals gears.Length.

@@ -53,7 +53,7 @@ public class DebugController : MonoBehaviour {
 		}
 		else
 		{
-			m_lastFramerate = (float)m_frameCounter/m_timeCounter;
+			m_lastFramerate = m_frameCounter/m_timeCounter;
 			m_frameCounter = 0;
 			m_timeCounter = 0.0f;
 		}

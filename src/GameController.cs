@@ -161,14 +161,14 @@ public class GameController : MonoBehaviour
         if (Global.isStoryMode && KIllSwitch.multiplayerAvailable() && Multiplayer.Instance != null && Multiplayer.online != null && Global.playModeType != Global.PlayModeType.daily_race
             && Multiplayer.online.isMultiplayerReady() && GameObject.Find("MultiplayerLine(Clone)") == null)
 		{
-			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
+			GameObject newLine = Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
             float finishDistance = Mathf.RoundToInt(startPlayerCarPosition + (InGameTSVManager.instance.StageFinishDistance(StageController.s_currentStageID))) * Global.meter;
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
         }
 		else if (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race && DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.idAi > 0)
 		{
-			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
+			GameObject newLine = Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
             int finishDistance = Mathf.RoundToInt((startPlayerCarPosition + DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.finishDistance) * Global.meter);
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
@@ -344,7 +344,7 @@ public class GameController : MonoBehaviour
         {
             assetString += "Police";
         }
-        GameObject playerBikeGO = (GameObject)Instantiate(Resources.Load<GameObject>(assetString));
+        GameObject playerBikeGO = Instantiate(Resources.Load<GameObject>(assetString));
         playerObj = playerBikeGO.GetComponent<PlayerCarControl>();
     }
 
@@ -424,11 +424,11 @@ public class GameController : MonoBehaviour
 			startTime += Time.deltaTime;
             if (startTime < 0.4f)
             {
-                EngineSoundController.instance.SetRPM((float)1000 + startTime / 0.4f * 5000);
+                EngineSoundController.instance.SetRPM(1000 + startTime / 0.4f * 5000);
             }
             if (startTime > 1.5f)
             {
-                EngineSoundController.instance.SetRPM((float)6000 - (startTime - 1.5f) / 0.5f * 5000);
+                EngineSoundController.instance.SetRPM(6000 - (startTime - 1.5f) / 0.5f * 5000);
             }
             float curveValue = startCurve.Evaluate(startTime / 2);
 			startVelocity = curveValue * 20;
@@ -740,7 +740,7 @@ public class GameController : MonoBehaviour
                     ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
                     if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
                     {
-                        GameObject trafficCarGO = (GameObject)Instantiate(trafficCars[carIDToSpawn]);
+                        GameObject trafficCarGO = Instantiate(trafficCars[carIDToSpawn]);
                         if (tracks[tryTrack].backward)
                         {
                             trafficCarGO.GetComponent<TrafficCar>().backward = true;
