@@ -18,11 +18,11 @@ public class CameraController : MonoBehaviour
 			// RealTime holds running totals: Time {2,3,4} gives {2,5,9}. Invoke's delay counts from
 			// the call, so each camera stays its own Time[index].
 			this.RealTime = new float[this.Time.Length];
-			float num = 0f;
+			float runningTotal = 0f;
 			for (int i = 0; i < this.Time.Length; i++)
 			{
-				num += this.Time[i];
-				this.RealTime[i] = num;
+				runningTotal += this.Time[i];
+				this.RealTime[i] = runningTotal;
 				if (i > 0)
 				{
 					this.Cameras[i].gameObject.SetActive(false);
