@@ -40,9 +40,9 @@ public class FloatingText : MonoBehaviour {
         // Fades over the second half of the lifetime. With timeLife 2 and time 0.5, alpha is 0.5.
         if (time <= timeLife / 2) {
 			for (int i=0; i<renderers.Length; ++i) {
-				Color replace = renderers [i].material.color;
-				replace.a = (time / timeLife) * 2f;
-				renderers [i].material.color = replace;
+				Color color = renderers [i].material.color;
+				color.a = (time / timeLife) * 2f;
+				renderers [i].material.color = color;
 			}
         }
 	}

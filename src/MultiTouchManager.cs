@@ -69,14 +69,14 @@ public class MultiTouchManager : MonoBehaviour
 		
 		for (int i = 0; i < pressedObjectList.Count; i++)
 		{
-			string value = ((MultiTouch)pressedObjectList[i]).touchObject.name;
+			string touchedName = ((MultiTouch)pressedObjectList[i]).touchObject.name;
 			bool exist = false;
 			for (int j = 0; j < Input.touches.Length; j++)
 			{
 				ray = interfaceCamera.ScreenPointToRay (Input.touches [j].position);
 				if (Physics.Raycast (ray, out hit, 300, 1 << gameObject.layer))
 				{
-					if (value.Equals (hit.transform.gameObject.name))
+					if (touchedName.Equals (hit.transform.gameObject.name))
 					{
 						exist = true;
 						break;

@@ -223,12 +223,12 @@ public class OneWheelDrivingButton : GameBoolButton
 
     void ShowPoints()
     {
-        float speed = s_SpeedingTime - _LastSpeedingTime;
+        float speedingTime = s_SpeedingTime - _LastSpeedingTime;
         float wrongWay = s_WrongWayTime - _LastWrongWayTime;
-        int nearMisses = s_NearMissScore - _LastNearMissScore;
+        int nearMissScore = s_NearMissScore - _LastNearMissScore;
         // Near-miss score is added unscaled. For example, 0.5 s speeding * 150 = 75, plus 40
         // near-miss score, gives 115, which is shown because it is over 100.
-        int score = Mathf.RoundToInt(speed * s_OneWheelSpeedingScoreMod + wrongWay * s_OneWheelWrongWayScoreMod + nearMisses);
+        int score = Mathf.RoundToInt(speedingTime * s_OneWheelSpeedingScoreMod + wrongWay * s_OneWheelWrongWayScoreMod + nearMissScore);
         if (score > 100)
             GameInterface.instance.ShowFloatingText(Vector3.zero, score, true, _ActiveColor);
 
