@@ -68,13 +68,13 @@ public class PlayerCarControl : CarController
 
     public static int carID;
 
-    private static int NearMissY = 150;
-    private static int NearMissU = 150;
-    private static int NearMissJ = 1;
-    private static int OverTakeO = 400;
-    private static int OverTakeP = 400;
-    private static int OverTakeA = 1;
-    private static float ResetT  = 5f;
+    private static int NearMissBase = 150;
+    private static int NearMissComboStep = 150;
+    private static int NearMissComboStart = 1;
+    private static int OverTakeBase = 400;
+    private static int OverTakeComboStep = 400;
+    private static int OverTakeComboStart = 1;
+    private static float ComboResetTime  = 5f;
     public static float NearMissCash = 1f;
     public static float NearMissScore = 1f;
     public static float WrongWayCash = 1f;
@@ -238,13 +238,13 @@ public class PlayerCarControl : CarController
             Global.dailyReward = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID);
             return;
         }
-        NearMissY = InGameTSVManager.instance.NearMissY;
-        NearMissU = InGameTSVManager.instance.NearMissU;
-        NearMissJ = InGameTSVManager.instance.NearMissJ;
-        OverTakeO = InGameTSVManager.instance.OverTakeO;
-        OverTakeP = InGameTSVManager.instance.OverTakeP;
-        OverTakeA = InGameTSVManager.instance.OverTakeA;
-        ResetT = InGameTSVManager.instance.ResetT;
+        NearMissBase = InGameTSVManager.instance.NearMissY;
+        NearMissComboStep = InGameTSVManager.instance.NearMissU;
+        NearMissComboStart = InGameTSVManager.instance.NearMissJ;
+        OverTakeBase = InGameTSVManager.instance.OverTakeO;
+        OverTakeComboStep = InGameTSVManager.instance.OverTakeP;
+        OverTakeComboStart = InGameTSVManager.instance.OverTakeA;
+        ComboResetTime = InGameTSVManager.instance.ResetT;
         if (!Global.isStoryMode && (Global.playModeType == Global.PlayModeType.free_mode || Global.playModeType == Global.PlayModeType.two_line))
         {
             LifeAmount = GarageController.CurrentCarInfo.totalLives;
@@ -437,11 +437,11 @@ public class PlayerCarControl : CarController
                         int scoreBonus;
                         if (overTakingCar.backward)
                         {
-                            scoreBonus = OverTakeO + OverTakeP * (overTakedCurrent - OverTakeA);
+                            scoreBonus = OverTakeBase + OverTakeComboStep * (overTakedCurrent - OverTakeComboStart);
                         }
                         else
                         {
-                            scoreBonus = NearMissY + NearMissU * (overTakedCurrent - NearMissJ);
+                            scoreBonus = NearMissBase + NearMissComboStep * (overTakedCurrent - NearMissComboStart);
                         }
                         scoreBonus = Mathf.RoundToInt(scoreBonus * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelNearMissScoreMod : NearMissScore));
                         if (OneWheelDrivingButton.IsOnOneWheel)
@@ -462,7 +462,7 @@ public class PlayerCarControl : CarController
                         GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), cash, false);
                     }
                     overTaking = false;
-                    overTakingTime = ResetT;
+                    overTakingTime = ComboResetTime;
                 }
             }
             if (overTakingCar == null)
