@@ -109,13 +109,13 @@ public class GameController : MonoBehaviour
 
 	float[] CarsToSpawn;
 
-	int SpeedScoreX = 30;
-	int SpeedScoreY = 100;
-	int SpeedScoreZ = 3;
-	int SpeedingX = 10;
-	int SpeedingE = 2;
-	int WrongWayR = 2;
-	int WrongWayT = 30;
+	int SpeedScoreFactor = 30;
+	int SpeedScoreDivisor = 100;
+	int SpeedScoreExponent = 3;
+	int SpeedingDivisor = 10;
+	int SpeedingExponent = 2;
+	int WrongWayExponent = 2;
+	int WrongWayDivisor = 30;
 
 	int lastTrackIndex = -1;
     bool _BlockTurning;
@@ -374,13 +374,13 @@ public class GameController : MonoBehaviour
     {
         if (Global.playModeType == Global.PlayModeType.daily_race)
             return;
-        SpeedScoreX = InGameTSVManager.instance.SpeedScoreX;
-        SpeedScoreY = InGameTSVManager.instance.SpeedScoreY;
-        SpeedScoreZ = InGameTSVManager.instance.SpeedScoreZ;
-        SpeedingX = InGameTSVManager.instance.SpeedingX;
-        SpeedingE = InGameTSVManager.instance.SpeedingE;
-        WrongWayR = InGameTSVManager.instance.WrongWayR;
-        WrongWayT = InGameTSVManager.instance.WrongWayT;
+        SpeedScoreFactor = InGameTSVManager.instance.SpeedScoreX;
+        SpeedScoreDivisor = InGameTSVManager.instance.SpeedScoreY;
+        SpeedScoreExponent = InGameTSVManager.instance.SpeedScoreZ;
+        SpeedingDivisor = InGameTSVManager.instance.SpeedingX;
+        SpeedingExponent = InGameTSVManager.instance.SpeedingE;
+        WrongWayExponent = InGameTSVManager.instance.WrongWayR;
+        WrongWayDivisor = InGameTSVManager.instance.WrongWayT;
     }
 	 
 	public void UpdateTurnSpeed()
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour
 		
 		if (playerObj.currentSpeed > 60 && gameReady)
         {
-            float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedScoreY, SpeedScoreZ) * SpeedScoreX * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+            float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedScoreDivisor, SpeedScoreExponent) * SpeedScoreFactor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
             scoreToAdd *= Time.deltaTime;
             score += scoreToAdd;
         }
@@ -520,7 +520,7 @@ public class GameController : MonoBehaviour
 						over100Time += Time.deltaTime;
 					}
 
-                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedingX, SpeedingE) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedingDivisor, SpeedingExponent) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
                     scoreToAdd *= Time.deltaTime;
                     score += scoreToAdd;
 				}
@@ -554,7 +554,7 @@ public class GameController : MonoBehaviour
                         wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * Global.meter;
                     }
 
-                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed, WrongWayR) / WrongWayT * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
+                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed, WrongWayExponent) / WrongWayDivisor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
                     scoreToAdd *= Time.deltaTime;
                     score += scoreToAdd;
 				}
