@@ -201,13 +201,13 @@ public class CurveWorldManager : MonoBehaviour {
 
 	IEnumerator Bending()
 	{
-		float amount = 20;
-		float _Time=0;
+		float duration = 20;
+		float elapsed=0;
 		Vector3 start = CurvedWorldBend.Amount;
-		while (_Time < amount)
+		while (elapsed < duration)
 		{
-			_Time += Time.deltaTime * _CurveSpeedFactor;
-			CurvedWorldBend.Amount = Vector3.Lerp(start, _BendingVector, _Time / amount);
+			elapsed += Time.deltaTime * _CurveSpeedFactor;
+			CurvedWorldBend.Amount = Vector3.Lerp(start, _BendingVector, elapsed / duration);
 			yield return null;
 		}
 		}
