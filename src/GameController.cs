@@ -109,13 +109,13 @@ public class GameController : MonoBehaviour
 
 	float[] CarsToSpawn;
 
-	int SpeedScoreX = 30;
-	int SpeedScoreY = 100;
-	int SpeedScoreZ = 3;
-	int SpeedingX = 10;
-	int SpeedingE = 2;
-	int WrongWayR = 2;
-	int WrongWayT = 30;
+	int SpeedScoreFactor = 30;
+	int SpeedScoreDivisor = 100;
+	int SpeedScoreExponent = 3;
+	int SpeedingDivisor = 10;
+	int SpeedingExponent = 2;
+	int WrongWayExponent = 2;
+	int WrongWayDivisor = 30;
 
 	int lastTrackIndex = -1;
     bool _BlockTurning;
@@ -161,16 +161,16 @@ public class GameController : MonoBehaviour
         if (Global.isStoryMode && KIllSwitch.multiplayerAvailable() && Multiplayer.Instance != null && Multiplayer.online != null && Global.playModeType != Global.PlayModeType.daily_race
             && Multiplayer.online.isMultiplayerReady() && GameObject.Find("MultiplayerLine(Clone)") == null)
 		{
-			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
+			GameObject newLine = Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
-            float finishDistance = Mathf.RoundToInt(startPlayerCarPosition + (InGameTSVManager.instance.StageFinishDistance(StageController.s_currentStageID))) * 1.33f;
+            float finishDistance = Mathf.RoundToInt(startPlayerCarPosition + (InGameTSVManager.instance.StageFinishDistance(StageController.s_currentStageID))) * Global.meter;
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
         }
 		else if (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race && DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.idAi > 0)
 		{
-			GameObject newLine = (GameObject)Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
+			GameObject newLine = Instantiate (Resources.Load<GameObject> ("MultiplayerLine"));
 			newLine.transform.position = playerObj.transform.position;
-            int finishDistance = Mathf.RoundToInt((startPlayerCarPosition + DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.finishDistance) * 1.33f);
+            int finishDistance = Mathf.RoundToInt((startPlayerCarPosition + DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo.finishDistance) * Global.meter);
             StageDistanceMultiplayerLine.Instance.SetMaxDistance(finishDistance);
         }
         else
@@ -344,7 +344,7 @@ public class GameController : MonoBehaviour
         {
             assetString += "Police";
         }
-        GameObject playerBikeGO = (GameObject)Instantiate(Resources.Load<GameObject>(assetString));
+        GameObject playerBikeGO = Instantiate(Resources.Load<GameObject>(assetString));
         playerObj = playerBikeGO.GetComponent<PlayerCarControl>();
     }
 
@@ -374,13 +374,13 @@ public class GameController : MonoBehaviour
     {
         if (Global.playModeType == Global.PlayModeType.daily_race)
             return;
-        SpeedScoreX = InGameTSVManager.instance.SpeedScoreX;
-        SpeedScoreY = InGameTSVManager.instance.SpeedScoreY;
-        SpeedScoreZ = InGameTSVManager.instance.SpeedScoreZ;
-        SpeedingX = InGameTSVManager.instance.SpeedingX;
-        SpeedingE = InGameTSVManager.instance.SpeedingE;
-        WrongWayR = InGameTSVManager.instance.WrongWayR;
-        WrongWayT = InGameTSVManager.instance.WrongWayT;
+        SpeedScoreFactor = InGameTSVManager.instance.SpeedScoreX;
+        SpeedScoreDivisor = InGameTSVManager.instance.SpeedScoreY;
+        SpeedScoreExponent = InGameTSVManager.instance.SpeedScoreZ;
+        SpeedingDivisor = InGameTSVManager.instance.SpeedingX;
+        SpeedingExponent = InGameTSVManager.instance.SpeedingE;
+        WrongWayExponent = InGameTSVManager.instance.WrongWayR;
+        WrongWayDivisor = InGameTSVManager.instance.WrongWayT;
     }
 	 
 	public void UpdateTurnSpeed()
@@ -424,11 +424,11 @@ public class GameController : MonoBehaviour
 			startTime += Time.deltaTime;
             if (startTime < 0.4f)
             {
-                EngineSoundController.instance.SetRPM((float)1000 + startTime / 0.4f * 5000);
+                EngineSoundController.instance.SetRPM(1000 + startTime / 0.4f * 5000);
             }
             if (startTime > 1.5f)
             {
-                EngineSoundController.instance.SetRPM((float)6000 - (startTime - 1.5f) / 0.5f * 5000);
+                EngineSoundController.instance.SetRPM(6000 - (startTime - 1.5f) / 0.5f * 5000);
             }
             float curveValue = startCurve.Evaluate(startTime / 2);
 			startVelocity = curveValue * 20;
@@ -498,7 +498,7 @@ public class GameController : MonoBehaviour
 		
 		if (playerObj.currentSpeed > 60 && gameReady)
         {
-            float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedScoreY, SpeedScoreZ) * SpeedScoreX * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+            float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedScoreDivisor, SpeedScoreExponent) * SpeedScoreFactor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
             scoreToAdd *= Time.deltaTime;
             score += scoreToAdd;
         }
@@ -520,7 +520,7 @@ public class GameController : MonoBehaviour
 						over100Time += Time.deltaTime;
 					}
 
-                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedingX, SpeedingE) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed / SpeedingDivisor, SpeedingExponent) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
                     scoreToAdd *= Time.deltaTime;
                     score += scoreToAdd;
 				}
@@ -551,10 +551,10 @@ public class GameController : MonoBehaviour
                     else
                     {
                         oppositeDirectionTime += Time.deltaTime;
-                        wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * 1.33f;
+                        wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * Global.meter;
                     }
 
-                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed, WrongWayR) / WrongWayT * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
+                    float scoreToAdd = Mathf.Pow(playerObj.currentSpeed, WrongWayExponent) / WrongWayDivisor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
                     scoreToAdd *= Time.deltaTime;
                     score += scoreToAdd;
 				}
@@ -597,7 +597,7 @@ public class GameController : MonoBehaviour
 		{
 			if (gameReady)
 			{
-				distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / 1.33f);
+				distanceTravelled = prevDistanceTravelled + Mathf.RoundToInt((playerObj.transform.position.x - startPlayerCarPosition) / Global.meter);
 
 
 				if (KIllSwitch.dailyUpdate && Global.playModeType == Global.PlayModeType.daily_race)
@@ -727,20 +727,20 @@ public class GameController : MonoBehaviour
         {
 			
             int tryTrack = (trackToSpawn + curTrack) % tracks.Length;
-            Vector3 checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetLeft());
+            Vector3 checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetLeft());
             Ray ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
             RaycastHit hit;
             if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
             {
-                checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetCenter());
+                checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetCenter());
                 ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
                 if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
                 {
-                    checkPos = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, 1f, tracks[tryTrack].GetRight());
+                    checkPos = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, 1f, tracks[tryTrack].GetRight());
                     ray = new Ray(checkPos, (!tracks[tryTrack].backward ? Vector3.right : Vector3.left));
                     if (!Physics.Raycast(ray, out hit, 26.6f, (1 << playerObj.gameObject.layer)))
                     {
-                        GameObject trafficCarGO = (GameObject)Instantiate(trafficCars[carIDToSpawn]);
+                        GameObject trafficCarGO = Instantiate(trafficCars[carIDToSpawn]);
                         if (tracks[tryTrack].backward)
                         {
                             trafficCarGO.GetComponent<TrafficCar>().backward = true;
@@ -749,7 +749,7 @@ public class GameController : MonoBehaviour
                         {
                             trafficCarGO.GetComponent<TrafficCar>().SetNightReflect();
                         }
-                        trafficCarGO.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * spawnDistance, trafficCarGO.transform.position.y, tracks[tryTrack].GetCenter());
+                        trafficCarGO.transform.position = new Vector3(playerObj.transform.position.x + Global.meter * spawnDistance, trafficCarGO.transform.position.y, tracks[tryTrack].GetCenter());
                         lastTrackIndex = tryTrack;
                         trafficCarGO.GetComponent<TrafficCar>().trackIndex = tryTrack;
                         carCount++;

@@ -65,7 +65,7 @@ public class OneWheelDrivingButton : GameBoolButton
     /// </summary>
     public static float s_DistanceTravelledOnce
     {
-        get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition)/1.33f; }
+        get { return (GameController.instance.playerObj.transform.position.x - s_LastPosition)/Global.meter; }
     }
 
     public override void OnTouchDown(Vector3 touchPos)
@@ -89,7 +89,7 @@ public class OneWheelDrivingButton : GameBoolButton
         GameController.instance.carCamera.Stand(false);
 
         _IsOnOneWheel = false;
-        s_DistanceTravelled += (GameController.instance.playerObj.transform.position.x - s_LastPosition)/1.33f;
+        s_DistanceTravelled += (GameController.instance.playerObj.transform.position.x - s_LastPosition)/Global.meter;
         // Stops the standing countdown first, then reuses the same timer for the cooldown. The
         // callback is cleared so the cooldown's end does not call Deactivate again.
         StopAllCoroutines();
@@ -223,12 +223,12 @@ public class OneWheelDrivingButton : GameBoolButton
 
     void ShowPoints()
     {
-        float speed = s_SpeedingTime - _LastSpeedingTime;
+        float speedingTime = s_SpeedingTime - _LastSpeedingTime;
         float wrongWay = s_WrongWayTime - _LastWrongWayTime;
-        int nearMisses = s_NearMissScore - _LastNearMissScore;
+        int nearMissScore = s_NearMissScore - _LastNearMissScore;
         // Near-miss score is added unscaled. For example, 0.5 s speeding * 150 = 75, plus 40
         // near-miss score, gives 115, which is shown because it is over 100.
-        int score = Mathf.RoundToInt(speed * s_OneWheelSpeedingScoreMod + wrongWay * s_OneWheelWrongWayScoreMod + nearMisses);
+        int score = Mathf.RoundToInt(speedingTime * s_OneWheelSpeedingScoreMod + wrongWay * s_OneWheelWrongWayScoreMod + nearMissScore);
         if (score > 100)
             GameInterface.instance.ShowFloatingText(Vector3.zero, score, true, _ActiveColor);
 

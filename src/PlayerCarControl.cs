@@ -12,7 +12,7 @@ public class PlayerCarControl : CarController
     private WeatherController _weather;
 
     private int gearIndex;
-    private float breakTime;
+    private float brakeTime;
     private float gearTime;
 
     public float rotTimeLR = 0.15f;
@@ -56,7 +56,7 @@ public class PlayerCarControl : CarController
 
     private GyroControl gyro;
 
-    private float currRMP = 1000f;
+    private float currentRPM = 1000f;
     private float _MinTurn = 0.005f;
     private float policeSignalsTime;
     public static event System.Action CrashAction;
@@ -68,13 +68,13 @@ public class PlayerCarControl : CarController
 
     public static int carID;
 
-    private static int NearMissY = 150;
-    private static int NearMissU = 150;
-    private static int NearMissJ = 1;
-    private static int OverTakeO = 400;
-    private static int OverTakeP = 400;
-    private static int OverTakeA = 1;
-    private static float ResetT  = 5f;
+    private static int NearMissBase = 150;
+    private static int NearMissComboStep = 150;
+    private static int NearMissComboStart = 1;
+    private static int OverTakeBase = 400;
+    private static int OverTakeComboStep = 400;
+    private static int OverTakeComboStart = 1;
+    private static float ComboResetTime  = 5f;
     public static float NearMissCash = 1f;
     public static float NearMissScore = 1f;
     public static float WrongWayCash = 1f;
@@ -238,13 +238,13 @@ public class PlayerCarControl : CarController
             Global.dailyReward = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID);
             return;
         }
-        NearMissY = InGameTSVManager.instance.NearMissY;
-        NearMissU = InGameTSVManager.instance.NearMissU;
-        NearMissJ = InGameTSVManager.instance.NearMissJ;
-        OverTakeO = InGameTSVManager.instance.OverTakeO;
-        OverTakeP = InGameTSVManager.instance.OverTakeP;
-        OverTakeA = InGameTSVManager.instance.OverTakeA;
-        ResetT = InGameTSVManager.instance.ResetT;
+        NearMissBase = InGameTSVManager.instance.NearMissY;
+        NearMissComboStep = InGameTSVManager.instance.NearMissU;
+        NearMissComboStart = InGameTSVManager.instance.NearMissJ;
+        OverTakeBase = InGameTSVManager.instance.OverTakeO;
+        OverTakeComboStep = InGameTSVManager.instance.OverTakeP;
+        OverTakeComboStart = InGameTSVManager.instance.OverTakeA;
+        ComboResetTime = InGameTSVManager.instance.ResetT;
         if (!Global.isStoryMode && (Global.playModeType == Global.PlayModeType.free_mode || Global.playModeType == Global.PlayModeType.two_line))
         {
             LifeAmount = GarageController.CurrentCarInfo.totalLives;
@@ -267,7 +267,7 @@ public class PlayerCarControl : CarController
     private void StartAcceleration()
     {
         accelerating = true;
-        currentAccelerationTime = GetCurrentValue();
+        currentAccelerationTime = GetAccelerationTimeForSpeed();
     }
 
     private void UpdateGear()
@@ -277,7 +277,7 @@ public class PlayerCarControl : CarController
             if(currentSpeed >= gears[i].minVel && currentSpeed <= gears[i].maxVel)
             {
                 GearIndex = i;
-                currentAccelerationTime = GetCurrentValue();
+                currentAccelerationTime = GetAccelerationTimeForSpeed();
                 break;
             }
         }
@@ -289,13 +289,13 @@ public class PlayerCarControl : CarController
         {
             float ratio = ((currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel));
             if (ratio > 1f) ratio = 1f;
-            currRMP = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * ratio + gears[gearIndex].minRPM;
-            EngineSoundController.instance.SetRPM(currRMP);
+            currentRPM = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * ratio + gears[gearIndex].minRPM;
+            EngineSoundController.instance.SetRPM(currentRPM);
         }
         else
         {
-            currRMP = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
-            EngineSoundController.instance.SetRPM(currRMP);
+            currentRPM = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
+            EngineSoundController.instance.SetRPM(currentRPM);
         }
     }
 
@@ -307,7 +307,7 @@ public class PlayerCarControl : CarController
     private void StartBraking()
     {
         braking = true;
-        breakTime = 0;
+        brakeTime = 0;
         lightsBack.SetActive(true);
         SoundManager.instance.PlayBrakeSound();
     }
@@ -319,7 +319,7 @@ public class PlayerCarControl : CarController
         lightsBack.SetActive(false);
     }
 
-    private float GetCurrentValue()
+    private float GetAccelerationTimeForSpeed()
     {
         for(float val = 0; val <= 1; val += 0.001f)
         {
@@ -335,7 +335,7 @@ public class PlayerCarControl : CarController
     {
         if (braking)
         {
-            float val = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_BrakeMod : 1f);
+            float val = brakeController.curve.Evaluate(brakeTime / brakeController.timeToMax) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_BrakeMod : 1f);
             float velMod = val * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
             return currentSpeed - velMod * Time.deltaTime;
         }
@@ -387,7 +387,7 @@ public class PlayerCarControl : CarController
                         {
                             float distLeft = Mathf.Abs(carCollider.bounds.min.z - car.carCollider.bounds.max.z);
                             float distRight = Mathf.Abs(carCollider.bounds.max.z - car.carCollider.bounds.min.z);
-                            if ((distLeft < distRight ? distLeft : distRight) < 1.33f * overTakingDistance)
+                            if ((distLeft < distRight ? distLeft : distRight) < Global.meter * overTakingDistance)
                             {
                                 overTakingCar = car;
                                 overTaking = true;
@@ -437,11 +437,11 @@ public class PlayerCarControl : CarController
                         int scoreBonus;
                         if (overTakingCar.backward)
                         {
-                            scoreBonus = OverTakeO + OverTakeP * (overTakedCurrent - OverTakeA);
+                            scoreBonus = OverTakeBase + OverTakeComboStep * (overTakedCurrent - OverTakeComboStart);
                         }
                         else
                         {
-                            scoreBonus = NearMissY + NearMissU * (overTakedCurrent - NearMissJ);
+                            scoreBonus = NearMissBase + NearMissComboStep * (overTakedCurrent - NearMissComboStart);
                         }
                         scoreBonus = Mathf.RoundToInt(scoreBonus * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelNearMissScoreMod : NearMissScore));
                         if (OneWheelDrivingButton.IsOnOneWheel)
@@ -456,13 +456,13 @@ public class PlayerCarControl : CarController
                     }
                     else
                     {
-                        int temp = Global.dailyReward;
+                        int cash = Global.dailyReward;
                         if (PlayerPrefs.GetInt("doubleMoney", 0) == 1 || PlayerPrefs.GetInt("doubleMoneyNoAds", 0) == 1)
-                            temp *= 2;
-                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), temp, false);
+                            cash *= 2;
+                        GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), cash, false);
                     }
                     overTaking = false;
-                    overTakingTime = ResetT;
+                    overTakingTime = ComboResetTime;
                 }
             }
             if (overTakingCar == null)
@@ -763,10 +763,10 @@ public class PlayerCarControl : CarController
 
         if (braking)
         {
-            breakTime += Time.deltaTime;
-            if (breakTime > brakeController.timeToMax)
+            brakeTime += Time.deltaTime;
+            if (brakeTime > brakeController.timeToMax)
             {
-                breakTime = brakeController.timeToMax;
+                brakeTime = brakeController.timeToMax;
             }
             currentSpeed = GetCurrentSpeed();
             if (currentSpeed < gears[gearIndex].minVel)
@@ -858,7 +858,7 @@ public class PlayerCarControl : CarController
         {
             bool enoughAcceleration = Mathf.Abs(_AccelerationValue) > minAcceleration;
             _Animator.SetFloat("Accelerate", !enoughAcceleration ? 0f : _AccelerationValue);
-            if (_AccelerationValue < -0.05f)
+            if (_AccelerationValue < -minAcceleration)
                 (GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
         }
     }
@@ -1127,7 +1127,7 @@ public class PlayerCarControl : CarController
 
     public float CurrentRPM
     {
-        get { return currRMP; }
+        get { return currentRPM; }
     }
 
     public float MaxRPM
