@@ -143,24 +143,23 @@ public class TrafficCar : CarController
             {
 
                 CarController otherSide = CheckTrack(pos, !backward ? Vector3.left : Vector3.right,15);
-                TrafficCar tr = null;
+                TrafficCar carBehind = null;
                 if (otherSide != null)
-                    tr = otherSide.GetComponent<TrafficCar>();
+                    carBehind = otherSide.GetComponent<TrafficCar>();
                 //Change track
                 if (trackIndex > 0 && GameController.instance.tracks[trackIndex - 1].backward == backward && 
-                    (tr == null || tr.carActionType != CarActionType.changeTrack || tr.changingTrack!=ChangeTrackType.left))
+                    (carBehind == null || carBehind.carActionType != CarActionType.changeTrack || carBehind.changingTrack!=ChangeTrackType.left))
                 {
                     otherSide = CheckTrack(pos, Vector3.forward, 10);
                     if (otherSide != null)
                     {
-						float coll_x_size = otherSide.carCollider.bounds.size.x;
-						float track_center = Mathf.Abs(GameController.instance.tracks[trackIndex-1].GetRight() - pos.z);
-						float pos_diff = Mathf.Abs(otherSide.transform.position.z - pos.z); 
-						float ext_size = coll_x_size;
+						float otherWidth = otherSide.carCollider.bounds.size.x;
+						float edgeDistance = Mathf.Abs(GameController.instance.tracks[trackIndex-1].GetRight() - pos.z);
+						float otherDistance = Mathf.Abs(otherSide.transform.position.z - pos.z); 
 
-						float x = track_center + ext_size;
+						float minDistance = edgeDistance + otherWidth;
 
-                        if (pos_diff < x)
+                        if (otherDistance < minDistance)
                             checkDirection = false;
                         else
                         {
@@ -242,20 +241,20 @@ public class TrafficCar : CarController
                 {
                     checkDirection = true;
                     if (trackIndex < GameController.instance.tracks.Length-1 && GameController.instance.tracks[trackIndex + 1].backward == backward && 
-                        ( tr == null || tr.carActionType!=CarActionType.changeTrack  || tr.changingTrack!=ChangeTrackType.right))
+                        ( carBehind == null || carBehind.carActionType!=CarActionType.changeTrack  || carBehind.changingTrack!=ChangeTrackType.right))
                     {
                         otherSide = CheckTrack(pos, Vector3.back, 10);
                         if (otherSide != null)
                         {
                             
-							float size = otherSide.carCollider.bounds.size.x;
+							float otherWidth = otherSide.carCollider.bounds.size.x;
 
-							float track_cntr = Mathf.Abs(GameController.instance.tracks[trackIndex+1].GetLeft() - pos.z);
-							float diff = Mathf.Abs(otherSide.transform.position.z - pos.z);
+							float edgeDistance = Mathf.Abs(GameController.instance.tracks[trackIndex+1].GetLeft() - pos.z);
+							float otherDistance = Mathf.Abs(otherSide.transform.position.z - pos.z);
 
-							float x = track_cntr + size;
+							float minDistance = edgeDistance + otherWidth;
 
-                            if (diff < x)
+                            if (otherDistance < minDistance)
                                 checkDirection = false;
                             else
                             {
