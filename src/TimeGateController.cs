@@ -65,7 +65,7 @@ public class TimeGateController : MonoBehaviour
 	{
 		var carStartPosition = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
 
-		var position = carStartPosition + (Vector3.right * distance * 1.33f);
+		var position = carStartPosition + (Vector3.right * distance * Global.meter);
 
 		GameObject gate;
 		if (GameController.instance.timeGatesPool.Count == 0)

@@ -392,7 +392,7 @@ public class TrafficCar : CarController
     {
         Ray ray = new Ray(position, direction);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, distance*1.33f,1<<gameObject.layer))
+        if (Physics.Raycast(ray, out hit, distance*Global.meter,1<<gameObject.layer))
         {
             
             return hit.collider.gameObject.GetComponent<TrafficCar>();
@@ -439,7 +439,7 @@ public class TrafficCar : CarController
         if (jumping)
         {
             currentJumpSpeed -= Time.deltaTime * 10;
-            float height = transform.position.y + currentJumpSpeed * Time.deltaTime*1.33f;
+            float height = transform.position.y + currentJumpSpeed * Time.deltaTime*Global.meter;
             if (height <= 0)
             {
                 jumping = false;
