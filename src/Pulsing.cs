@@ -38,10 +38,10 @@ public class Pulsing : MonoBehaviour
             }
             else
             {
-                float slop_X = minSize.x + (maxSize.x - minSize.x) * (time / timeToResize);
-                float slop_Y = minSize.y + (maxSize.y - minSize.y) * (time / timeToResize);
-                float slop_Z = minSize.z + (maxSize.z - minSize.z) * (time / timeToResize);
-                transform.localScale = new Vector3(slop_X, slop_Y, slop_Z);
+                float scaleX = minSize.x + (maxSize.x - minSize.x) * (time / timeToResize);
+                float scaleY = minSize.y + (maxSize.y - minSize.y) * (time / timeToResize);
+                float scaleZ = minSize.z + (maxSize.z - minSize.z) * (time / timeToResize);
+                transform.localScale = new Vector3(scaleX, scaleY, scaleZ);
             }
         }
         else
@@ -54,10 +54,10 @@ public class Pulsing : MonoBehaviour
             }
             else
             {
-                float slop_X = maxSize.x - (maxSize.x - minSize.x) * (time / timeToResize);
-                float slop_Y = maxSize.y - (maxSize.y - minSize.y) * (time / timeToResize);
-                float slop_Z = maxSize.z - (maxSize.z - minSize.z) * (time / timeToResize);
-                transform.localScale = new Vector3(slop_X, slop_Y, slop_Z);
+                float scaleX = maxSize.x - (maxSize.x - minSize.x) * (time / timeToResize);
+                float scaleY = maxSize.y - (maxSize.y - minSize.y) * (time / timeToResize);
+                float scaleZ = maxSize.z - (maxSize.z - minSize.z) * (time / timeToResize);
+                transform.localScale = new Vector3(scaleX, scaleY, scaleZ);
             }
         }
     }
