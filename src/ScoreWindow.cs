@@ -77,8 +77,8 @@ public class ScoreWindow : MonoBehaviour
         over100.text = GameController.instance.over100Time.ToString() + " s";
         wrongWay.text = GameController.instance.oppositeDirectionTime + " s";
 
-        int totalMoney = (int)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
-        moneyText.text = totalMoney.ToString();
+        int balance = (int)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+        moneyText.text = balance.ToString();
 
         overallDistanceMoneyCount = (int)(GameController.instance.distanceTravelled / 10f);
         overtakesMoneyCount = GameController.instance.playerObj.overTaked * 15;
