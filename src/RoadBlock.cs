@@ -12,9 +12,9 @@ public class RoadBlock : MonoBehaviour {
         return road.bounds.max.x - road.bounds.min.x;
     }
 
-    void OnTriggerEnter(Collider inc)
+    void OnTriggerEnter(Collider other)
     {
-        if (inc.tag.Contains("Player") && !switching)
+        if (other.tag.Contains("Player") && !switching)
         {
             roadGenerator.SwitchRoadBlocks(this);
             switching = true;
