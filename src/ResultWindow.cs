@@ -397,26 +397,26 @@ public class ResultWindow : MonoBehaviour {
 	        var parentPos = overtakes.transform.parent.position;
 	        var offset = new Vector3(0f, -40f, 0f);
 
-            bool isDOvertakeAvailable = false;
-            bool isDOneWheelAvailable = false;
-            bool isDWrongWayAvailable = false;
+            bool hasOvertakeMission = false;
+            bool hasOneWheelMission = false;
+            bool hasWrongWayMission = false;
             foreach (var mission in StageController.Current.AvailableMissions)
             {
                 if (mission.Type == MissionType.OVERTAKE)
                 {
-                    isDOvertakeAvailable = true;
+                    hasOvertakeMission = true;
                 }
                 else if (mission.Type == MissionType.ONE_WHEEL)
                 {
-                    isDOneWheelAvailable = true;
+                    hasOneWheelMission = true;
                 }
                 else if (mission.Type == MissionType.WRONG_WAY)
                 {
-                    isDWrongWayAvailable = true;
+                    hasWrongWayMission = true;
                 }
             }
 
-            if (isDOvertakeAvailable)
+            if (hasOvertakeMission)
             {
                 overtakes.transform.parent.gameObject.SetActive(false);
             }
@@ -425,7 +425,7 @@ public class ResultWindow : MonoBehaviour {
                 parentPos += offset;
             }
 
-            if (isDOneWheelAvailable)
+            if (hasOneWheelMission)
             {
                 oneWheel.transform.parent.gameObject.SetActive(false);
             }
@@ -436,7 +436,7 @@ public class ResultWindow : MonoBehaviour {
 
             if (Global.playModeType == Global.PlayModeType.two_line)
             {
-                if (isDWrongWayAvailable)
+                if (hasWrongWayMission)
                 {
                     wrongWay.transform.parent.gameObject.SetActive(false);
                 }
