@@ -17,7 +17,7 @@ public class ReviveWindow : MonoBehaviour
 
     int hardPrice;
     float additionalTime = 0;
-    bool RewardedVideoClosedEventBool;
+    bool watchingVideo;
 
     public void Show()
     {
@@ -127,17 +127,17 @@ public class ReviveWindow : MonoBehaviour
     }
     void OnDisable()
     {
-        if (!RewardedVideoClosedEventBool)
+        if (!watchingVideo)
         {
             Time.timeScale = 1;
-            RewardedVideoClosedEventBool = false;
+            watchingVideo = false;
             AdManager.RewardedVideoClosedEvent -= ReviveAfterWatched;
         }
     }
 
     private void ReviveAfterWatched(bool result)
     {
-        RewardedVideoClosedEventBool = false;
+        watchingVideo = false;
 		AdManager.blockUI = false;
         AdManager.RewardedVideoClosedEvent -= ReviveAfterWatched;
 
