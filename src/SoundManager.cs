@@ -88,65 +88,65 @@ public class SoundManager : MonoBehaviour {
 		// SoundManager Audiosources Setup
 
 		// Menu music
-		menuMusicSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		menuMusicSource = gameObject.AddComponent<AudioSource>();
 		menuMusicSource.clip = menuMusic;
 		menuMusicSource.loop = true;
 
 		// Button sounds
-		buttonSoundSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		buttonSoundSource = gameObject.AddComponent<AudioSource>();
 		buttonSoundSource.clip = buttonSound;
 		buttonSoundSource.loop = false;
 
 		// For long holding of the button
-		hornAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		hornAudioSource = gameObject.AddComponent<AudioSource>();
 		hornAudioSource.clip = hornSound;
 		hornAudioSource.loop = true;
 
 		// For collisions
-		collisionAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		collisionAudioSource = gameObject.AddComponent<AudioSource>();
 		collisionAudioSource.clip = collisionSound;
 		collisionAudioSource.loop = false;
 
 		// For collisions
-		crashAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		crashAudioSource = gameObject.AddComponent<AudioSource>();
 		crashAudioSource.clip = crashSound;
 		crashAudioSource.loop = false;
 
-		doubleHornAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		doubleHornAudioSource = gameObject.AddComponent<AudioSource>();
 		doubleHornAudioSource.clip = doubleHornSound;
 		doubleHornAudioSource.loop = false;
 
 		// For overtaking the opponent
-		overtakeAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		overtakeAudioSource = gameObject.AddComponent<AudioSource>();
 		overtakeAudioSource.clip = overtakeSounds[0];
 		overtakeAudioSource.loop = false;
 
 		// sharp turn sound effecte
-		sharpTurnAudioSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		sharpTurnAudioSource = gameObject.AddComponent<AudioSource>();
 		sharpTurnAudioSource.clip = sharpTurnSounds[0];
 		sharpTurnAudioSource.loop = false;
 
-		coinAudioSource =  gameObject.AddComponent<AudioSource>() as AudioSource;
+		coinAudioSource =  gameObject.AddComponent<AudioSource>();
 		coinAudioSource.clip = coinSound;
 		coinAudioSource.loop = false;
 
-		coin2AudioSource =  gameObject.AddComponent<AudioSource>() as AudioSource;
+		coin2AudioSource =  gameObject.AddComponent<AudioSource>();
 		coin2AudioSource.clip = coin2Sound;
 		coin2AudioSource.loop = false;
 
 		// Background randomized playlist
 		gamePlayMusicIndex = Random.Range(0, gamePlayMusicAudioClips.Length);
-		gameMusicSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+		gameMusicSource = gameObject.AddComponent<AudioSource>();
 		gameMusicSource.clip = gamePlayMusicAudioClips[0];
 		gameMusicSource.loop = true;
 
         // Wheel spinning sound effecte
-        wheelSpinSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+        wheelSpinSource = gameObject.AddComponent<AudioSource>();
         wheelSpinSource.clip = wheelSpinSound;
         wheelSpinSource.loop = false;
 
         // Crash Landing sound effecte
-        crashLandingSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+        crashLandingSource = gameObject.AddComponent<AudioSource>();
         crashLandingSource.clip = crashLandingSound;
         crashLandingSource.loop = false;
 
