@@ -428,10 +428,10 @@ public class TrafficCar : CarController
             }
             else
             {
-                float color = 1-(blackOutTime / blackOutLength)*0.5f;
+                float brightness = 1-(blackOutTime / blackOutLength)*0.5f;
                 for (int i = 0; i < carBodys.Length; i++)
                 {
-                    carBodys[i].material.color = new Color(color, color, color);
+                    carBodys[i].material.color = new Color(brightness, brightness, brightness);
                 }
             }
         }
