@@ -454,9 +454,9 @@ public class TrafficCar : CarController
 			Vector3 heroMinPos = GameController.instance.playerObj.carCollider.bounds.min;
 			Vector3 carMaxPos = carCollider.bounds.max;
 
-			float updatedDistance = heroMinPos.x - carMaxPos.x -2.66f;
+			float distanceBehindPlayer = heroMinPos.x - carMaxPos.x -2.66f;
 
-			if (updatedDistance>0)
+			if (distanceBehindPlayer>0)
 			{
                 Destroy(gameObject);
 			}
