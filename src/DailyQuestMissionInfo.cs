@@ -17,8 +17,6 @@ public class DailyQuestMissionInfo {
 
 	public DailyReward dailyReward;
 
-	private static Dictionary<string, int> ij;
-
 	public DailyQuestMissionInfo(int _dailyId)
 	{
 		dailyId = _dailyId;
