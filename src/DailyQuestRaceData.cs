@@ -159,13 +159,13 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		string[] array = data[raceId]["timepoint_distance"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-		float[] array2 = new float[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = data[raceId]["timepoint_distance"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		float[] values = new float[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
+			values[i] = float.Parse(parts[i], CultureInfo.InvariantCulture);
 		}
-		return array2;
+		return values;
 	}
 
 	public static float[] GetTimepointTime(int raceId)
@@ -174,13 +174,13 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		string[] array = data[raceId]["timepoint_time"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-		float[] array2 = new float[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = data[raceId]["timepoint_time"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		float[] values = new float[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
+			values[i] = float.Parse(parts[i], CultureInfo.InvariantCulture);
 		}
-		return array2;
+		return values;
 	}
 
 	public static int GetX1(int raceId)
@@ -261,12 +261,12 @@ public class DailyQuestRaceData : MonoBehaviour
 		{
 			Initialize();
 		}
-		string[] array = data[raceId]["car_spawn_modif"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = data[raceId]["car_spawn_modif"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 }

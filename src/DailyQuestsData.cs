@@ -49,13 +49,13 @@ public class DailyQuestsData
 		{
 			Initialize();
 		}
-		string[] array = data[idDaily]["race_id"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = data[idDaily]["race_id"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public static int[] GetRewardDailyId(int idDaily)
@@ -64,13 +64,13 @@ public class DailyQuestsData
 		{
 			Initialize();
 		}
-		string[] array = data[idDaily]["reward_daily_id"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = data[idDaily]["reward_daily_id"].Split(new char[1] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public static int GetDailyCooldown(int idDaily)
