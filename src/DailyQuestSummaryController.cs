@@ -213,14 +213,14 @@ public class DailyQuestSummaryController : MonoBehaviour
 		int wrongWayMission = DailyQuestRaceData.GetWrongWayMission(raceId);
 		if (overtakeMission > 0)
 		{
-			string[] array = new string[2]
+			string[] overtakeArgs = new string[2]
 			{
 				overtakeMission.ToString(),
 				DailyQuestRaceData.GetFinishDistance(raceId).ToString()
 			};
 			try
 			{
-				reqDesc.text = string.Format(LocalizationManager.GetText("near_miss_quest_daily"), array);
+				reqDesc.text = string.Format(LocalizationManager.GetText("near_miss_quest_daily"), overtakeArgs);
 			}
 			catch
 			{
@@ -229,10 +229,10 @@ public class DailyQuestSummaryController : MonoBehaviour
 		}
 		else if (oneWheelMission > 0)
 		{
-			string[] array2 = new string[1] { oneWheelMission.ToString() };
+			string[] oneWheelArgs = new string[1] { oneWheelMission.ToString() };
 			try
 			{
-				reqDesc.text = string.Format(LocalizationManager.GetText("one_wheel_quest_daily"), array2);
+				reqDesc.text = string.Format(LocalizationManager.GetText("one_wheel_quest_daily"), oneWheelArgs);
 			}
 			catch
 			{
@@ -241,10 +241,10 @@ public class DailyQuestSummaryController : MonoBehaviour
 		}
 		else if (wrongWayMission > 0)
 		{
-			string[] array3 = new string[1] { wrongWayMission.ToString() };
+			string[] wrongWayArgs = new string[1] { wrongWayMission.ToString() };
 			try
 			{
-				reqDesc.text = string.Format(LocalizationManager.GetText("wrong_way_quest_daily"), array3);
+				reqDesc.text = string.Format(LocalizationManager.GetText("wrong_way_quest_daily"), wrongWayArgs);
 			}
 			catch
 			{
