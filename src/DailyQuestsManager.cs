@@ -39,10 +39,10 @@ public class DailyQuestsManager : MonoBehaviour
 		winDayInRow = GetWinDayInRow();
 		dailyRacesIds = DailyQuestsData.GetRaceId(winDayInRow);
 		winDailyAmount = GetWinDailyAmount();
-		string _s = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
-		if (_s != string.Empty)
+		string coolDownText = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
+		if (coolDownText != string.Empty)
 		{
-			DateTime dateTime = DateTime.Parse(_s);
+			DateTime dateTime = DateTime.Parse(coolDownText);
 			if (DateTime.Now.Ticks > dateTime.Ticks)
 			{
 				PlayerPrefs.SetString("dateTimeCoolDownInString", string.Empty);
@@ -73,13 +73,13 @@ public class DailyQuestsManager : MonoBehaviour
 
 	public static int GetDayInRow()
 	{
-		string text = PlayerPrefs.GetString("rowStartDateInString", string.Empty);
-		if (text == string.Empty)
+		string rowStartDate = PlayerPrefs.GetString("rowStartDateInString", string.Empty);
+		if (rowStartDate == string.Empty)
 		{
 			PlayerPrefs.SetString("rowStartDateInString", DateTime.Now.Date.ToString());
 			return 0;
 		}
-		DateTime dateTime = DateTime.Parse(text);
+		DateTime dateTime = DateTime.Parse(rowStartDate);
 		int totalDays = (int)DateTime.Now.Subtract(dateTime).TotalDays;
 		if (totalDays < DailyQuestsData.GetDaysInRow() && winDayInRow < DailyQuestsData.GetDaysInRow())
 		{
@@ -121,10 +121,10 @@ public class DailyQuestsManager : MonoBehaviour
 		{
 			return true;
 		}
-		string _s = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
-		if (_s != string.Empty)
+		string coolDownText = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
+		if (coolDownText != string.Empty)
 		{
-			DateTime dateTime = DateTime.Parse(_s);
+			DateTime dateTime = DateTime.Parse(coolDownText);
 			if (dateTime.Ticks > DateTime.Now.Ticks)
 			{
 				return true;
@@ -137,10 +137,10 @@ public class DailyQuestsManager : MonoBehaviour
 
 	public static bool WaitForDailyWithAd()
 	{
-		string _s = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
-		if (_s != string.Empty)
+		string coolDownText = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
+		if (coolDownText != string.Empty)
 		{
-			DateTime dateTime = DateTime.Parse(_s);
+			DateTime dateTime = DateTime.Parse(coolDownText);
 			if (dateTime.Ticks > DateTime.Now.Ticks)
 			{
 				return true;
@@ -193,12 +193,12 @@ public class DailyQuestsManager : MonoBehaviour
 		{
 			return new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 0, 0, 0).Add(new TimeSpan(24, 0, 0));
 		}
-		string _s = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
-		if (_s == string.Empty)
+		string coolDownText = PlayerPrefs.GetString("dateTimeCoolDownInString", string.Empty);
+		if (coolDownText == string.Empty)
 		{
 			return DateTime.Now;
 		}
-		DateTime dateTime = DateTime.Parse(_s);
+		DateTime dateTime = DateTime.Parse(coolDownText);
 		if (dateTime.Ticks > DateTime.Now.Ticks)
 		{
 			return dateTime;
