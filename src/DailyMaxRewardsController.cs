@@ -32,7 +32,7 @@ public class DailyMaxRewardsController : MonoBehaviour {
 
 	public void Show(int dailyRewardInRow){
 		this.gameObject.SetActive(true);
-		DailyMaxReward[] maxRewards = DailyQuestsManager.GetMaxDeilyRewards();
+		DailyMaxReward[] maxRewards = DailyQuestsManager.GetMaxDailyRewards();
 
 		maxRewarGameObjects = new GameObject[maxRewards.Length];
 

@@ -137,26 +137,26 @@ public class DailyQuestSummaryController : MonoBehaviour
 		{
 			StartCoroutine(GoToDailyMaxRewardView());
 			dailyRewardInRow = DailyQuestsManager.GetDayInRow();
-			DailyMaxReward[] maxDeilyRewards = DailyQuestsManager.GetMaxDeilyRewards();
-			PlayerPrefs.SetInt("DailyMaxReward" + maxDeilyRewards[dailyRewardInRow].id, (int)maxDeilyRewards[dailyRewardInRow].GetDailyMaxRewardEnum());
-			if (maxDeilyRewards[dailyRewardInRow].bikeId > 0)
+			DailyMaxReward[] maxDailyRewards = DailyQuestsManager.GetMaxDailyRewards();
+			PlayerPrefs.SetInt("DailyMaxReward" + maxDailyRewards[dailyRewardInRow].id, (int)maxDailyRewards[dailyRewardInRow].GetDailyMaxRewardEnum());
+			if (maxDailyRewards[dailyRewardInRow].bikeId > 0)
 			{
-				if (!CarsData.carsInfo[maxDeilyRewards[dailyRewardInRow].bikeId].available)
+				if (!CarsData.carsInfo[maxDailyRewards[dailyRewardInRow].bikeId].available)
 				{
-					CarInfo carInfo = CarsData.carsInfo[maxDeilyRewards[dailyRewardInRow].bikeId];
+					CarInfo carInfo = CarsData.carsInfo[maxDailyRewards[dailyRewardInRow].bikeId];
 					carInfo.available = true;
 					carInfo.Save();
 				}
 				else
 				{
-					ShopManager.instance.CreditBalance(maxDeilyRewards[dailyRewardInRow].soft, ShopManager.CurrencyType.soft);
-					ShopManager.instance.CreditBalance(maxDeilyRewards[dailyRewardInRow].hard, ShopManager.CurrencyType.hard);
+					ShopManager.instance.CreditBalance(maxDailyRewards[dailyRewardInRow].soft, ShopManager.CurrencyType.soft);
+					ShopManager.instance.CreditBalance(maxDailyRewards[dailyRewardInRow].hard, ShopManager.CurrencyType.hard);
 				}
 			}
 			else
 			{
-				ShopManager.instance.CreditBalance(maxDeilyRewards[dailyRewardInRow].soft, ShopManager.CurrencyType.soft);
-				ShopManager.instance.CreditBalance(maxDeilyRewards[dailyRewardInRow].hard, ShopManager.CurrencyType.hard);
+				ShopManager.instance.CreditBalance(maxDailyRewards[dailyRewardInRow].soft, ShopManager.CurrencyType.soft);
+				ShopManager.instance.CreditBalance(maxDailyRewards[dailyRewardInRow].hard, ShopManager.CurrencyType.hard);
 			}
 		}
 		if (win)

@@ -105,7 +105,7 @@ public class DailyQuestsManager : MonoBehaviour
 		return _dailyRewards;
 	}
 
-	public static DailyMaxReward[] GetMaxDeilyRewards()
+	public static DailyMaxReward[] GetMaxDailyRewards()
 	{
 		return _allDailyMaxRewards;
 	}
