@@ -777,7 +777,7 @@ public class InGameTSVManager : MonoBehaviour
         }
 
     public void GetFirstMultiplayer(int stageID, out int? carID, out int? motoPower, out float? raceTime,
-        out int? endTime, out string crasTime, out string botId, out string pos)
+        out int? endTime, out string crashTime, out string botId, out string pos)
     {
         try
         {
@@ -787,7 +787,7 @@ public class InGameTSVManager : MonoBehaviour
             motoPower = data.GetInt("moto_power");
             raceTime = data.GetFloat("stage_race_time");
             endTime = data.GetInt("death_time");
-            crasTime = data.GetString("crash_time");
+            crashTime = data.GetString("crash_time");
             botId = data.GetString("bot_id");
             pos = data.GetString("leaderboar_pos");
         }
@@ -795,7 +795,7 @@ public class InGameTSVManager : MonoBehaviour
         {
             carID = motoPower = endTime = default(int?);
             raceTime = default(float?);
-            pos = botId = crasTime = default(string);
+            pos = botId = crashTime = default(string);
         }
     }
 
@@ -932,7 +932,7 @@ public class InGameTSVManager : MonoBehaviour
     {
         try
         {
-            TSVData data = MultiplayerBotDat((int)botId);
+            TSVData data = MultiplayerBotData((int)botId);
             botNameID = data.GetString("bot_name");
             botAvatarID = data.GetString("id_bot_avatar");
         }
@@ -2474,7 +2474,7 @@ public class InGameTSVManager : MonoBehaviour
         }
     }
 
-    private TSVData MultiplayerBotDat(int id)
+    private TSVData MultiplayerBotData(int id)
     {
         return _MultiplayerBotData.First(md => md.ID == id);
     }
