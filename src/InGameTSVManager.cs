@@ -1834,8 +1834,8 @@ public class InGameTSVManager : MonoBehaviour
     {
         SpawnCarsList.Clear();
 
-        var figure = (Global.playModeType != Global.PlayModeType.free_mode) ? 1.0f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
-        var figure2 = (Global.playModeType != Global.PlayModeType.free_mode) ? 1.0f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
+        var periodScale = (Global.playModeType != Global.PlayModeType.free_mode) ? 1.0f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
+        var distanceScale = (Global.playModeType != Global.PlayModeType.free_mode) ? 1.0f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
 
         foreach (TSVData td in _TrafficData)
         {
@@ -1849,15 +1849,15 @@ public class InGameTSVManager : MonoBehaviour
                 newCar.counter = 0;
 
                 newCar.distanceDiffSpeed = td.GetInt("car_spawn_mod_speed");
-                newCar.spawnDistanceMod1 = figure2 * td.GetFloat("car_spawn_distance");
-                newCar.spawnDistanceMod2 = figure2 * td.GetFloat("car_spawn_distance2");
+                newCar.spawnDistanceMod1 = distanceScale * td.GetFloat("car_spawn_distance");
+                newCar.spawnDistanceMod2 = distanceScale * td.GetFloat("car_spawn_distance2");
 
                 newCar.periodDiffSpeed = td.GetInt("spawn_period_mod_speed");
                 newCar.periodDiffSpeed2 = td.GetInt("spawn_period_mod_speed2");
 
-                newCar.spawnTime1 = figure * td.GetFloat("spawn_period");
-                newCar.spawnTime2 = figure * td.GetFloat("spawn_period2");
-                newCar.spawnTime3 = figure * td.GetFloat("spawn_period3");
+                newCar.spawnTime1 = periodScale * td.GetFloat("spawn_period");
+                newCar.spawnTime2 = periodScale * td.GetFloat("spawn_period2");
+                newCar.spawnTime3 = periodScale * td.GetFloat("spawn_period3");
 
                 newCar.isTruck = td.GetInt("truck") == 1;
                 newCar.truckSpawnBlock = td.GetInt("truck_not_spawn");
@@ -2087,19 +2087,19 @@ public class InGameTSVManager : MonoBehaviour
         {
             string[] columns = Lines[i].Split('\t');
 
-            TSVData temp = new TSVData();
-            if (int.TryParse(columns[0], out temp.ID))
+            TSVData row = new TSVData();
+            if (int.TryParse(columns[0], out row.ID))
             {
-                temp.entries = new List<Entry>();
+                row.entries = new List<Entry>();
                 for (int j = 1; j < _ValuesCount; j++)
                 {
-                    Entry te = new Entry();
-                    te.name = (!string.IsNullOrEmpty(headers[j])) ? headers[j] : string.Format("Name {0}", j);
-                    te.value = (!string.IsNullOrEmpty(columns[j])) ? columns[j] : "0";
-                    temp.entries.Add(te);
+                    Entry entry = new Entry();
+                    entry.name = (!string.IsNullOrEmpty(headers[j])) ? headers[j] : string.Format("Name {0}", j);
+                    entry.value = (!string.IsNullOrEmpty(columns[j])) ? columns[j] : "0";
+                    row.entries.Add(entry);
                 }
 
-                data.Add(temp);
+                data.Add(row);
             }
         }
 
@@ -2856,13 +2856,13 @@ public class InGameTSVManager : MonoBehaviour
 
         public string GetString(string entryName)
         {
-            Entry temp = entries.FirstOrDefault(e => e.name.ToLower().Equals(entryName.ToLower()));
-            if (temp == null)
+            Entry entry = entries.FirstOrDefault(e => e.name.ToLower().Equals(entryName.ToLower()));
+            if (entry == null)
             {
                 return "0";
             }
 
-            return temp.value;
+            return entry.value;
         }
 
         public float GetFloat(string entryName)
