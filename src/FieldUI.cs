@@ -30,9 +30,9 @@ public class FieldUI : MonoBehaviour {
 
 		// Digit count of the raw score. For example, score 12345 (5 digits) with a 20-character
 		// name gives 25 > 23, so the name is cut to 17 characters plus "...".
-		int iScoreLenght = score.ToString().Length;
-		if (playername.Length + iScoreLenght > 23) {
-			playername = playername.Substring(0, 22 - iScoreLenght) + "...";
+		int scoreLength = score.ToString().Length;
+		if (playername.Length + scoreLength > 23) {
+			playername = playername.Substring(0, 22 - scoreLength) + "...";
 		}
 
 		// Rank 0 is shown as "-".

@@ -96,7 +96,7 @@ public class GPSManager : MonoBehaviour
     [SerializeField]
     float _TimeOut = 15;
 
-    private int currenLeaderboardIndex;
+    private int currentLeaderboardIndex;
 
     int playerRank = -1;
     string playerID = string.Empty;
@@ -144,14 +144,14 @@ public class GPSManager : MonoBehaviour
         _IsUpdatingLeaderboard = true;
 
         if (leaderboardType == LeaderboardType.Current)
-            leaderboardType = (LeaderboardType)currenLeaderboardIndex;
+            leaderboardType = (LeaderboardType)currentLeaderboardIndex;
 
         string ID = GetLeaderboardID(leaderboardType);
-        currenLeaderboardIndex = (int)leaderboardType;
+        currentLeaderboardIndex = (int)leaderboardType;
 
-        if (!string.IsNullOrEmpty(currentScores[currenLeaderboardIndex]))
+        if (!string.IsNullOrEmpty(currentScores[currentLeaderboardIndex]))
         {
-            RetrieveLeaderboard(currentScores[currenLeaderboardIndex]);
+            RetrieveLeaderboard(currentScores[currentLeaderboardIndex]);
             return;
         }
 
@@ -242,7 +242,7 @@ public class GPSManager : MonoBehaviour
                 userScore.Score);
         }
 
-        currentScores[currenLeaderboardIndex] = scores;
+        currentScores[currentLeaderboardIndex] = scores;
     }
 
     IEnumerator WaitForAvatar(IUserProfile user, int idx)
@@ -316,9 +316,9 @@ public class GPSManager : MonoBehaviour
         if (_IsUpdatingLeaderboard)
             return;
 
-        currenLeaderboardIndex++;
-        if (currenLeaderboardIndex > 2)
-            currenLeaderboardIndex = 0;
+        currentLeaderboardIndex++;
+        if (currentLeaderboardIndex > 2)
+            currentLeaderboardIndex = 0;
 
         if (_IsCurrentWeekShown)
             ShowLeaderboards(LeaderboardType.Current);
@@ -331,9 +331,9 @@ public class GPSManager : MonoBehaviour
         if (_IsUpdatingLeaderboard)
             return;
 
-        currenLeaderboardIndex--;
-        if (currenLeaderboardIndex < 0)
-            currenLeaderboardIndex = 2;
+        currentLeaderboardIndex--;
+        if (currentLeaderboardIndex < 0)
+            currentLeaderboardIndex = 2;
 
         if (_IsCurrentWeekShown)
             ShowLeaderboards(LeaderboardType.Current);
@@ -479,9 +479,9 @@ public class GPSManager : MonoBehaviour
     public void RetrieveLeaderboards(LeaderboardType type = LeaderboardType.Current)
     {
         if (type == LeaderboardType.Current)
-            type = (LeaderboardType)currenLeaderboardIndex;
+            type = (LeaderboardType)currentLeaderboardIndex;
 
-        currenLeaderboardIndex = (int)type;
+        currentLeaderboardIndex = (int)type;
 
         string timeKey = "timeToReset";
         //SAVE LAST WEEK BEST
@@ -495,8 +495,8 @@ public class GPSManager : MonoBehaviour
             }
         }
 
-        string scoresPref = PlayerPrefs.GetString("lastWeek" + currenLeaderboardIndex, string.Empty);
-        LeaderboardUI.instance.SelectPage(currenLeaderboardIndex);
+        string scoresPref = PlayerPrefs.GetString("lastWeek" + currentLeaderboardIndex, string.Empty);
+        LeaderboardUI.instance.SelectPage(currentLeaderboardIndex);
         RetrieveLeaderboard(scoresPref);
     }
 

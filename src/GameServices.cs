@@ -110,10 +110,10 @@ public static class GameServices
 		}
 		
 		
-		public static void ReportScore (LeaderboardID leadeboardID, int score)
+		public static void ReportScore (LeaderboardID leaderboardID, int score)
 		{
 				if(IsPlayerAuthenticated())
-						GPSAndroid.ReportScore(leaderboardIDMap[leadeboardID], ProcessScore(score));
+						GPSAndroid.ReportScore(leaderboardIDMap[leaderboardID], ProcessScore(score));
 	
 		}
 		
