@@ -53,12 +53,12 @@ public class AvatarsCache : MonoBehaviour
 
 	public Texture2D GetAvatar(string userId)
 	{
-		Texture2D texture2D = this._Avatars.FirstOrDefault((Texture2D a) => a.name == userId);
-		if (texture2D == null)
+		Texture2D avatar = this._Avatars.FirstOrDefault((Texture2D a) => a.name == userId);
+		if (avatar == null)
 		{
-			texture2D = this.GetAvatarFromFile(userId);
+			avatar = this.GetAvatarFromFile(userId);
 		}
-		return texture2D;
+		return avatar;
 	}
 
 	private Texture2D GetAvatarFromFile(string texName)
@@ -68,12 +68,12 @@ public class AvatarsCache : MonoBehaviour
 		{
 			return null;
 		}
-		Texture2D texture2D = new Texture2D(1, 1);
+		Texture2D texture = new Texture2D(1, 1);
 		byte[] data = File.ReadAllBytes(path);
-		texture2D.LoadImage(data);
-		texture2D.name = texName;
+		texture.LoadImage(data);
+		texture.name = texName;
 		// The name is not cached yet, so this also rewrites the same file.
-		this.AddAvatar(texture2D);
-		return texture2D;
+		this.AddAvatar(texture);
+		return texture;
 	}
 }
