@@ -162,16 +162,16 @@ public class DailyQuest : MonoBehaviour {
 	{
         while (true)
 		{
-			var _Span = _LockTime - System.DateTime.Now;
+			var timeLeft = _LockTime - System.DateTime.Now;
 			
-			if (_Span <= System.TimeSpan.Zero) break;
+			if (timeLeft <= System.TimeSpan.Zero) break;
 			
 			yield return new WaitForEndOfFrame();
 
-			DailyCountdown.text = string.Format("{0:00}:{1:00}:{2:00}", _Span.Hours, _Span.Minutes, _Span.Seconds); 
+			DailyCountdown.text = string.Format("{0:00}:{1:00}:{2:00}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds); 
 			for (int i = 0; i < DailyCountdowns.Length; i++) {
 				if (DailyCountdowns[i].gameObject.activeSelf){
-					DailyCountdowns[i].text = string.Format("{0:00}:{1:00}:{2:00}", _Span.Hours, _Span.Minutes, _Span.Seconds);
+					DailyCountdowns[i].text = string.Format("{0:00}:{1:00}:{2:00}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
 				}
 			}
 			yield return new WaitForSeconds(0.3f);
@@ -216,9 +216,9 @@ public class DailyQuest : MonoBehaviour {
 		_Today = System.DateTime.Today;
 		_IsDailyAvailable = false;
 		
-		var _CurrentTime = new System.DateTime(_Today.Year, _Today.Month, _Today.Day, 0, 0, 0);
+		var todayStart = new System.DateTime(_Today.Year, _Today.Month, _Today.Day, 0, 0, 0);
 		
-		_LockTime = _CurrentTime.Add(new System.TimeSpan(24, 0, 0));
+		_LockTime = todayStart.Add(new System.TimeSpan(24, 0, 0));
 		
 		Notifications.instance.CreateNotification(_LockTime.AddHours(8), Translations.Get("notification_daily"), 2);
 		
