@@ -119,7 +119,7 @@ public static class GameServices
 		
 		static long ProcessScore(int preScore)
 		{
-				return (long)preScore;
+				return preScore;
 		}
 	
 		
