@@ -156,10 +156,10 @@ public class Multiplayer : MonoBehaviour
 			int localPower = InGameTSVManager.instance.GetCarPower(GarageController.selectedCarIndex, GarageController.CurrentCarInfo.speed);
 			local = new MultiplayerUser("You", localPower, null, null, null, null, null, new int[0]);
 			
-			string Time;
-			string Speed;
-			InGameTSVManager.instance.GetPinMovement(StageID, out Time, out Speed);
-			PinSettings = new MultiplayerPin(Time, Speed);
+			string timeToMove;
+			string turnSpeed;
+			InGameTSVManager.instance.GetPinMovement(StageID, out timeToMove, out turnSpeed);
+			PinSettings = new MultiplayerPin(timeToMove, turnSpeed);
 			
 			yield return StartCoroutine( GPSManager.instance.GetMultiplayerLeaderboards( StageID ) ); 
 			
@@ -189,43 +189,43 @@ public class Multiplayer : MonoBehaviour
 	
 	public void LoadMultiplayerForDaily(int botId)
 	{		
-		string Time;
-		string Speed;
-		InGameTSVManager.instance.GetPinMovement(botId, out Time, out Speed);
-		PinSettings = new MultiplayerPin(Time, Speed);
+		string timeToMove;
+		string turnSpeed;
+		InGameTSVManager.instance.GetPinMovement(botId, out timeToMove, out turnSpeed);
+		PinSettings = new MultiplayerPin(timeToMove, turnSpeed);
 		
 		local = new MultiplayerUser("You", InGameTSVManager.instance.GetCarPower( DailyQuestsManager.GetDailyQuestMissionInfo().carIndex, 0), null, null, null, null, null, new int[0]);
 		
 		online = new MultiplayerUser();
 		
-		string Av, Nm, PS;
+		string crashTimes, botIdRange, positionRange;
 		InGameTSVManager.instance.GetFirstMultiplayer(botId, out online.carID, out online.power, out online.raceTime,
-		                                              out online.endRace, out Av, out Nm, out PS);
+		                                              out online.endRace, out crashTimes, out botIdRange, out positionRange);
 		
-		int? NmId = RandomRange(Nm);
-		string Nm_en, AV_path;
-		InGameTSVManager.instance.GetMultiplayerBot(NmId, out Nm_en, out AV_path);
-		online.position = RandomRange(PS);		
-		online.setName(InGameTSVManager.instance.GetMultiplayerName(RandomRange(Nm_en)));        
-		online.setAvatar(LoadAvatar(InGameTSVManager.instance.GetAvatarFileName(RandomRange(AV_path))));
-		online.crash = crashTimeConvert(Av);
+		int? pickedBotId = RandomRange(botIdRange);
+		string botNameIds, botAvatarIds;
+		InGameTSVManager.instance.GetMultiplayerBot(pickedBotId, out botNameIds, out botAvatarIds);
+		online.position = RandomRange(positionRange);		
+		online.setName(InGameTSVManager.instance.GetMultiplayerName(RandomRange(botNameIds)));        
+		online.setAvatar(LoadAvatar(InGameTSVManager.instance.GetAvatarFileName(RandomRange(botAvatarIds))));
+		online.crash = crashTimeConvert(crashTimes);
 		online.bot = true;
 	}
 	
 	private void LoadFakePlayer(int StageID)
 	{		
 		MultiplayerUser bot = new MultiplayerUser();
-		string Av, Nm, PS;
+		string crashTimes, botIdRange, positionRange;
 		InGameTSVManager.instance.GetFirstMultiplayer(StageID, out bot.carID, out bot.power, out bot.raceTime,
-		                                              out bot.endRace, out Av, out Nm, out PS);
+		                                              out bot.endRace, out crashTimes, out botIdRange, out positionRange);
 		
-		int? NmId = RandomRange(Nm);
-		string Nm_en, AV_path;
-		InGameTSVManager.instance.GetMultiplayerBot(NmId, out Nm_en, out AV_path);
-		bot.position = RandomRange(PS);		
-		bot.setName(InGameTSVManager.instance.GetMultiplayerName(RandomRange(Nm_en)));        
-		bot.setAvatar(LoadAvatar(InGameTSVManager.instance.GetAvatarFileName(RandomRange(AV_path))));
-		bot.crash = crashTimeConvert(Av);
+		int? pickedBotId = RandomRange(botIdRange);
+		string botNameIds, botAvatarIds;
+		InGameTSVManager.instance.GetMultiplayerBot(pickedBotId, out botNameIds, out botAvatarIds);
+		bot.position = RandomRange(positionRange);		
+		bot.setName(InGameTSVManager.instance.GetMultiplayerName(RandomRange(botNameIds)));        
+		bot.setAvatar(LoadAvatar(InGameTSVManager.instance.GetAvatarFileName(RandomRange(botAvatarIds))));
+		bot.crash = crashTimeConvert(crashTimes);
 		bot.bot = true;
 		online = bot;
 		
@@ -235,8 +235,8 @@ public class Multiplayer : MonoBehaviour
 	
 	private Sprite LoadAvatar(string name)
 	{			
-		Sprite[] ss = Resources.LoadAll<Sprite>("Avatar");
-		return ss.Where(item => item.name == name).SingleOrDefault();
+		Sprite[] avatars = Resources.LoadAll<Sprite>("Avatar");
+		return avatars.Where(item => item.name == name).SingleOrDefault();
 	}
 	
 	
@@ -250,25 +250,25 @@ public class Multiplayer : MonoBehaviour
 	{			
 		if (range == null)
 			return null;
-		string[] rg = range.Split(new string[]{";"}, System.StringSplitOptions.None);
-		int outpt;
+		string[] bounds = range.Split(new string[]{";"}, System.StringSplitOptions.None);
+		int value;
 		
-		if (rg.Length == 2)
+		if (bounds.Length == 2)
 		{
 			int min; int max;
-			int.TryParse(rg[0], out min);
-			int.TryParse(rg[1], out max);
+			int.TryParse(bounds[0], out min);
+			int.TryParse(bounds[1], out max);
 			
 			return UnityEngine.Random.Range(min, max);
 		}
-		int.TryParse(range, out outpt);
-		return outpt;
+		int.TryParse(range, out value);
+		return value;
 	}
 	
 	public static bool isStoryMode = true;
 	
 	
-	private static System.Converter<String, int> ju = delegate(String s) {return int.Parse(s);};
+	private static System.Converter<String, int> parseInt = delegate(String s) {return int.Parse(s);};
 }
 
 public class MultiplayerPin
