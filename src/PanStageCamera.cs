@@ -156,9 +156,9 @@ public class PanStageCamera : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
     {
         _panCamera.position = _panCamera.position + offset;
 
-        Vector3 curPansitionCenter = _panCamera.position;
-        Vector3 clampedNewPos = new Vector3(Mathf.Clamp(curPansitionCenter.x, calculatedLeftBotClampPos.x, calculatedRightTopClampPos.x),
-                                            Mathf.Clamp(curPansitionCenter.y, calculatedLeftBotClampPos.y, calculatedRightTopClampPos.y), curPansitionCenter.z);
+        Vector3 cameraPos = _panCamera.position;
+        Vector3 clampedNewPos = new Vector3(Mathf.Clamp(cameraPos.x, calculatedLeftBotClampPos.x, calculatedRightTopClampPos.x),
+                                            Mathf.Clamp(cameraPos.y, calculatedLeftBotClampPos.y, calculatedRightTopClampPos.y), cameraPos.z);
 
         _panCamera.position = clampedNewPos;
     
@@ -188,14 +188,14 @@ public class PanStageCamera : MonoBehaviour, IBeginDragHandler, IEndDragHandler,
         float desiredVerticalNormalizedPos = _resetingVerticalPosCurve.Evaluate(horizontalNormalizedPos);
 
         // Far from the curve, vertical drag is damped. With drag scale 1, an offset of 0.3 gives a
-        // modifier of 0.8, so vertical movement is scaled by 0.2.
-        float horizontalModifier = Mathf.Abs(desiredVerticalNormalizedPos - verticalNormalizedPos);
-        if (horizontalModifier < 0.15f) horizontalModifier = 0.0f;
-        else horizontalModifier += 0.5f;
+        // damping of 0.8, so vertical movement is scaled by 0.2.
+        float verticalDamping = Mathf.Abs(desiredVerticalNormalizedPos - verticalNormalizedPos);
+        if (verticalDamping < 0.15f) verticalDamping = 0.0f;
+        else verticalDamping += 0.5f;
 
-        horizontalModifier *= _dragScaleSpeed;
+        verticalDamping *= _dragScaleSpeed;
 
-        Vector3 change = new Vector3(pointerData.delta.x * _dragScaleSpeed, pointerData.delta.y * (_dragScaleSpeed - horizontalModifier));
+        Vector3 change = new Vector3(pointerData.delta.x * _dragScaleSpeed, pointerData.delta.y * (_dragScaleSpeed - verticalDamping));
         // Kept so the fling in Update continues the last drag step.
         velocity = change;
         MoveCameraBy(-change);
