@@ -40,11 +40,11 @@ public class MissionControllerGUI : MonoBehaviour
 			{
 				if(missionBase.progress > missionBase.conditional)
 				{
-					activeMissions[i].SetProgess(missionBase.conditional, missionBase.conditional);					
+					activeMissions[i].SetProgress(missionBase.conditional, missionBase.conditional);					
 				}
 				else
 				{
-					activeMissions[i].SetProgess(missionBase.progress, missionBase.conditional);
+					activeMissions[i].SetProgress(missionBase.progress, missionBase.conditional);
 				}
 			}
 		}

@@ -18,7 +18,7 @@ public class MissionUI : MonoBehaviour
 		}
 		
 		_Name.text = name;
-		SetProgess(value, condition);
+		SetProgress(value, condition);
 	}
 	
 	public void Set(string name, float condition, float value, Sprite sp)
@@ -56,7 +56,7 @@ public class MissionUI : MonoBehaviour
 		_Tick.SetActive(value >= condition);
 	}
 	
-	public void SetProgess(int value, int condition)
+	public void SetProgress(int value, int condition)
 	{
 		_Progress.text = string.Format("{0}/{1}", value, condition);
 		_Tick.SetActive(value >= condition);

@@ -59,7 +59,7 @@ public class StageMissions : MonoBehaviour
 		if (mission == null || !mission.IsAvailable)
 			return;
 		mission.Progress = progress;
-		mission.UI.SetProgess(mission.Progress, mission.Condition);
+		mission.UI.SetProgress(mission.Progress, mission.Condition);
 	}
 
 	public void SetProgress(MissionType type, float progress)
