@@ -40,7 +40,7 @@ public class MissionController : MonoBehaviour
 			{
 				if(missions[i].missionType == MissionType.ONE_WHEEL)
 				{
-					missions[i].progress = (int)(OneWheelDrivingButton.s_DistanceTravelled + (OneWheelDrivingButton.IsOnOneWheel ? (GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / 1.33f : 0f));
+					missions[i].progress = (int)(OneWheelDrivingButton.s_DistanceTravelled + (OneWheelDrivingButton.IsOnOneWheel ? (GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / Global.meter : 0f));
 					GameInterface.instance.missionControllerGUI.UpdateProgress(missions[i]);					
 				}
 			}

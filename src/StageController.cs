@@ -121,7 +121,7 @@ public class StageController : MonoBehaviour {
 			timeGateIndex++;
 		}
 		s_DistanceController.SetProgress (distance / _FinishDistance);
-		s_MissionsController.SetProgress (MissionType.ONE_WHEEL, OneWheelDrivingButton.s_DistanceTravelled + (!OneWheelDrivingButton.IsOnOneWheel ? 0f : (GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / 1.33f));
+		s_MissionsController.SetProgress (MissionType.ONE_WHEEL, OneWheelDrivingButton.s_DistanceTravelled + (!OneWheelDrivingButton.IsOnOneWheel ? 0f : (GameController.instance.playerObj.transform.position.x - OneWheelDrivingButton.s_LastPosition) / Global.meter));
 		s_MissionsController.SetProgress (MissionType.WRONG_WAY, GameController.instance.wrongWayDistance);
 	}
 
@@ -240,7 +240,7 @@ public class StageController : MonoBehaviour {
 	private void SpawnGate (float distance, GameObject gatePrefab, bool finish)
 	{
 		Vector3 startPoint = new Vector3 (GameController.instance.StartPlayerCarPosition, 0f, 0f);
-		Vector3 pos = startPoint + Vector3.right * distance * 1.33f;
+		Vector3 pos = startPoint + Vector3.right * distance * Global.meter;
 		GameObject gate;
 		if (GameController.instance.timeGatesPool.Count == 0) {
 			gate = Instantiate (gatePrefab, pos, Quaternion.identity) as GameObject;
