@@ -60,8 +60,8 @@ public class StarsController : MonoBehaviour
 
     private void SetStarsDebug()
     {
-        int tempInd = PlayerPrefs.GetInt("stage" + 58, -1);
-        if (tempInd >= 0)
+        int lastStageStars = PlayerPrefs.GetInt("stage" + 58, -1);
+        if (lastStageStars >= 0)
             return;
         for (int i = 0; i < 59; i++)
         {
@@ -89,12 +89,12 @@ public class StarsController : MonoBehaviour
 
     private bool SetLock(int starsCount)
     {
-        bool lck = starsCount < 0;
+        bool locked = starsCount < 0;
         foreach (SpriteRenderer s in _Stars)
         {
-            s.gameObject.SetActive(!lck);
+            s.gameObject.SetActive(!locked);
         }
-        if (lck)
+        if (locked)
         {
             _BG.sprite = _LockedBGSprite;
         }
@@ -102,7 +102,7 @@ public class StarsController : MonoBehaviour
         {
             _BG.sprite = _UnlockedBGSprite;
         }
-        return lck;
+        return locked;
     }
 
     public void PinSelected(bool selected = true)
