@@ -76,9 +76,9 @@ public class MapVewController : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 	{
 		float horizontalTarget = horizontalStart;
 
-		StageController[] s_all = UnityEngine.Object.FindObjectsOfType<StageController>();
+		StageController[] stages = UnityEngine.Object.FindObjectsOfType<StageController>();
 		
-		foreach (var s in s_all)
+		foreach (var s in stages)
 		{
 			// The loop stops at the first pin that matches any rule, in FindObjectsOfType order.
 			// An ignore-list pin met before the current stage therefore decides the target.

@@ -41,9 +41,9 @@ public class MissionUI : MonoBehaviour
 			break;
 		case MissionType.AI:
 			_Name.text = LocalizationManager.GetText("opponent_quest_daily");
-			Vector3 pos_temp_name = _Sprite.transform.localPosition;
-			pos_temp_name.x = 163.8f + 130.0f;
-			_Sprite.transform.localPosition = pos_temp_name;
+			Vector3 spritePos = _Sprite.transform.localPosition;
+			spritePos.x = 163.8f + 130.0f;
+			_Sprite.transform.localPosition = spritePos;
 			_Progress.gameObject.SetActive(false);
 			_Tick.gameObject.SetActive(false);
 			break;
