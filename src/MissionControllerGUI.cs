@@ -12,7 +12,7 @@ public class MissionControllerGUI : MonoBehaviour
 		activeMissions = new MissionUI[missionBase.Length];
 		for(int i = 0; i < missionBase.Length; i++)	
 		{
-			activeMissions[i] = Instantiate(prefabMissionUI) as MissionUI;
+			activeMissions[i] = Instantiate(prefabMissionUI);
 			activeMissions[i].transform.SetParent(transform);
 			activeMissions[i].transform.localPosition = new Vector3(350.0f, -155.0f - 80.0f * i, 0);
 			
@@ -23,7 +23,7 @@ public class MissionControllerGUI : MonoBehaviour
 	public MissionUI SetMission(MissionBase missionBase)
 	{
 		activeMissions = new MissionUI[1];
-		activeMissions[0] = Instantiate(prefabMissionUI) as MissionUI;
+		activeMissions[0] = Instantiate(prefabMissionUI);
 		activeMissions[0].transform.SetParent(transform);
 		activeMissions[0].transform.localPosition = new Vector3(350.0f, -155.0f, 0);
 		

@@ -32,7 +32,7 @@ public class StageMissions : MonoBehaviour
 		var iter = 0;
 		foreach (StageMission mission in StageController.Current.AvailableMissions)
 		{
-			MissionUI ui = (MissionUI) Instantiate(_MissionUI);
+			MissionUI ui = Instantiate(_MissionUI);
 			ui.transform.SetParent(_MissionUI.transform.parent);
 			ui.transform.localPosition = new Vector3(0, -75 * iter, 0);
 			ui.Set(mission.MissionName, mission.Condition, 0, missionSprites[(int) mission.Type]);

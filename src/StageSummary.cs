@@ -71,7 +71,7 @@ public class StageSummary : MonoBehaviour
 
 	public void SetNewMoney()
 	{
-		ShopManager.instance.CreditBalance((decimal) totalMoneyCount);
+		ShopManager.instance.CreditBalance(totalMoneyCount);
 		moneyText.text = ShopManager.instance.GetMoney().ToString();
 
 		scorePhase = ScorePhase.afterCounting;
@@ -81,7 +81,7 @@ public class StageSummary : MonoBehaviour
 
 	public void DoubleMoney()
 	{
-		ShopManager.instance.CreditBalance((decimal) totalMoneyCount);
+		ShopManager.instance.CreditBalance(totalMoneyCount);
 		scorePhase = ScorePhase.afterCounting;
 		moneyText.text = ShopManager.instance.GetMoney().ToString();
 		totalMoneyCount *= 2;
@@ -110,7 +110,7 @@ public class StageSummary : MonoBehaviour
 			if (totalMoneyCurr >= totalMoneyCount)
 			{
 				totalMoneyCurr = totalMoneyCount;
-				ShopManager.instance.CreditBalance((decimal) totalMoneyCount);
+				ShopManager.instance.CreditBalance(totalMoneyCount);
 				moneyText.text = ShopManager.instance.GetMoney().ToString();
 
 				scorePhase = ScorePhase.afterCounting;
