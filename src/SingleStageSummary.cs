@@ -15,7 +15,7 @@ public class SingleStageSummary : MonoBehaviour
         power.text = InGameTSVManager.instance.GetCarPower(GarageController.selectedCarIndex, GarageController.CurrentCarInfo.speed).ToString();
         // The time is shown with two decimals only when the stage is won; otherwise it shows
         // "--.--".
-        time.text = GameController.instance.StageWon ? time.text = GameController.instance.raceTime.ToString("0.00") : time.text = "--.--";
+        time.text = GameController.instance.StageWon ? GameController.instance.raceTime.ToString("0.00") : "--.--";
         motorName.text = CarsData.instance.cars[GarageController.selectedCarIndex].displayName;
     }
 }
