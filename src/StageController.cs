@@ -140,7 +140,7 @@ public class StageController : MonoBehaviour {
 		s_MissionsController = controller;
 	}
 
-	public static void RegisterMStageMenuController (StageMenu controller)
+	public static void RegisterStageMenuController (StageMenu controller)
 	{
 		s_StageMenu = controller;
 	}

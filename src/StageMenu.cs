@@ -67,7 +67,7 @@ public class StageMenu : MonoBehaviour {
 
 	void Awake()
 	{
-		StageController.RegisterMStageMenuController(this);
+		StageController.RegisterStageMenuController(this);
 		_InitPos = transform.localPosition.x;
 		HideImmediate();
 		this.SlideCamera();
