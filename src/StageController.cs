@@ -290,17 +290,17 @@ public class StageController : MonoBehaviour {
 
 	public StageMission[] AvailableMissions {
 		get {
-			List<StageMission> temp = new List<StageMission> ();
+			List<StageMission> available = new List<StageMission> ();
 			if (_OvertakeMission.IsAvailable) {
-				temp.Add (_OvertakeMission);
+				available.Add (_OvertakeMission);
 			}
 			if (_OneWheelMission.IsAvailable) {
-				temp.Add (_OneWheelMission);
+				available.Add (_OneWheelMission);
 			}
 			if (_WrongWayMission.IsAvailable) {
-				temp.Add (_WrongWayMission);
+				available.Add (_WrongWayMission);
 			}
-			return temp.ToArray ();
+			return available.ToArray ();
 		}
 	}
 }

@@ -119,9 +119,9 @@ public class StageSummary : MonoBehaviour
 		}
 		else if (scorePhase == ScorePhase.afterCounting)
 		{
-			foreach (GameObject gO in buttons)
+			foreach (GameObject button in buttons)
 			{
-				gO.SetActive(true);
+				button.SetActive(true);
 			}
 			scorePhase = ScorePhase.none;
 		}
