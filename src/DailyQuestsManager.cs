@@ -254,7 +254,7 @@ public class DailyQuestsManager : MonoBehaviour
 			list.Add(new MissionBase
 			{
 				missionType = MissionType.ONE_WHEEL,
-				conditional = currentDailyQuestMissionInfo.dailyQuestRaceInfo.oneWheel
+				condition = currentDailyQuestMissionInfo.dailyQuestRaceInfo.oneWheel
 			});
 		}
 		if (currentDailyQuestMissionInfo.dailyQuestRaceInfo.wrongWay > 0)
@@ -262,7 +262,7 @@ public class DailyQuestsManager : MonoBehaviour
 			list.Add(new MissionBase
 			{
 				missionType = MissionType.WRONG_WAY,
-				conditional = currentDailyQuestMissionInfo.dailyQuestRaceInfo.wrongWay
+				condition = currentDailyQuestMissionInfo.dailyQuestRaceInfo.wrongWay
 			});
 		}
 		if (currentDailyQuestMissionInfo.dailyQuestRaceInfo.overtake > 0)
@@ -270,7 +270,7 @@ public class DailyQuestsManager : MonoBehaviour
 			list.Add(new MissionBase
 			{
 				missionType = MissionType.OVERTAKE,
-				conditional = currentDailyQuestMissionInfo.dailyQuestRaceInfo.overtake
+				condition = currentDailyQuestMissionInfo.dailyQuestRaceInfo.overtake
 			});
 		}
 		if (currentDailyQuestMissionInfo.dailyQuestRaceInfo.idAi > 0)
@@ -278,7 +278,7 @@ public class DailyQuestsManager : MonoBehaviour
 			list.Add(new MissionBase
 			{
 				missionType = MissionType.AI,
-				conditional = 1
+				condition = 1
 			});
 		}
 		return list.ToArray();

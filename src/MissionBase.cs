@@ -3,6 +3,6 @@ using UnityEngine;
 public class MissionBase
 {
 	public MissionType missionType;
-	public int conditional;
+	public int condition;
 	public int progress;
 }

@@ -16,7 +16,7 @@ public class MissionControllerGUI : MonoBehaviour
 			activeMissions[i].transform.SetParent(transform);
 			activeMissions[i].transform.localPosition = new Vector3(350.0f, -155.0f - 80.0f * i, 0);
 			
-			activeMissions[i].Set(missionBase[i].conditional, missionBase[i].progress, missionSprites[(int)missionBase[i].missionType], missionBase[i].missionType);
+			activeMissions[i].Set(missionBase[i].condition, missionBase[i].progress, missionSprites[(int)missionBase[i].missionType], missionBase[i].missionType);
 		}
 	}
 	
@@ -27,7 +27,7 @@ public class MissionControllerGUI : MonoBehaviour
 		activeMissions[0].transform.SetParent(transform);
 		activeMissions[0].transform.localPosition = new Vector3(350.0f, -155.0f, 0);
 		
-		activeMissions[0].Set(missionBase.conditional, missionBase.progress, missionSprites[(int)missionBase.missionType], missionBase.missionType);
+		activeMissions[0].Set(missionBase.condition, missionBase.progress, missionSprites[(int)missionBase.missionType], missionBase.missionType);
 		
 		return activeMissions[0];
 	}
@@ -38,13 +38,13 @@ public class MissionControllerGUI : MonoBehaviour
 		{
 			if(activeMissions[i].missionType == missionBase.missionType)
 			{
-				if(missionBase.progress > missionBase.conditional)
+				if(missionBase.progress > missionBase.condition)
 				{
-					activeMissions[i].SetProgress(missionBase.conditional, missionBase.conditional);					
+					activeMissions[i].SetProgress(missionBase.condition, missionBase.condition);					
 				}
 				else
 				{
-					activeMissions[i].SetProgress(missionBase.progress, missionBase.conditional);
+					activeMissions[i].SetProgress(missionBase.progress, missionBase.condition);
 				}
 			}
 		}
