@@ -32,7 +32,7 @@ public class StageMissions : MonoBehaviour
 		var iter = 0;
 		foreach (StageMission mission in StageController.Current.AvailableMissions)
 		{
-			MissionUI ui = (MissionUI) Instantiate(_MissionUI);
+			MissionUI ui = Instantiate(_MissionUI);
 			ui.transform.SetParent(_MissionUI.transform.parent);
 			ui.transform.localPosition = new Vector3(0, -75 * iter, 0);
 			ui.Set(mission.MissionName, mission.Condition, 0, missionSprites[(int) mission.Type]);
@@ -59,7 +59,7 @@ public class StageMissions : MonoBehaviour
 		if (mission == null || !mission.IsAvailable)
 			return;
 		mission.Progress = progress;
-		mission.UI.SetProgess(mission.Progress, mission.Condition);
+		mission.UI.SetProgress(mission.Progress, mission.Condition);
 	}
 
 	public void SetProgress(MissionType type, float progress)
