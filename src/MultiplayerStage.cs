@@ -273,12 +273,11 @@ public class MultiplayerStage : MonoBehaviour
         this.PositionOnlinePlayer.text = online.position.ToString() + " " + LocalizationManager.GetText("position_mult_new");
         this.PowerOnlinePlayer.text = LocalizationManager.GetText("power_new2") + " " + online.power.ToString();
         this.RefreshOnlineAvatar();
-        int? num = (local.position != null && online.position != null) ? new int?(local.position.GetValueOrDefault() - online.position.GetValueOrDefault()) : null;
-        int? num2 = num;
-        if (num2 != null)
+        int? positionDifference = (local.position != null && online.position != null) ? new int?(local.position.GetValueOrDefault() - online.position.GetValueOrDefault()) : null;
+        if (positionDifference != null)
         {
-            this.ComparisonText.text = Mathf.Abs(num.Value).ToString();
-            if (num != null && num.GetValueOrDefault() > 0)
+            this.ComparisonText.text = Mathf.Abs(positionDifference.Value).ToString();
+            if (positionDifference != null && positionDifference.GetValueOrDefault() > 0)
             {
                 this.ComparisonUp.SetActive(true);
                 this.ComparisonDown.SetActive(false);
@@ -479,11 +478,11 @@ public class MultiplayerStoreModeUI : Touchable
             }
             return;
         }
-        foreach (GameObject gameObject2 in this.HideObjectMultiplayer)
+        foreach (GameObject gameObject in this.HideObjectMultiplayer)
         {
-            if (gameObject2 != null)
+            if (gameObject != null)
             {
-                gameObject2.SetActive(true);
+                gameObject.SetActive(true);
             }
         }
         this.text.text = ((Connectivity.IsInternetConnected() && GPSManager.instance.IsLoggedIn()) ? LocalizationManager.GetText("on_new") : LocalizationManager.GetText("off_new"));
@@ -558,15 +557,15 @@ public class MultiplayerUser
         Texture2D texture2D = new Texture2D(h, w);
         for (int i = 0; i < h * w; i++)
         {
-            int num = Mathf.FloorToInt((float)i / (float)w);
-            int num2 = Mathf.FloorToInt((float)i - (float)(num * w));
-            if (r * r >= ((float)num2 - cx) * ((float)num2 - cx) + ((float)num - cy) * ((float)num - cy))
+            int y = Mathf.FloorToInt((float)i / (float)w);
+            int x = Mathf.FloorToInt((float)i - (float)(y * w));
+            if (r * r >= ((float)x - cx) * ((float)x - cx) + ((float)y - cy) * ((float)y - cy))
             {
-                texture2D.SetPixel(num2, num, pixels[i]);
+                texture2D.SetPixel(x, y, pixels[i]);
             }
             else
             {
-                texture2D.SetPixel(num2, num, Color.clear);
+                texture2D.SetPixel(x, y, Color.clear);
             }
         }
         texture2D.Apply();
@@ -604,8 +603,8 @@ public class MultiplayerUser
         {
             return false;
         }
-        float? num = this.raceTime;
-        if (num == null)
+        float? raceTime = this.raceTime;
+        if (raceTime == null)
         {
             return false;
         }
@@ -614,8 +613,7 @@ public class MultiplayerUser
         {
             return false;
         }
-        float? num2 = this.raceTime;
-        return num2 != null && num2.GetValueOrDefault() > 30f;
+        return raceTime != null && raceTime.GetValueOrDefault() > 30f;
     }
 
     private string name;
@@ -863,8 +861,8 @@ public class Notifications : NotificationsBase<Notifications>
     private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour, TimeSpan offset)
     {
         DateTime now = DateTime.Now;
-        int num = ((int)(dayOfWeek - now.DayOfWeek) + 7) % 7;
-        DateTime dateTime = now.AddDays((double)num);
+        int daysAhead = ((int)(dayOfWeek - now.DayOfWeek) + 7) % 7;
+        DateTime dateTime = now.AddDays((double)daysAhead);
         return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, hour, 0, 0, 0).Add(offset);
     }
 
