@@ -381,15 +381,13 @@ public class MultiplayerStageSummary : MonoBehaviour
         this.name1.text = this.win.getName();
         this.motorName1.text = ((CarsData.instance.cars.Length > this.win.carID.Value) ? CarsData.instance.cars[this.win.carID.Value].displayName : CarsData.instance.cars[0].displayName);
         this.power1.text = this.win.power.Value.ToString();
-        TextMesh timeText = this.time1;
         endRace = this.win.endRace;
-        timeText.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.win.raceTime.Value.ToString("0.00") : "--.--");
+        this.time1.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.win.raceTime.Value.ToString("0.00") : "--.--");
         this.name2.text = this.lose.getName();
         this.motorName2.text = ((CarsData.instance.cars.Length > this.lose.carID.Value) ? CarsData.instance.cars[this.lose.carID.Value].displayName : CarsData.instance.cars[0].displayName);
         this.power2.text = this.lose.power.Value.ToString();
-        TextMesh timeText2 = this.time2;
         endRace = this.lose.endRace;
-        timeText2.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.lose.raceTime.Value.ToString("0.00") : "--.--");
+        this.time2.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.lose.raceTime.Value.ToString("0.00") : "--.--");
     }
 
     [SerializeField]
