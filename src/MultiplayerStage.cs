@@ -821,7 +821,7 @@ public class Notifications : NotificationsBase<Notifications>
         NotificationsAndroid.Init(true);
     }
 
-    public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = "Become Racing Legend", int id = 0)
+    public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = Notifications.defaultMessage, int id = 0)
     {
         DateTime dateTime = Notifications.NearestDay(day, hour, offset);
         if ((dateTime - DateTime.Now).TotalHours < 4.0)
