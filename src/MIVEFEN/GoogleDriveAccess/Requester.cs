@@ -49,11 +49,11 @@ namespace MIVEFEN.GoogleDriveAccess
             }
 
             // Create GameObject with component, which will start the Coroutine and use its MonoBehaviour capabilities to handle it
-            GameObject auth = new GameObject(typeof(T).ToString() + lastId.ToString());
-            auth.transform.parent = transform;
+            GameObject requestObject = new GameObject(typeof(T).ToString() + lastId.ToString());
+            requestObject.transform.parent = transform;
             lastId++;
-            Request request = (Request)auth.AddComponent<T>();
-            auth.hideFlags = HideFlags.DontSave;
+            Request request = (Request)requestObject.AddComponent<T>();
+            requestObject.hideFlags = HideFlags.DontSave;
             activeRequests.Add(request);
 
             // Actually do the request and get response

@@ -107,12 +107,12 @@ namespace MIVEFEN.GoogleDriveAccess
         public void DownloadTSV(string internalName, Action onSuccess, Action<string> onFailure)
         {
 
-            TSVFile r;
-            if (Files.TryGetValue(internalName, out r))
+            TSVFile file;
+            if (Files.TryGetValue(internalName, out file))
             {
-                r.status = FileUpdateStatus.Working;
-                string id = !string.IsNullOrEmpty(r.id) ? r.id : files.spreadsheetId;
-                Requester.Instance.StartRequest<AuthorizedRequest>(GetUrlForTSV(id, r.gid), data => OnDownloadSuccess(internalName, data, onSuccess), reason => OnDownloadFailure(internalName, reason, onFailure), progress => OnDownloadProgressChange(internalName, progress));
+                file.status = FileUpdateStatus.Working;
+                string id = !string.IsNullOrEmpty(file.id) ? file.id : files.spreadsheetId;
+                Requester.Instance.StartRequest<AuthorizedRequest>(GetUrlForTSV(id, file.gid), data => OnDownloadSuccess(internalName, data, onSuccess), reason => OnDownloadFailure(internalName, reason, onFailure), progress => OnDownloadProgressChange(internalName, progress));
             }
             else if (onFailure != null)
                 onFailure("No TSV named " + internalName);

@@ -142,8 +142,8 @@ public abstract class StandardRaterBase<T> : MonoBehaviour where T : StandardRat
 	{
         if (analyticsAction != null)
         {
-			AppRaterController.AnalyticsEvent eve = AppRaterController.GetAnalyticsEventFor(result);
-			if (eve != null) analyticsAction(eve.category, eve.action);
+			AppRaterController.AnalyticsEvent analyticsEvent = AppRaterController.GetAnalyticsEventFor(result);
+			if (analyticsEvent != null) analyticsAction(analyticsEvent.category, analyticsEvent.action);
 		}
 	}
 
