@@ -16,10 +16,10 @@ public class VolumeEffectFieldFlags
     public bool blendFlag;
 
 
-    public VolumeEffectFieldFlags( FieldInfo pi )
+    public VolumeEffectFieldFlags( FieldInfo fieldInfo )
     {
-        fieldName = pi.Name;
-        fieldType = pi.FieldType.FullName;
+        fieldName = fieldInfo.Name;
+        fieldType = fieldInfo.FieldType.FullName;
     }
 
     public VolumeEffectFieldFlags( VolumeEffectField field )
