@@ -16,12 +16,12 @@ public class LeaderboardsCashModeUI : Touchable
     void OnEnable()
     {
         Refresh();
-        MultiplayerStoreModeUI.RefrashUI += Refresh;
+        MultiplayerStoreModeUI.RefreshUI += Refresh;
     }
 
     void OnDisable()
     {
-        MultiplayerStoreModeUI.RefrashUI -= Refresh;
+        MultiplayerStoreModeUI.RefreshUI -= Refresh;
     }
 
     public override void OnTouchUp()

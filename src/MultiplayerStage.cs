@@ -129,7 +129,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -152,7 +152,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -174,7 +174,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.DisableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
@@ -192,13 +192,13 @@ public class MultiplayerStage : MonoBehaviour
         this.Offline.SetActive(false);
         this.Lock.SetActive(true);
         this.NoLogin.SetActive(false);
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
     public void Hide()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         this.PositionLocalPlayer.text = "- " + LocalizationManager.GetText("position_mult_new");
         if (this.Vs != null)
         {
@@ -208,7 +208,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -246,7 +246,7 @@ public class MultiplayerStage : MonoBehaviour
 
     public void ShowPlayer(MultiplayerUser local, MultiplayerUser online)
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         this.Refresh.SetActive(false);
         this.Vs.SetActive(true);
         this.Offline.SetActive(false);
@@ -445,17 +445,17 @@ public class MultiplayerStageSummary : MonoBehaviour
 
 public class MultiplayerStoreModeUI : Touchable
 {
-    public static event Action RefrashUI;
+    public static event Action RefreshUI;
 
     private void OnEnable()
     {
         this.Refresh();
-        MultiplayerStoreModeUI.RefrashUI = (Action)Delegate.Combine(MultiplayerStoreModeUI.RefrashUI, new Action(this.Refresh));
+        MultiplayerStoreModeUI.RefreshUI = (Action)Delegate.Combine(MultiplayerStoreModeUI.RefreshUI, new Action(this.Refresh));
     }
 
     private void OnDisable()
     {
-        MultiplayerStoreModeUI.RefrashUI = (Action)Delegate.Remove(MultiplayerStoreModeUI.RefrashUI, new Action(this.Refresh));
+        MultiplayerStoreModeUI.RefreshUI = (Action)Delegate.Remove(MultiplayerStoreModeUI.RefreshUI, new Action(this.Refresh));
     }
 
     public override void OnTouchUp()
@@ -486,11 +486,11 @@ public class MultiplayerStoreModeUI : Touchable
         this.text.text = ((Connectivity.IsInternetConnected() && GPSManager.instance.IsLoggedIn()) ? LocalizationManager.GetText("on_new") : LocalizationManager.GetText("off_new"));
     }
 
-    public static void RefresUIAction()
+    public static void RefreshUIAction()
     {
-        if (MultiplayerStoreModeUI.RefrashUI != null)
+        if (MultiplayerStoreModeUI.RefreshUI != null)
         {
-            MultiplayerStoreModeUI.RefrashUI();
+            MultiplayerStoreModeUI.RefreshUI();
         }
     }
 

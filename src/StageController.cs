@@ -213,7 +213,7 @@ public class StageController : MonoBehaviour {
 		_CurentStageController = this;
 		OpenStage ();
 
-		MultiplayerStoreModeUI.RefresUIAction ();
+		MultiplayerStoreModeUI.RefreshUIAction ();
 
 		if (PlayerClick && Stars >= 0 && PlayerPrefs.GetInt ("MenuTutorialProgress", 2) == 2 && openStageLastClickTime < 0.5F) {
 			s_StageMenu.PlayStage ();

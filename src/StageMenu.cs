@@ -189,7 +189,7 @@ public class StageMenu : MonoBehaviour {
 
     public void SelectCashMode()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.online = null;
         if (!Multiplayer.isStoryMode && stageAvailable() && MultiplayerStage.SelectedTier == (StageController.s_currentStageID + 1))
         {
@@ -209,7 +209,7 @@ public class StageMenu : MonoBehaviour {
 
     private void SelectStoryMode()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         if (MultiplayerStage.EnableMultiplayer && Multiplayer.isStoryMode && stageAvailable() &&
             MultiplayerStage.SelectedTier == (StageController.s_currentStageID + 1) && Multiplayer.online != null)
         {
