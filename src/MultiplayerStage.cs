@@ -129,7 +129,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -152,7 +152,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -174,7 +174,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.DisableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
@@ -192,13 +192,13 @@ public class MultiplayerStage : MonoBehaviour
         this.Offline.SetActive(false);
         this.Lock.SetActive(true);
         this.NoLogin.SetActive(false);
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
     public void Hide()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         this.PositionLocalPlayer.text = "- " + LocalizationManager.GetText("position_mult_new");
         if (this.Vs != null)
         {
@@ -208,7 +208,7 @@ public class MultiplayerStage : MonoBehaviour
         {
             MultiplayerStage.EnableObjectMultiplayer();
         }
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -246,7 +246,7 @@ public class MultiplayerStage : MonoBehaviour
 
     public void ShowPlayer(MultiplayerUser local, MultiplayerUser online)
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         this.Refresh.SetActive(false);
         this.Vs.SetActive(true);
         this.Offline.SetActive(false);
@@ -273,12 +273,11 @@ public class MultiplayerStage : MonoBehaviour
         this.PositionOnlinePlayer.text = online.position.ToString() + " " + LocalizationManager.GetText("position_mult_new");
         this.PowerOnlinePlayer.text = LocalizationManager.GetText("power_new2") + " " + online.power.ToString();
         this.RefreshOnlineAvatar();
-        int? num = (local.position != null && online.position != null) ? new int?(local.position.GetValueOrDefault() - online.position.GetValueOrDefault()) : null;
-        int? num2 = num;
-        if (num2 != null)
+        int? positionDifference = (local.position != null && online.position != null) ? new int?(local.position.GetValueOrDefault() - online.position.GetValueOrDefault()) : null;
+        if (positionDifference != null)
         {
-            this.ComparisonText.text = Mathf.Abs(num.Value).ToString();
-            if (num != null && num.GetValueOrDefault() > 0)
+            this.ComparisonText.text = Mathf.Abs(positionDifference.Value).ToString();
+            if (positionDifference != null && positionDifference.GetValueOrDefault() > 0)
             {
                 this.ComparisonUp.SetActive(true);
                 this.ComparisonDown.SetActive(false);
@@ -382,15 +381,13 @@ public class MultiplayerStageSummary : MonoBehaviour
         this.name1.text = this.win.getName();
         this.motorName1.text = ((CarsData.instance.cars.Length > this.win.carID.Value) ? CarsData.instance.cars[this.win.carID.Value].displayName : CarsData.instance.cars[0].displayName);
         this.power1.text = this.win.power.Value.ToString();
-        TextMesh timeText = this.time1;
         endRace = this.win.endRace;
-        timeText.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.win.raceTime.Value.ToString("0.00") : "--.--");
+        this.time1.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.win.raceTime.Value.ToString("0.00") : "--.--");
         this.name2.text = this.lose.getName();
         this.motorName2.text = ((CarsData.instance.cars.Length > this.lose.carID.Value) ? CarsData.instance.cars[this.lose.carID.Value].displayName : CarsData.instance.cars[0].displayName);
         this.power2.text = this.lose.power.Value.ToString();
-        TextMesh timeText2 = this.time2;
         endRace = this.lose.endRace;
-        timeText2.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.lose.raceTime.Value.ToString("0.00") : "--.--");
+        this.time2.text = ((endRace.GetValueOrDefault() == 0 && endRace != null) ? this.lose.raceTime.Value.ToString("0.00") : "--.--");
     }
 
     [SerializeField]
@@ -448,17 +445,17 @@ public class MultiplayerStageSummary : MonoBehaviour
 
 public class MultiplayerStoreModeUI : Touchable
 {
-    public static event Action RefrashUI;
+    public static event Action RefreshUI;
 
     private void OnEnable()
     {
         this.Refresh();
-        MultiplayerStoreModeUI.RefrashUI = (Action)Delegate.Combine(MultiplayerStoreModeUI.RefrashUI, new Action(this.Refresh));
+        MultiplayerStoreModeUI.RefreshUI = (Action)Delegate.Combine(MultiplayerStoreModeUI.RefreshUI, new Action(this.Refresh));
     }
 
     private void OnDisable()
     {
-        MultiplayerStoreModeUI.RefrashUI = (Action)Delegate.Remove(MultiplayerStoreModeUI.RefrashUI, new Action(this.Refresh));
+        MultiplayerStoreModeUI.RefreshUI = (Action)Delegate.Remove(MultiplayerStoreModeUI.RefreshUI, new Action(this.Refresh));
     }
 
     public override void OnTouchUp()
@@ -479,21 +476,21 @@ public class MultiplayerStoreModeUI : Touchable
             }
             return;
         }
-        foreach (GameObject gameObject2 in this.HideObjectMultiplayer)
+        foreach (GameObject gameObject in this.HideObjectMultiplayer)
         {
-            if (gameObject2 != null)
+            if (gameObject != null)
             {
-                gameObject2.SetActive(true);
+                gameObject.SetActive(true);
             }
         }
         this.text.text = ((Connectivity.IsInternetConnected() && GPSManager.instance.IsLoggedIn()) ? LocalizationManager.GetText("on_new") : LocalizationManager.GetText("off_new"));
     }
 
-    public static void RefresUIAction()
+    public static void RefreshUIAction()
     {
-        if (MultiplayerStoreModeUI.RefrashUI != null)
+        if (MultiplayerStoreModeUI.RefreshUI != null)
         {
-            MultiplayerStoreModeUI.RefrashUI();
+            MultiplayerStoreModeUI.RefreshUI();
         }
     }
 
@@ -558,15 +555,15 @@ public class MultiplayerUser
         Texture2D texture2D = new Texture2D(h, w);
         for (int i = 0; i < h * w; i++)
         {
-            int num = Mathf.FloorToInt((float)i / (float)w);
-            int num2 = Mathf.FloorToInt((float)i - (float)(num * w));
-            if (r * r >= ((float)num2 - cx) * ((float)num2 - cx) + ((float)num - cy) * ((float)num - cy))
+            int y = Mathf.FloorToInt((float)i / (float)w);
+            int x = Mathf.FloorToInt((float)i - (float)(y * w));
+            if (r * r >= ((float)x - cx) * ((float)x - cx) + ((float)y - cy) * ((float)y - cy))
             {
-                texture2D.SetPixel(num2, num, pixels[i]);
+                texture2D.SetPixel(x, y, pixels[i]);
             }
             else
             {
-                texture2D.SetPixel(num2, num, Color.clear);
+                texture2D.SetPixel(x, y, Color.clear);
             }
         }
         texture2D.Apply();
@@ -604,8 +601,8 @@ public class MultiplayerUser
         {
             return false;
         }
-        float? num = this.raceTime;
-        if (num == null)
+        float? raceTime = this.raceTime;
+        if (raceTime == null)
         {
             return false;
         }
@@ -614,8 +611,7 @@ public class MultiplayerUser
         {
             return false;
         }
-        float? num2 = this.raceTime;
-        return num2 != null && num2.GetValueOrDefault() > 30f;
+        return raceTime != null && raceTime.GetValueOrDefault() > 30f;
     }
 
     private string name;
@@ -825,7 +821,7 @@ public class Notifications : NotificationsBase<Notifications>
         NotificationsAndroid.Init(true);
     }
 
-    public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = "Become Racing Legend", int id = 0)
+    public DateTime CreateNotificationNextWeekday(DayOfWeek day, int hour, TimeSpan offset, string message = Notifications.defaultMessage, int id = 0)
     {
         DateTime dateTime = Notifications.NearestDay(day, hour, offset);
         if ((dateTime - DateTime.Now).TotalHours < 4.0)
@@ -863,8 +859,8 @@ public class Notifications : NotificationsBase<Notifications>
     private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour, TimeSpan offset)
     {
         DateTime now = DateTime.Now;
-        int num = ((int)(dayOfWeek - now.DayOfWeek) + 7) % 7;
-        DateTime dateTime = now.AddDays((double)num);
+        int daysAhead = ((int)(dayOfWeek - now.DayOfWeek) + 7) % 7;
+        DateTime dateTime = now.AddDays((double)daysAhead);
         return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, hour, 0, 0, 0).Add(offset);
     }
 
