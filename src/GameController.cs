@@ -374,13 +374,13 @@ public class GameController : MonoBehaviour
     {
         if (Global.playModeType == Global.PlayModeType.daily_race)
             return;
-        SpeedScoreFactor = InGameTSVManager.instance.SpeedScoreX;
-        SpeedScoreDivisor = InGameTSVManager.instance.SpeedScoreY;
-        SpeedScoreExponent = InGameTSVManager.instance.SpeedScoreZ;
-        SpeedingDivisor = InGameTSVManager.instance.SpeedingX;
-        SpeedingExponent = InGameTSVManager.instance.SpeedingE;
-        WrongWayExponent = InGameTSVManager.instance.WrongWayR;
-        WrongWayDivisor = InGameTSVManager.instance.WrongWayT;
+        SpeedScoreFactor = InGameTSVManager.instance.SpeedScoreFactor;
+        SpeedScoreDivisor = InGameTSVManager.instance.SpeedScoreDivisor;
+        SpeedScoreExponent = InGameTSVManager.instance.SpeedScoreExponent;
+        SpeedingDivisor = InGameTSVManager.instance.SpeedingDivisor;
+        SpeedingExponent = InGameTSVManager.instance.SpeedingExponent;
+        WrongWayExponent = InGameTSVManager.instance.WrongWayExponent;
+        WrongWayDivisor = InGameTSVManager.instance.WrongWayDivisor;
     }
 	 
 	public void UpdateTurnSpeed()

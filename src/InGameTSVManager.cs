@@ -1201,72 +1201,72 @@ public class InGameTSVManager : MonoBehaviour
         get { return _ScoreData.First(sd => sd.ID == (int) Global.playModeType); }
     }
 
-    public int SpeedScoreX
+    public int SpeedScoreFactor
     {
         get { return ScoreDataEntry.GetInt("speed_score_x"); }
     }
 
-    public int SpeedScoreY
+    public int SpeedScoreDivisor
     {
         get { return ScoreDataEntry.GetInt("speed_score_y"); }
     }
 
-    public int SpeedScoreZ
+    public int SpeedScoreExponent
     {
         get { return ScoreDataEntry.GetInt("speed_score_z"); }
     }
 
-    public int SpeedingX
+    public int SpeedingDivisor
     {
         get { return ScoreDataEntry.GetInt("speeding_x"); }
     }
 
-    public int SpeedingE
+    public int SpeedingExponent
     {
         get { return ScoreDataEntry.GetInt("speeding_e"); }
     }
 
-    public int WrongWayR
+    public int WrongWayExponent
     {
         get { return ScoreDataEntry.GetInt("wrong_way_r"); }
     }
 
-    public int WrongWayT
+    public int WrongWayDivisor
     {
         get { return ScoreDataEntry.GetInt("wrong_way_t"); }
     }
 
-    public int NearMissY
+    public int NearMissBase
     {
         get { return ScoreDataEntry.GetInt("near_miss_y"); }
     }
 
-    public int NearMissU
+    public int NearMissComboStep
     {
         get { return ScoreDataEntry.GetInt("near_miss_u"); }
     }
 
-    public int NearMissJ
+    public int NearMissComboStart
     {
         get { return ScoreDataEntry.GetInt("near_miss_j"); }
     }
 
-    public int OverTakeO
+    public int OverTakeBase
     {
         get { return ScoreDataEntry.GetInt("over_take_o"); }
     }
 
-    public int OverTakeP
+    public int OverTakeComboStep
     {
         get { return ScoreDataEntry.GetInt("over_take_p"); }
     }
 
-    public int OverTakeA
+    public int OverTakeComboStart
     {
         get { return ScoreDataEntry.GetInt("over_take_a"); }
     }
 
-    public float ResetT
+    public float ComboResetTime
     {
         get { return ScoreDataEntry.GetFloat("reset_t"); }
     }

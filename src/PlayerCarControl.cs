@@ -238,13 +238,13 @@ public class PlayerCarControl : CarController
             Global.dailyReward = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID);
             return;
         }
-        NearMissBase = InGameTSVManager.instance.NearMissY;
-        NearMissComboStep = InGameTSVManager.instance.NearMissU;
-        NearMissComboStart = InGameTSVManager.instance.NearMissJ;
-        OverTakeBase = InGameTSVManager.instance.OverTakeO;
-        OverTakeComboStep = InGameTSVManager.instance.OverTakeP;
-        OverTakeComboStart = InGameTSVManager.instance.OverTakeA;
-        ComboResetTime = InGameTSVManager.instance.ResetT;
+        NearMissBase = InGameTSVManager.instance.NearMissBase;
+        NearMissComboStep = InGameTSVManager.instance.NearMissComboStep;
+        NearMissComboStart = InGameTSVManager.instance.NearMissComboStart;
+        OverTakeBase = InGameTSVManager.instance.OverTakeBase;
+        OverTakeComboStep = InGameTSVManager.instance.OverTakeComboStep;
+        OverTakeComboStart = InGameTSVManager.instance.OverTakeComboStart;
+        ComboResetTime = InGameTSVManager.instance.ComboResetTime;
         if (!Global.isStoryMode && (Global.playModeType == Global.PlayModeType.free_mode || Global.playModeType == Global.PlayModeType.two_line))
         {
             LifeAmount = GarageController.CurrentCarInfo.totalLives;
