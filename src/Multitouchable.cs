@@ -1,10 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using MIVEFEN.Notifications;
-using MIVEFEN.Notifications.Internal;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class Multitouchable : MonoBehaviour
 {

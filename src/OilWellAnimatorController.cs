@@ -1,10 +1,6 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using MIVEFEN.Notifications;
-using MIVEFEN.Notifications.Internal;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class OilWellAnimatorController : MonoBehaviour
 {
