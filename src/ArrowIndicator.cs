@@ -63,7 +63,7 @@ public class ArrowIndicator : MonoBehaviour
 			break;
 		case ArrowIndicator.ValueRefference.GEAR:
 			// The needle reaches _MaxAngle only when the gear equals gears.Length.
-			this._RotateAngle = (float)GameController.instance.playerObj.GetCurrentGear() / (float)this._GearsCount;
+			this._RotateAngle = GameController.instance.playerObj.GetCurrentGear() / (float)this._GearsCount;
 			break;
 		}
 		// For example, min -120, max 120 and a fraction of 0.5 give z = -120 + 0.5 × 240 = 0.

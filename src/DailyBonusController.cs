@@ -135,16 +135,16 @@ public class DailyBonusController : MonoBehaviour
 		if (bonusType == RewardType.Soft) {			
 			if ((day % maxDays) == (maxDays - 1)) {
 				PlayerPrefs.SetInt ("dailyComboCount", (comboCount + 1));
-				ShopManager.instance.CreditBalance ((decimal)GetReward (day % maxDays), ShopManager.CurrencyType.soft);
+				ShopManager.instance.CreditBalance (GetReward (day % maxDays), ShopManager.CurrencyType.soft);
 			} else {
-				ShopManager.instance.CreditBalance ((decimal)GetReward (day % maxDays), ShopManager.CurrencyType.soft);
+				ShopManager.instance.CreditBalance (GetReward (day % maxDays), ShopManager.CurrencyType.soft);
 			}
 		} else if (bonusType == RewardType.Hard) {			
 			if ((day % maxDays) == (maxDays - 1)) {
 				PlayerPrefs.SetInt ("dailyComboCount", (comboCount + 1));
-				ShopManager.instance.CreditBalance ((decimal)GetReward (day % maxDays), ShopManager.CurrencyType.hard);
+				ShopManager.instance.CreditBalance (GetReward (day % maxDays), ShopManager.CurrencyType.hard);
 			} else {
-				ShopManager.instance.CreditBalance ((decimal)GetReward (day % maxDays), ShopManager.CurrencyType.hard);
+				ShopManager.instance.CreditBalance (GetReward (day % maxDays), ShopManager.CurrencyType.hard);
 			}
 		} else if (bonusType == RewardType.Car) {
 			if ((day % maxDays) == (maxDays - 1)) {

@@ -44,7 +44,7 @@ public class DailyMaxRewardsController : MonoBehaviour {
 			Vector3 posInit = posTo;
 			posInit.x = posToSpawn.transform.localPosition.x;
 
-			maxRewarGameObjects[i] = Instantiate(maxRewarsdPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			maxRewarGameObjects[i] = Instantiate(maxRewarsdPrefab, Vector3.zero, Quaternion.identity);
 
 			maxRewarGameObjects[i].transform.parent = this.transform;
 			maxRewarGameObjects[i].transform.localPosition = posInit;

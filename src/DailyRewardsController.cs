@@ -122,7 +122,7 @@ public class DailyRewardsController : MonoBehaviour {
 			
 			Vector3 pos = new Vector3 (currentMargin + offsetx + distanceBetweenGO * (i - currentIndex), 15, 0);
 			
-			dailyRewardGameObjects[i] = Instantiate (dailyRewardPrefab, Vector3.zero , Quaternion.identity) as GameObject;
+			dailyRewardGameObjects[i] = Instantiate (dailyRewardPrefab, Vector3.zero , Quaternion.identity);
 			dailyRewardGameObjects[i].transform.parent = transform;
 			dailyRewardGameObjects[i].transform.localPosition = pos;
 			

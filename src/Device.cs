@@ -47,7 +47,7 @@ public static class Device {
 
 	private static void RefreshAspectRatio()
 	{
-		float asp = screenAspectRaw =  (Screen.width > Screen.height)? (float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
+		float asp = screenAspectRaw =  (Screen.width > Screen.height)? Screen.width / (float)Screen.height : Screen.height / (float)Screen.width;
 
 		uiRange =  (Screen.width > Screen.height)? screenAspectRaw : 1 / screenAspectRaw;
 
@@ -89,11 +89,11 @@ public static class Device {
 	
 	public static void SetScreenWidth(int width)
 	{
-		Screen.SetResolution (width, (int)(((float)Screen.height / (float)Screen.width) * width), true);
+		Screen.SetResolution (width, (int)((Screen.height / (float)Screen.width) * width), true);
 	}
 	
 	public static void SetScreenHeight(int height)
 	{
-		Screen.SetResolution((int)(((float)Screen.width / (float)Screen.height) * height), height, true);
+		Screen.SetResolution((int)((Screen.width / (float)Screen.height) * height), height, true);
 	}
 }

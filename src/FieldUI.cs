@@ -57,7 +57,7 @@ public class FieldUI : MonoBehaviour {
         {
             this.avatar_img.enabled = true;
             // Centred pivot, 2 pixels per unit.
-            this.avatar_img.sprite = Sprite.Create(image, new Rect(0f, 0f, (float)image.width, (float)image.height), new Vector2(0.5f, 0.5f), 2f);
+            this.avatar_img.sprite = Sprite.Create(image, new Rect(0f, 0f, image.width, image.height), new Vector2(0.5f, 0.5f), 2f);
             AvatarsCache.Instance.AddAvatar(image);
         }
     }

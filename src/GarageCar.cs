@@ -17,7 +17,7 @@ public class GarageCar : MonoBehaviour
 		string path = "Garage/Wheel_";
 		path += (tireIndex + 1).ToString();
 		path += "_L";
-		tears[0] = (GameObject)Instantiate((GameObject)Resources.Load (path));
+		tears[0] = Instantiate((GameObject)Resources.Load (path));
 		tears[0].transform.parent = tireToChange.parent;
 		tears[0].transform.localPosition = tireToChange.localPosition;
 		tears[0].transform.localEulerAngles = tireToChange.localEulerAngles;		
@@ -36,7 +36,7 @@ public class GarageCar : MonoBehaviour
 		path = "Garage/Wheel_";
 		path += (tireIndex + 1).ToString();
 		path += "_R";
-		tears[1] = (GameObject)Instantiate((GameObject)Resources.Load (path));
+		tears[1] = Instantiate((GameObject)Resources.Load (path));
 		tears[1].transform.parent = tireToChange.parent;
 		tears[1].transform.localPosition = tireToChange.localPosition;
 		tears[1].transform.localEulerAngles = tireToChange.localEulerAngles;		
@@ -55,7 +55,7 @@ public class GarageCar : MonoBehaviour
 		path = "Garage/Wheel_";
 		path += (tireIndex + 1).ToString();
 		path += "_BL";
-		tears[2] = (GameObject)Instantiate((GameObject)Resources.Load (path));
+		tears[2] = Instantiate((GameObject)Resources.Load (path));
 		tears[2].transform.parent = tireToChange.parent;
 		tears[2].transform.localPosition = tireToChange.localPosition;
 		tears[2].transform.localEulerAngles = tireToChange.localEulerAngles;		
@@ -74,7 +74,7 @@ public class GarageCar : MonoBehaviour
 		path = "Garage/Wheel_";
 		path += (tireIndex + 1).ToString();
 		path += "_BR";
-		tears[3] = (GameObject)Instantiate((GameObject)Resources.Load (path));
+		tears[3] = Instantiate((GameObject)Resources.Load (path));
 		tears[3].transform.parent = tireToChange.parent;
 		tears[3].transform.localPosition = tireToChange.localPosition;
 		tears[3].transform.localEulerAngles = tireToChange.localEulerAngles;		

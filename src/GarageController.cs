@@ -221,7 +221,7 @@ public class GarageController : MonoBehaviour
         float posX = TouchManager.instance.center.x;
         if (colorButtons.Length > 1)
         {
-            posX -= (float)colorButtons.Length * 0.5f * (110f + buttonDistance);
+            posX -= colorButtons.Length * 0.5f * (110f + buttonDistance);
         }
         for (int i = 0; i < colorButtons.Length; i++)
         {

@@ -16,7 +16,7 @@ public class MultiplayerUser
         {
             this.avatar = avatar;
         }
-        this.raceTime = ((raceTime != null) ? new float?((float)raceTime.Value) : null);
+        this.raceTime = ((raceTime != null) ? new float?(raceTime.Value) : null);
         this.endRace = endRace;
         this.carID = carID;
         if (crash != null)
@@ -37,8 +37,8 @@ public class MultiplayerUser
 
     public void setAvatar(Texture2D avatar)
     {
-        Texture2D tex = this.CalculateTexture(avatar.height, avatar.width, (float)(avatar.height / 2), (float)(avatar.height / 2), (float)(avatar.width / 2), avatar);
-        this.avatar = Sprite.Create(tex, new Rect(0f, 0f, (float)avatar.width, (float)avatar.height), new Vector2(0.5f, 0.5f), 39f);
+        Texture2D tex = this.CalculateTexture(avatar.height, avatar.width, avatar.height / 2, avatar.height / 2, avatar.width / 2, avatar);
+        this.avatar = Sprite.Create(tex, new Rect(0f, 0f, avatar.width, avatar.height), new Vector2(0.5f, 0.5f), 39f);
     }
 
     private Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
@@ -47,9 +47,9 @@ public class MultiplayerUser
         Texture2D texture2D = new Texture2D(h, w);
         for (int i = 0; i < h * w; i++)
         {
-            int y = Mathf.FloorToInt((float)i / (float)w);
-            int x = Mathf.FloorToInt((float)i - (float)(y * w));
-            if (r * r >= ((float)x - cx) * ((float)x - cx) + ((float)y - cy) * ((float)y - cy))
+            int y = Mathf.FloorToInt(i / (float)w);
+            int x = Mathf.FloorToInt(i - (float)(y * w));
+            if (r * r >= (x - cx) * (x - cx) + (y - cy) * (y - cy))
             {
                 texture2D.SetPixel(x, y, pixels[i]);
             }

@@ -55,8 +55,8 @@ public class Notifications : NotificationsBase<Notifications>
     private static DateTime NearestDay(DayOfWeek dayOfWeek, int hour, TimeSpan offset)
     {
         DateTime now = DateTime.Now;
-        int daysAhead = ((int)(dayOfWeek - now.DayOfWeek) + 7) % 7;
-        DateTime dateTime = now.AddDays((double)daysAhead);
+        int daysAhead = (dayOfWeek - now.DayOfWeek + 7) % 7;
+        DateTime dateTime = now.AddDays(daysAhead);
         return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, hour, 0, 0, 0).Add(offset);
     }
 

@@ -612,7 +612,7 @@ public class ResultWindow : MonoBehaviour {
         }
 
         if (addingMoney) {
-            addedMoney += (float)moneyCount / (float)addingFrameCount;
+            addedMoney += moneyCount / (float)addingFrameCount;
             if (addedMoney >= moneyCount) {
                 addedMoney = moneyCount;
                 addingMoney = false;

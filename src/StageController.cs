@@ -243,7 +243,7 @@ public class StageController : MonoBehaviour {
 		Vector3 pos = startPoint + Vector3.right * distance * Global.meter;
 		GameObject gate;
 		if (GameController.instance.timeGatesPool.Count == 0) {
-			gate = Instantiate (gatePrefab, pos, Quaternion.identity) as GameObject;
+			gate = Instantiate (gatePrefab, pos, Quaternion.identity);
 			GameController.instance.timeGatesPoolInUse.Enqueue (gate);
 		} else {
 			gate = GameController.instance.timeGatesPool.Dequeue ();

@@ -70,7 +70,7 @@ public class TimeGateController : MonoBehaviour
 		GameObject gate;
 		if (GameController.instance.timeGatesPool.Count == 0)
 		{
-			gate = Instantiate(gatePrefab, position, Quaternion.identity) as GameObject;
+			gate = Instantiate(gatePrefab, position, Quaternion.identity);
 			GameController.instance.timeGatesPoolInUse.Enqueue(gate);
 		}
 		else

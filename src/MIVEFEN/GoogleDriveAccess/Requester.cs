@@ -52,7 +52,7 @@ namespace MIVEFEN.GoogleDriveAccess
             GameObject requestObject = new GameObject(typeof(T).ToString() + lastId.ToString());
             requestObject.transform.parent = transform;
             lastId++;
-            Request request = (Request)requestObject.AddComponent<T>();
+            Request request = requestObject.AddComponent<T>();
             requestObject.hideFlags = HideFlags.DontSave;
             activeRequests.Add(request);
 

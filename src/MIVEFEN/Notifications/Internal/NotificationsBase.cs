@@ -10,7 +10,7 @@ namespace MIVEFEN.Notifications.Internal
         private INotificationSetter notifSetter = Application.platform == RuntimePlatform.Android ? new NotificationSetterAndroid()
             : Application.platform == RuntimePlatform.IPhonePlayer ? new NotificationSetterIos()
             : Application.platform == RuntimePlatform.WSAPlayerX86 || Application.platform == RuntimePlatform.WSAPlayerX64 || Application.platform == RuntimePlatform.WSAPlayerARM ? new NotificationSetterWp8()
-            : (INotificationSetter)new NotificationSetterNull();
+            : new NotificationSetterNull();
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
 
         protected NotificationsBase()
