@@ -746,14 +746,14 @@ public class GarageController : MonoBehaviour
     private void UpdateStatistic()
     {
         float value = InGameTSVManager.instance.GetVelocityCarsMax(selectedCarIndex) * InGameTSVManager.instance.GetCarSpeedMod(selectedCarIndex, CarsData.carsInfo[selectedCarIndex].speed);
-        barSpeed.SetValue(value / 250f);
-        barSpeed.SetSubBarProgress(0, (value / 250f * 100f) / 120f);
+        barSpeed.SetValue(value / Global.maxSpeed);
+        barSpeed.SetSubBarProgress(0, (value / Global.maxSpeed * 100f) / 120f);
         value = InGameTSVManager.instance.GetCarSteering(selectedCarIndex);
-        barSteering.SetValue(value / 50f);
-        barSpeed.SetSubBarProgress(1, (value / 50f * 100f) / 35f);
+        barSteering.SetValue(value / Global.maxSteer);
+        barSpeed.SetSubBarProgress(1, (value / Global.maxSteer * 100f) / 35f);
         value = InGameTSVManager.instance.GetBrakeVelocityMax(selectedCarIndex);
-        barBrake.SetValue(value / 500f);
-        barSpeed.SetSubBarProgress(2, (value / 500f * 100f) / 30f);
+        barBrake.SetValue(value / Global.maxBrake);
+        barSpeed.SetSubBarProgress(2, (value / Global.maxBrake * 100f) / 30f);
         carDisplayName.text = string.Format(Translations.Get("info_motocycle_power"), CarsData.instance.cars[selectedCarIndex].displayName, InGameTSVManager.instance.GetCarPower(selectedCarIndex, CurrentCarInfo.speed), InGameTSVManager.instance.GetCarPower(selectedCarIndex), InGameTSVManager.instance.GetCarMaxPower(selectedCarIndex));
     }
 
